@@ -1,0 +1,126 @@
+using System.Collections.Generic;
+using FenneFen.Minigames.FleetCommander;
+using UnityEngine;
+
+namespace FenneFen.Minigames.FleetCommander
+{
+    /// <summary>
+    /// Sorts slots into tiers by how many unhit slots surround them; tier i holds every slot whose
+    /// count reaches countReqList[i], so the list must go from high to low.
+    /// </summary>
+    public class EmptyNeighborSlotList
+    {
+        int[] countReqDesendingList;
+        Dictionary<int, List<FCGridSlot>> mainList;
+
+        public EmptyNeighborSlotList(int[] countReqList)
+        {
+            countReqDesendingList = countReqList;
+            mainList = new Dictionary<int, List<FCGridSlot>>();
+            for (int i = 0; i < countReqList.Length; i++)
+            {
+                mainList[i] = new List<FCGridSlot>();
+            }
+        }
+
+        public int getTeirCount()
+        {
+            return countReqDesendingList.Length;
+        }
+
+        public FCGridSlot getRandomSlotWithHighestEmptyNeighborCount(int leastTeir = -10000)
+        {
+            // -10000 is a sentinel meaning search every tier, best first.
+            if (leastTeir == -10000)//Highest value possible basically
+            {
+                leastTeir = countReqDesendingList.Length - 1;
+            }
+            for (int i = 0; i <= leastTeir; i++)
+            {
+                if (mainList[i].Count > 0)
+                {
+                    int index = Random.Range(0, mainList[i].Count);
+                    return mainList[i][index];
+                }
+            }
+            return null;
+        }
+
+        public FCGridSlot getRandomSlotFromTeir(int teirIndex)
+        {
+            if (mainList[teirIndex].Count > 0)
+            {
+                int index = Random.Range(0, mainList[teirIndex].Count);
+                return mainList[teirIndex][index];
+            }
+            return null;
+        }
+
+        public FCGridSlot getRandomSlotWithMaxEmptyNeighborCount()
+        {
+            // Tier 0 is the highest requirement; both helpers assume at least two tiers.
+            if (mainList[0].Count > 0)
+            {
+                int index = Random.Range(0, mainList[0].Count);
+                return mainList[0][index];
+            }
+            return null;
+        }
+
+        public FCGridSlot getRandomSlotWithSecondMostNeighborCount()
+        {
+            if (mainList[1].Count > 0)
+            {
+                int index = Random.Range(0, mainList[1].Count);
+                return mainList[1][index];
+            }
+            return null;
+        }
+
+        public void scanGridAt(FCGridSlot slot, int radius)
+        {
+            int count = getEmptyNeighborSlotCount(slot, radius);
+            for (int i = 0; i < countReqDesendingList.Length; i++)
+            {
+                // A slot is added to every tier it qualifies for, so with 9,8,7 a count of 8 puts
+                // it in tiers 1 and 2.
+                if (count >= countReqDesendingList[i])
+                {
+                    if (mainList[i] == null)
+                    {
+                        mainList[i] = new List<FCGridSlot>();
+                    }
+                    mainList[i].Add(slot);
+                }
+            }
+        }
+
+        public static int getEmptyNeighborSlotCount(FCGridSlot slot, int radius)
+        {
+            FCGrid grid = slot.grid;
+            // The box is centred on row-1 and col-1 rather than the slot itself; edges are
+            // clamped, so radius 1 gives at most 9 slots, or 4 at a corner.
+            int rzero = slot.row - 1;
+            int czero = slot.col - 1;
+
+            int r0p = System.Math.Max(0, rzero - radius);
+            int r0m = System.Math.Min(FCGrid.GRID_DIM - 1, rzero + radius);
+
+            int c0p = System.Math.Max(0, czero - radius);
+            int c0m = System.Math.Min(FCGrid.GRID_DIM - 1, czero + radius);
+
+            int count = 0;
+            for (int i = r0p; i <= r0m; i++)
+            {
+                for (int j = c0p; j <= c0m; j++)
+                {
+                    if (!grid.grid[i, j].hit)
+                    {
+                        count++;
+                    }
+                }
+            }
+            return count;
+        }
+    }
+}
