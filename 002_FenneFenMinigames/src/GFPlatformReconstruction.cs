@@ -52,7 +52,7 @@ namespace FenneFen.Minigames
                                     republicPlatforms[i].GetComponent<RepublicSelectionUI>().ActivateInfantry(info[i].upgradeLevel);
                                 }
                                 break;
-                            case (GFConstants.LIGHT_VEHICLE):
+                            case (GFConstants.LIGHT_ARMOR):
                                 if (info[i].upgradeLevel > 0)
                                 {
                                     republicPlatforms[i].GetComponent<RepublicSelectionUI>().DeactivateLightVehicles(info[i].upgradeLevel);
@@ -63,7 +63,7 @@ namespace FenneFen.Minigames
                                     republicPlatforms[i].GetComponent<RepublicSelectionUI>().ActivateLightVehicle(info[i].upgradeLevel);
                                 }
                                 break;
-                            case (GFConstants.HEAVY_VEHICLE):
+                            case (GFConstants.HEAVY_ARMOR):
                                 if (info[i].upgradeLevel > 0)
                                 {
                                     republicPlatforms[i].GetComponent<RepublicSelectionUI>().DeactivateHeavyVehicles(info[i].upgradeLevel);
@@ -119,7 +119,7 @@ namespace FenneFen.Minigames
                                 CISPlatforms[i].GetComponent<CISSelectionUI>().ActivateInfantry(info[i].upgradeLevel);
                             }
                             break;
-                        case (GFConstants.LIGHT_VEHICLE):
+                        case (GFConstants.LIGHT_ARMOR):
                             if (info[i].upgradeLevel > 0)
                             {
                                 CISPlatforms[i].GetComponent<CISSelectionUI>().DeactivateLightVehicles(info[i].upgradeLevel);
@@ -130,7 +130,7 @@ namespace FenneFen.Minigames
                                 CISPlatforms[i].GetComponent<CISSelectionUI>().ActivateLightVehicle(info[i].upgradeLevel);
                             }
                             break;
-                        case (GFConstants.HEAVY_VEHICLE):
+                        case (GFConstants.HEAVY_ARMOR):
                             if (info[i].upgradeLevel > 0)
                             {
                                 CISPlatforms[i].GetComponent<CISSelectionUI>().DeactivateHeavyVehicles(info[i].upgradeLevel);

@@ -7,7 +7,6 @@ using DarkRift;
 using FenneFen.Shared;
 using DarkRift.Client;
 using FenneFen.Core;
-using FenneFen.Shared.Data;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;

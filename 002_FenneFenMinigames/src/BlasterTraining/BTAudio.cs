@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using Random = System.Random;
 
 namespace FenneFen.Minigames.BlasterTraining
 {

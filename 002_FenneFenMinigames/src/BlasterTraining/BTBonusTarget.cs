@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Random = System.Random;
 
 namespace FenneFen.Minigames.BlasterTraining
 {

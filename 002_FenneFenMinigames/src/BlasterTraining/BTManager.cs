@@ -718,6 +718,7 @@ namespace FenneFen.Minigames.BlasterTraining
                 // A hit collider with no attached Rigidbody2D, or no BTBonusTarget on it, throws
                 // here.
                 hit.rigidbody.gameObject.GetComponent<BTBonusTarget>().AddForce();
+                bonusManager.AwardBonus(hit.rigidbody.gameObject);
                 btAudio.PlayHeadshotAudio();
             }
 

@@ -3,7 +3,6 @@ using DarkRift.Client;
 using DarkRift.Client.Unity;
 using UnityEngine;
 using UnityEngine.UI;
-using FenneFen.Main;
 
 namespace FenneFen.Minigames.BlasterTraining
 {
@@ -140,13 +139,13 @@ namespace FenneFen.Minigames.BlasterTraining
             // other value keeps the earlier waitTime.
             switch (stats.difficulty)
             {
-                case (int)Difficulty.EASY:
+                case Constants.EASY:
                     waitTime = 2;
                     break;
-                case (int)Difficulty.NORMAL:
+                case Constants.MEDIUM:
                     waitTime = 1.5;
                     break;
-                case (int)Difficulty.HARD:
+                case Constants.HARD:
                     waitTime = 1;
                     break;
             }
@@ -269,13 +268,13 @@ namespace FenneFen.Minigames.BlasterTraining
             this.stats = stats;
             switch (stats.difficulty)
             {
-                case (int)Difficulty.EASY:
+                case Constants.EASY:
                     waitTime = 2;
                     break;
-                case (int)Difficulty.NORMAL:
+                case Constants.MEDIUM:
                     waitTime = 1.5;
                     break;
-                case (int)Difficulty.HARD:
+                case Constants.HARD:
                     waitTime = 1;
                     break;
             }

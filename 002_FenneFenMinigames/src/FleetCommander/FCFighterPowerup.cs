@@ -88,7 +88,7 @@ namespace FenneFen.Minigames.FleetCommander
 
             // The opponent's squadron art is rotated 180 degrees so it faces the other way.
             rotationHack = attacker.grid.opponentGrid ? Quaternion.Euler(0, 0, 180) : Quaternion.identity;
-            FCShip ship = attacker.getShipForPowerup(isBomber ? EnumFCPowerup.Bomber : EnumFCPowerup.Fighters);            
+            FCShip ship = attacker.getShipForPowerup(isBomber ? EnumFCPowerup.Bomber : EnumFCPowerup.Fighter);            
             if (ship == null)
                 this.startPos = attacker.grid.transform.position;
             else

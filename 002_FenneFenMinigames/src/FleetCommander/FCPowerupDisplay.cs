@@ -246,7 +246,7 @@ namespace FenneFen.Minigames.FleetCommander
         private void onHoverStateChanged(bool newState)
         {
             // don't fade until we have our next turn
-            if (FCManager.Instance.currentPhase == EnumFCGamePhase.Pregame)
+            if (FCManager.Instance.currentPhase == EnumFCGamePhase.Placement)
             {
                 return;
             }

@@ -45,7 +45,7 @@ namespace FenneFen.Minigames.FleetCommander
         void Update()
         {
             if (dead) return;
-            if (FCManager.Instance.currentPhase == EnumFCPhase.ShipPlacement) return;
+            if (FCManager.Instance.currentPhase == EnumFCGamePhase.Placement) return;
 
             // Once more than 3.5 seconds have passed, each frame has a 40% chance to start a
             // flyby; a flyby already past its Idle state is not restarted, but the timer still

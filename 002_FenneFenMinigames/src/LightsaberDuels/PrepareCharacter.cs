@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using FenneFen.Core;
 using FenneFen.Shared;
@@ -30,7 +31,7 @@ namespace FenneFen.Minigames.LightsaberDuels
             CharacterCon1.SetSpecies(spcs);
             CharacterCon1.SetHair(hair);
             CharacterCon1.SetFacialHair(fc);
-            CharacterCon1.SetName(dataList[1]);
+            CharacterCon1.SetName(dataList[1], 0);
             CharacterCon1.SetEyeColor(eye);
             // equipped needs at least six comma-separated fields; every field but the first may be
             // the literal text "null" to mean an empty slot.

@@ -1,4 +1,3 @@
-using FenneFen.Net;
 using FenneFen.Shared;
 using FenneFen.Utilities;
 using DarkRift;

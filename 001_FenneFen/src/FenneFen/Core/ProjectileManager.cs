@@ -1,9 +1,6 @@
 using DarkRift;
 using System;
 using FenneFen.Shared;
-using DarkRift.Server;
-using Serilog;
-using Unity.Services.RemoteConfig;
 using UnityEngine;
 
 namespace FenneFen.Core

@@ -9,8 +9,6 @@ using FenneFen.Core;
 using DarkRift;
 using DarkRift.Client;
 using DarkRift.Client.Unity;
-using Serilog.Core;
-using Serilog.Debugging;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -203,7 +201,7 @@ namespace FenneFen.Shared
             if (SceneManager.GetActiveScene().name == "StartScreen" && retryattempts < 5)
             {
                 
-                client.Connect(IPAddress.Parse("203.0.113.10"),4296,IPVersion.IPv4);
+                client.Connect(IPAddress.Parse(client.Host),client.Port,IPVersion.IPv4);
                 retryattempts++;
             }
             else if (SceneManager.GetActiveScene().name == "StartScreen")

@@ -270,7 +270,6 @@ namespace FenneFen.Shared
 
         public Text PatchNotesContent;
 
-        [ExecuteAlways]
         private void Start()
         {
             // For a duplicate id, the first entry stays and later ones are only logged. When Start

@@ -1,8 +1,5 @@
 using System.Security.Cryptography;
-using FenneFen.Core.Classes;
 using FenneFen.Core;
-using FenneFen.Core.UI;
-using MHLab.Patch.Core.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

@@ -585,7 +585,7 @@ namespace FenneFen.Shared {
             }
             else if (AssetManager.CompanionItems.ContainsKey(ID))
             {
-              AssetManager.CompanionItemDictionary item = AssetManager.CompanionItems[ID];
+              AssetManager.CompanionPacket item = AssetManager.CompanionItems[ID];
               icon = item.ItemIcon;
               gearID = 6;
             }
@@ -593,7 +593,7 @@ namespace FenneFen.Shared {
             {
               // Any ID not found in the earlier catalogues is assumed to be an action or mount
               // item, and the lookup throws if it is not there either.
-              AssetManager.ActionAndMountItemDictionary item = AssetManager.ActionAndMountItems[ID];
+              AssetManager.ActionAndMountPacket item = AssetManager.ActionAndMountItems[ID];
               icon = item.ItemIcon;
               gearID = 7;
             }

@@ -1,0 +1,112 @@
+using System.Collections;
+using FenneFen.Shared;
+using UnityEngine;
+
+namespace FenneFen.Core
+{
+    /// <summary>
+    /// Sits on a character's "Weapon Slot" (CharacterManager.WeaponScript). Equipping puts the
+    /// weapon's mesh and blade effect in the slot, sets the animator weapon on a local player and
+    /// shows its weapon buttons; Attack plays the attack and fires the weapon's projectile.
+    /// </summary>
+    public class Weapons : MonoBehaviour
+    {
+        [Tooltip("Renderer of the held weapon, child 0 of the slot; blade effects are spawned under it")]
+        public SkinnedMeshRenderer WeaponRenderer;
+        [Tooltip("Seconds from the attack until the projectile leaves the weapon")]
+        public float ShotDelay = 0.2f;
+        public float ShotSpeed = 30f;
+        [Tooltip("Seconds a projectile flies before it is removed")]
+        public float ShotLife = 2f;
+
+        private AssetManager.WeaponDictionary weapon;
+        private GameObject blade;
+
+        /// <summary>
+        /// A type above 0 is taken as the animator weapon type; 0 keeps the weapon's own
+        /// WeaponType.
+        /// </summary>
+        public void EquipWeapon(int id, float type)
+        {
+            UnequipWeapon();
+            weapon = AssetManager.WeaponItems[id];
+            WeaponRenderer.sharedMesh = weapon.Weapon;
+            WeaponRenderer.material = weapon.WeaponMaterial;
+            WeaponRenderer.gameObject.SetActive(true);
+            if (weapon.BladeEffect != null)
+            {
+                blade = Instantiate(weapon.BladeEffect, WeaponRenderer.transform);
+                if (blade.GetComponent<ProjectileManager>())
+                {
+                    blade.GetComponent<ProjectileManager>().SetMaterials(weapon.CoreColor, weapon.Glow, weapon.GlowIntensity);
+                }
+            }
+
+            // Only the local player (the slot's parent) gets the animator values and the buttons.
+            LocalPlayer player = transform.parent.GetComponent<LocalPlayer>();
+            if (player != null)
+            {
+                player.weapon = type > 0 ? (int)type : weapon.WeaponType;
+                player.LeftHand = weapon.lefthand;
+                UIManager.Instance.SetWeaponButtons(weapon.AbilityIcon, weapon.ItemIcon);
+            }
+        }
+
+        public void UnequipWeapon()
+        {
+            weapon = null;
+            if (blade != null)
+            {
+                Destroy(blade);
+            }
+            WeaponRenderer.sharedMesh = null;
+            WeaponRenderer.gameObject.SetActive(false);
+
+            LocalPlayer player = transform.parent.GetComponent<LocalPlayer>();
+            if (player != null)
+            {
+                player.weapon = 0;
+                player.LeftHand = false;
+                UIManager.Instance.ClearWeaponButtons();
+            }
+        }
+
+        /// <summary>
+        /// Does nothing without a weapon or while the ability button is still cooling down.
+        /// Weapons with a Projectile shoot it straight ahead of the player.
+        /// </summary>
+        public IEnumerator Attack()
+        {
+            UIManager ui = UIManager.Instance;
+            if (weapon == null || ui.Ability1Cooldown.fillAmount > 0)
+            {
+                yield break;
+            }
+            ui.SetCooldown();
+            transform.parent.GetComponent<LocalPlayer>().AttackAnim("BasicAttack1");
+
+            if (weapon.Projectile != null)
+            {
+                AssetManager.WeaponDictionary shooter = weapon;
+                yield return new WaitForSeconds(ShotDelay);
+                GameObject shot = Instantiate(shooter.Projectile, WeaponRenderer.transform.position, transform.parent.rotation);
+                ProjectileManager pm = shot.GetComponent<ProjectileManager>();
+                if (pm != null)
+                {
+                    pm.SetMaterials(shooter.CoreColor, shooter.Glow, shooter.GlowIntensity);
+                    pm.EnableTrails();
+                    if (pm.SoundEffects.Length > 0)
+                    {
+                        pm.RandomSoundEffect();
+                    }
+                }
+                for (float t = 0; t < ShotLife && shot != null; t += Time.deltaTime)
+                {
+                    shot.transform.position += shot.transform.forward * ShotSpeed * Time.deltaTime;
+                    yield return null;
+                }
+                Destroy(shot);
+            }
+        }
+    }
+}
