@@ -151,7 +151,7 @@ namespace FenneFen.Core
                 {
                     FemaleHair.SetActive(itemToEquip.Hair);
                     MaleHair.SetActive((itemToEquip.Hair));
-                    FacialHair.SetActive((itemToEquip.FacialHair));
+                    FacialHair.SetActive(itemToEquip.FacialHair && FacialHairColor != "null");
 
                     foreach (GameObject head in Heads)
                     {
@@ -478,7 +478,7 @@ namespace FenneFen.Core
                 {
                     MaleHair.SetActive(true);
                     FemaleHair.SetActive(true);
-                    FacialHair.SetActive(true);
+                    FacialHair.SetActive(FacialHairColor != "null");
 
                     foreach (GameObject head in Heads)
                     {
@@ -495,8 +495,7 @@ namespace FenneFen.Core
                 {
                     for (int i = 0; i < Feet.Length; i++)
                     {
-                        // Feet are shown again only when the boots had hidden them.
-                        Feet[i].SetActive(!itemToUnEquip.Feet);
+                        Feet[i].SetActive(true);
                     }
 
                     foreach (GameObject uni in LongPantsBones)
@@ -515,6 +514,10 @@ namespace FenneFen.Core
                     // The start-screen copy is unequipped with local false, so it does not call
                     // back into this path.
                     AccountsManager.Instance.StartscreenCharacter.GetComponent<CharacterManager>().UnEquipItem(item, false);
+                    // The emptied slot is forgotten, so the preview below does not put it back on.
+                    if (AccountsManager.PlayerHelmet == item) AccountsManager.PlayerHelmet = 0;
+                    if (AccountsManager.PlayerGloves == item) AccountsManager.PlayerGloves = 0;
+                    if (AccountsManager.PlayerBoots == item) AccountsManager.PlayerBoots = 0;
                     UIManager.Instance.PreviewPlayer(AccountsManager.Instance.StartscreenCharacter.GetComponent<CharacterManager>());
                 }
             }
@@ -818,7 +821,9 @@ namespace FenneFen.Core
                     else
                     {
                         // The first two head slots (skin and eye) are kept, and the overlay takes
-                        // the third slot. This replaces teeth or an earlier overlay.
+                        // the third slot. This replaces teeth or an earlier overlay. A head
+                        // without its eye slot yet (right after SetSpecies) gets it first.
+                        if (Head.GetComponent<Renderer>().materials.Length < 2) SetEyeColor(EyeColor);
                         Material skin = Head.GetComponent<Renderer>().materials[0];
                         Material skin2 = Head.GetComponent<Renderer>().materials[1];
                         Material overlaymat = new Material(Species.OverlaySelectionVars[overlay].OverlayMaterial);

@@ -242,7 +242,7 @@ namespace FenneFen.Shared
 
             // Measured from LastInput, which only a key or button press refreshes. Moving the
             // mouse alone does not keep the session alive.
-            if (DateTime.Now.Subtract(LastInput).Minutes >= 10)
+            if (DateTime.Now.Subtract(LastInput).TotalMinutes >= 10)
             {
                 client.Disconnect();
             }
