@@ -172,8 +172,7 @@ namespace FenneFen.Core
                         button.transform.GetChild(3).GetComponent<Text>().color = Color.grey;
                     }
 
-                    // Only the display changes to "FREE"; the row's price text then no longer
-                    // parses, which matters for UpdateItemQuantity.
+                    // Only the display changes to "FREE".
                     if (Price == "0")
                     {
                         button.transform.GetChild(2).GetComponent<Text>().text = "FREE";
@@ -459,12 +458,11 @@ namespace FenneFen.Core
             {
 
                 itemsToBuy[itemID] += amt;
+                // The row price shows quantity times unit price: 3 units at 50 reads "150"; a
+                // free row keeps "FREE".
+                if (price > 0) pricetext.text = (itemsToBuy[itemID] * price).ToString();
                 if (amt < 0)
                 {
-                    // The row price shows quantity times unit price: 3 units at 50 reads "150",
-                    // one decrement gives "100". If the row was set to "FREE", int.Parse throws
-                    // here.
-                    pricetext.text = (int.Parse(pricetext.text) - price).ToString();
                     // The total was written with "N0" group separators (e.g. 1,250), so it is
                     // parsed with AllowThousands; after this update it is written back without
                     // separators (1250 - 50 = "1200"). Parsing assumes a culture whose group
@@ -474,7 +472,6 @@ namespace FenneFen.Core
                 }
                 else
                 {
-                    pricetext.text = (int.Parse(pricetext.text) + price).ToString();
                     ConfirmationTotal.text = (int.Parse(ConfirmationTotal.text, System.Globalization.NumberStyles.AllowThousands) + price).ToString();
                 }
 

@@ -13,10 +13,7 @@ namespace FenneFen.Core
     {
         [Tooltip("Renderer of the held weapon, child 0 of the slot; blade effects are spawned under it")]
         public SkinnedMeshRenderer WeaponRenderer;
-        [Tooltip("Seconds from the attack until the projectile leaves the weapon")]
-        public float ShotDelay = 0.2f;
-        public float ShotSpeed = 30f;
-        [Tooltip("Seconds a projectile flies before it is removed")]
+        [Tooltip("Seconds a projectile lasts before it is removed")]
         public float ShotLife = 2f;
 
         private AssetManager.WeaponDictionary weapon;
@@ -73,7 +70,7 @@ namespace FenneFen.Core
 
         /// <summary>
         /// Does nothing without a weapon or while the ability button is still cooling down.
-        /// Weapons with a Projectile shoot it straight ahead of the player.
+        /// Weapons with a Projectile fire it from the weapon in the player's facing direction.
         /// </summary>
         public IEnumerator Attack()
         {
@@ -87,25 +84,18 @@ namespace FenneFen.Core
 
             if (weapon.Projectile != null)
             {
-                AssetManager.WeaponDictionary shooter = weapon;
-                yield return new WaitForSeconds(ShotDelay);
-                GameObject shot = Instantiate(shooter.Projectile, WeaponRenderer.transform.position, transform.parent.rotation);
+                GameObject shot = Instantiate(weapon.Projectile, WeaponRenderer.transform.position, transform.parent.rotation);
                 ProjectileManager pm = shot.GetComponent<ProjectileManager>();
                 if (pm != null)
                 {
-                    pm.SetMaterials(shooter.CoreColor, shooter.Glow, shooter.GlowIntensity);
+                    pm.SetMaterials(weapon.CoreColor, weapon.Glow, weapon.GlowIntensity);
                     pm.EnableTrails();
                     if (pm.SoundEffects.Length > 0)
                     {
                         pm.RandomSoundEffect();
                     }
                 }
-                for (float t = 0; t < ShotLife && shot != null; t += Time.deltaTime)
-                {
-                    shot.transform.position += shot.transform.forward * ShotSpeed * Time.deltaTime;
-                    yield return null;
-                }
-                Destroy(shot);
+                Destroy(shot, ShotLife);
             }
         }
     }

@@ -124,17 +124,6 @@ namespace FenneFen.Shared
                 for (int i = 0; i < itemIDs.Length; i++)
                 {
                     string j = itemIDs[i];
-                    // The item previewed is shifted one back, with the first index wrapping to the
-                    // last. With IDs "a,b,c", i=0 previews c, i=1 previews a, i=2 previews b. The
-                    // name, price and ID passed to the item button still use index i.
-                    if (i == 0)
-                    {
-                        j = itemIDs[itemIDs.Length - 1];
-                    }
-                    else
-                    {
-                        j = itemIDs[i - 1];
-                    }
 
                     // Throws FormatException on a non-numeric or blank entry, for example from a
                     // trailing comma.

@@ -190,7 +190,7 @@ namespace FenneFen.UI
                 {
                     texture = AssetManager.CompanionItems[ID].ItemIcon;
                     validity = 6;
-                    character.Companions.transform.GetComponent<CompanionFollow>().DroidID = ID;
+                    if (character.Companions.transform.childCount > 0) character.Companions.transform.GetChild(0).GetComponent<CompanionFollow>().DroidID = ID;
                 }
                 else if (AssetManager.ActionAndMountItems.ContainsKey(ID))
                 {
