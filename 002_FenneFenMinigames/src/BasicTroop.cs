@@ -72,16 +72,16 @@ namespace FenneFen.Minigames
             // object, ending the loop.
             while (!troopInfo.isDead)
             {
-                if (SearchForTargets())
+                if (troopInfo.attackingID == -1 && SearchForTargets())
                 {
-                    // A new Attack coroutine starts on each tick that finds a target, so several
-                    // can run at once against the same enemy.
+                    // A search, and a new Attack, only start once the last target is down.
                     StartCoroutine(Attack());
                 } 
                 UpdateHealthBar();
                 if (troopInfo.health <= 0)
                 {
                     troopInfo.isDead = true;
+                    network.troops.Remove(this.gameObject);
                     Destroy(this.gameObject);
                 }
                 yield return new WaitForSeconds(0.25f);

@@ -533,17 +533,12 @@ namespace FenneFen.Minigames
 		//Overridden button functions
 		private void SellButtonOnClick()
 		{
-			// Increments so the Deactivate call below, which uses level-2, closes the model built
-			// at the current tier: selling at level 2 gives 3 and closes index 1.
-			upgradeLevel += 1;
-
+			// The Deactivate calls below, which close index level-2, get the level + 1 so they close
+			// the model built at the current tier: selling at level 2 closes index 1.
 			switch (upgradePath)
 			{
 				//Infantry
 				case INFANTRY:
-					// These checks follow the incremented value, so selling at level 1 reaches the
-					// branch testing 2 and pays the level-2 refund, and selling at level 3 matches
-					// none and refunds nothing.
 					if (upgradeLevel == 1)
 					{
 						energyManager.AddEnergy(b1Sell);
@@ -557,7 +552,7 @@ namespace FenneFen.Minigames
 						energyManager.AddEnergy(commandoSell);
 					}
 
-					DeactivateInfantry(upgradeLevel);
+					DeactivateInfantry(upgradeLevel + 1);
 					break;
 
 				//Light Vehicles
@@ -575,7 +570,7 @@ namespace FenneFen.Minigames
 						energyManager.AddEnergy(homingSpiderDroidSell);
 					}
 
-					DeactivateLightVehicles(upgradeLevel);
+					DeactivateLightVehicles(upgradeLevel + 1);
 					break;
 
 				//Heavy Vehicls
@@ -593,7 +588,7 @@ namespace FenneFen.Minigames
 						energyManager.AddEnergy(MTTSell);
 					}
 
-					DeactivateHeavyVehicles(upgradeLevel);
+					DeactivateHeavyVehicles(upgradeLevel + 1);
 					break;
 
 				//Hero
@@ -611,7 +606,7 @@ namespace FenneFen.Minigames
 						energyManager.AddEnergy(ventressSell);
 					}
 
-					DeactivateHero(upgradeLevel);
+					DeactivateHero(upgradeLevel + 1);
 					break;
 
 				default:

@@ -39,21 +39,21 @@ namespace FenneFen.Minigames
                         {
                             case(GFConstants.INFANTRY):
                                 // Deactivate(level) closes index level-2, so this branch needs
-                                // level 2 or above. At level 1 that index would be -1.
-                                if (info[i].upgradeLevel > 0)
+                                // level 2 or above.
+                                if (info[i].upgradeLevel > 1)
                                 {
                                     republicPlatforms[i].GetComponent<RepublicSelectionUI>().DeactivateInfantry(info[i].upgradeLevel);
                                     republicPlatforms[i].GetComponent<RepublicSelectionUI>().ActivateInfantry(info[i].upgradeLevel);
                                 }
                                 else
                                 {
-                                    // Reached only at level 0 or below, where Activate would index
-                                    // -1.
+                                    // Reached at level 1, or at level 0 or below, where Activate
+                                    // would index -1.
                                     republicPlatforms[i].GetComponent<RepublicSelectionUI>().ActivateInfantry(info[i].upgradeLevel);
                                 }
                                 break;
                             case (GFConstants.LIGHT_ARMOR):
-                                if (info[i].upgradeLevel > 0)
+                                if (info[i].upgradeLevel > 1)
                                 {
                                     republicPlatforms[i].GetComponent<RepublicSelectionUI>().DeactivateLightVehicles(info[i].upgradeLevel);
                                     republicPlatforms[i].GetComponent<RepublicSelectionUI>().ActivateLightVehicle(info[i].upgradeLevel);
@@ -64,7 +64,7 @@ namespace FenneFen.Minigames
                                 }
                                 break;
                             case (GFConstants.HEAVY_ARMOR):
-                                if (info[i].upgradeLevel > 0)
+                                if (info[i].upgradeLevel > 1)
                                 {
                                     republicPlatforms[i].GetComponent<RepublicSelectionUI>().DeactivateHeavyVehicles(info[i].upgradeLevel);
                                     republicPlatforms[i].GetComponent<RepublicSelectionUI>().ActivateHeavyVehicle(info[i].upgradeLevel);
@@ -75,7 +75,7 @@ namespace FenneFen.Minigames
                                 }
                                 break;
                             case (GFConstants.HERO):
-                                if (info[i].upgradeLevel > 0)
+                                if (info[i].upgradeLevel > 1)
                                 {
                                     republicPlatforms[i].GetComponent<RepublicSelectionUI>().DeactivateHero(info[i].upgradeLevel);
                                     republicPlatforms[i].GetComponent<RepublicSelectionUI>().ActivateHero(info[i].upgradeLevel);
@@ -109,7 +109,7 @@ namespace FenneFen.Minigames
                         case (GFConstants.INFANTRY):
                             // The same Deactivate and Activate pairing as the Republic version, if
                             // the CIS methods use the same indexing.
-                            if (info[i].upgradeLevel > 0)
+                            if (info[i].upgradeLevel > 1)
                             {
                                 CISPlatforms[i].GetComponent<CISSelectionUI>().DeactivateInfantry(info[i].upgradeLevel);
                                 CISPlatforms[i].GetComponent<CISSelectionUI>().ActivateInfantry(info[i].upgradeLevel);
@@ -120,7 +120,7 @@ namespace FenneFen.Minigames
                             }
                             break;
                         case (GFConstants.LIGHT_ARMOR):
-                            if (info[i].upgradeLevel > 0)
+                            if (info[i].upgradeLevel > 1)
                             {
                                 CISPlatforms[i].GetComponent<CISSelectionUI>().DeactivateLightVehicles(info[i].upgradeLevel);
                                 CISPlatforms[i].GetComponent<CISSelectionUI>().ActivateLightVehicle(info[i].upgradeLevel);
@@ -131,7 +131,7 @@ namespace FenneFen.Minigames
                             }
                             break;
                         case (GFConstants.HEAVY_ARMOR):
-                            if (info[i].upgradeLevel > 0)
+                            if (info[i].upgradeLevel > 1)
                             {
                                 CISPlatforms[i].GetComponent<CISSelectionUI>().DeactivateHeavyVehicles(info[i].upgradeLevel);
                                 CISPlatforms[i].GetComponent<CISSelectionUI>().ActivateHeavyVehicle(info[i].upgradeLevel);
@@ -142,7 +142,7 @@ namespace FenneFen.Minigames
                             }
                             break;
                         case (GFConstants.HERO):
-                            if (info[i].upgradeLevel > 0)
+                            if (info[i].upgradeLevel > 1)
                             {
                                 CISPlatforms[i].GetComponent<CISSelectionUI>().DeactivateHero(info[i].upgradeLevel);
                                 CISPlatforms[i].GetComponent<CISSelectionUI>().ActivateHero(info[i].upgradeLevel);

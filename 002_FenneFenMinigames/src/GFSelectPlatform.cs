@@ -135,8 +135,8 @@ namespace FenneFen.Minigames
 			}
 			else
 			{
-				//Destroys the ui if the pointer is not over a panel
-				if (!EventSystem.current.IsPointerOverGameObject())
+				//Destroys the ui if the pointer is not over a panel, unless this click just opened it as a CIS add-on
+				if (!EventSystem.current.IsPointerOverGameObject() && hit.transform?.gameObject != hitObject)
 				{
 					try
 					{

@@ -13,7 +13,7 @@ namespace FenneFen.Minigames {
     [SerializeField]
     public int difficulty = 1;
     [SerializeField]
-    public int roundNb;
+    public int roundNb = 1;
     [SerializeField]
     public int score;
 
@@ -166,6 +166,7 @@ namespace FenneFen.Minigames {
     }
 
     public void CardRevealed(Card card){
+      if (secondCardRevealed != null) { card.unReveal(); return; }
       if (firstCardRevealed == null){
         firstCardRevealed = card;
         SetHologram(hologram1, hologramLight1, card.Hologram);
@@ -189,6 +190,7 @@ namespace FenneFen.Minigames {
           WinRound();
         }
       } else {
+        score += scoreForMismatch;
         // The half-second pause keeps both mismatched cards visible before they flip back.
         yield return new WaitForSeconds(0.5f);
         firstCardRevealed.unReveal();
@@ -196,8 +198,7 @@ namespace FenneFen.Minigames {
         secondCardRevealed.unReveal();
         SetHologram(hologram2, hologramLight2, null, true);
       }
-      // Cleared only after the delay, so a card revealed during the pause counts as the second
-      // card again.
+      // Cleared only after the delay; a card clicked during the pause is turned back in CardRevealed.
       firstCardRevealed = null;
       secondCardRevealed = null;
     }

@@ -97,6 +97,7 @@ namespace FenneFen
             // Only the front sprite is drawn on this object's Image; the hologram and full name
             // are stored for callers to read.
             this.gameObject.GetComponent<Image>().sprite = _front;
+            Back.SetActive(true);
         }
 
         /// <summary>

@@ -75,7 +75,7 @@ namespace FenneFen.Minigames.HoloScramble
 
                 else
                 {
-                    timeLeftText.text = currentMinute.ToString() + ":" + Mathf.Round((float)currentSecond).ToString();
+                    timeLeftText.text = currentMinute.ToString() + ":" + Mathf.Round((float)currentSecond).ToString("00");
                 }
 
             }
