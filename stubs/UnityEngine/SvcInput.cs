@@ -8,7 +8,8 @@ namespace UnityEngine
     {
         None, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Keypad1, Keypad2, Keypad5, Keypad6, KeypadMinus, KeypadPlus,
-        UpArrow, DownArrow, LeftArrow, RightArrow, Space, Tab, Escape, F1, F3, Mouse0, Mouse1
+        UpArrow, DownArrow, LeftArrow, RightArrow, Space, Tab, Escape, F1, F3, Mouse0, Mouse1,
+        JoystickButton0, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5, JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9, JoystickButton10, JoystickButton11, JoystickButton12, JoystickButton13, JoystickButton14, JoystickButton15, JoystickButton16, JoystickButton17, JoystickButton18, JoystickButton19
     }
 
     public static class Input
@@ -62,6 +63,6 @@ namespace UnityEngine
         }
 
         static float Keys(KeyCode a, KeyCode b) => GetKey(a) || GetKey(b) ? 1f : 0f;
-        static KeyCode Parse(string name) => Enum.TryParse(name, true, out KeyCode k) ? k : KeyCode.None;
+        static KeyCode Parse(string name) => Enum.TryParse(name.Replace(" ", ""), true, out KeyCode k) ? k : KeyCode.None;
     }
 }

@@ -1,20 +1,17 @@
 using UnityEngine;
-using UnityStandardAssets.Shared;
 
 namespace FenneFen.Shared
 {
     /// <summary>
     /// Settings menu, the parent of UIManager.settingsMenu. ResetMenu brings the menu back to its
-    /// first page; the free camera (FPSCamera) is spawned from here and despawns itself through
-    /// DespawnFreeCam.
+    /// first page; the free camera (FPSCamera) leaves through DespawnFreeCam.
     /// </summary>
     public class CWASettings : MonoBehaviour
     {
         [Tooltip("Pages of the settings menu; ResetMenu shows only the first")]
         public GameObject[] Pages;
-        public GameObject FreeCamPrefab;
-        [Tooltip("Switched off while the free camera is out, e.g. the HUD and Scrollable (which also stops the player)")]
-        public GameObject[] HideWhileFreeCam;
+        [Tooltip("Shown again when the free camera is left, e.g. the HUD and Scrollable")]
+        public GameObject[] ShowAfterFreeCam;
 
         public void ResetMenu()
         {
@@ -24,24 +21,10 @@ namespace FenneFen.Shared
             }
         }
 
-        /// <summary>
-        /// Settings button: puts the free camera where the main camera is.
-        /// </summary>
-        public void SpawnFreeCam()
-        {
-            Transform view = Camera.main.transform;
-            GameObject freeCam = Instantiate(FreeCamPrefab, view.position, view.rotation);
-            freeCam.GetComponent<FPSCamera>().settings = this;
-            foreach (GameObject g in HideWhileFreeCam)
-            {
-                g.SetActive(false);
-            }
-        }
-
         public void DespawnFreeCam(GameObject freeCam)
         {
             Destroy(freeCam);
-            foreach (GameObject g in HideWhileFreeCam)
+            foreach (GameObject g in ShowAfterFreeCam)
             {
                 g.SetActive(true);
             }
