@@ -71,8 +71,8 @@ namespace FenneFen
                 Destroy(oldEditMenu);
             }
             Destroy(oldObject);
-            // Puts the copy back on layer 11, so the pick-up raycast can hit it again. This needs
-            // Child to be set when the component is disabled.
+            // Puts the copy back on layer 11, so the pick-up raycast can hit it again.
+            if (Child == null) return;
             SetLayerRecursively(Child, 11);
             Child.GetComponent<FurnitureManager>().collider[0].GetComponent<MeshCollider>().convex = false;
         }
@@ -126,6 +126,7 @@ namespace FenneFen
                     // Only the hidden original is destroyed here. Child stays as the placed
                     // object.
                     Destroy(oldObject);
+                    UpdateFurniture();
                 }
             } else if(oldEditMenu != null) {
                 if (Input.GetMouseButtonDown(0) && !EventSystem.current.IsPointerOverGameObject())
@@ -188,6 +189,7 @@ namespace FenneFen
             Child.transform.rotation = objectToSpawn.transform.rotation;
             Child.transform.position = objectToSpawn.transform.position;
             Child.transform.localScale = objectToSpawn.transform.localScale;
+            sceneData.furnitureList[Child.GetComponent<FurnitureManager>().instanceId] = Child;
             oldEditMenu.transform.GetChild(0).GetComponent<RectTransform>().position = Input.mousePosition;
             oldEditMenu.transform.GetChild(0).GetChild(1).GetComponent<Button>().onClick.AddListener(delegate { MoveObject(); });
             oldEditMenu.transform.GetChild(0).GetChild(2).GetComponent<Button>().onClick.AddListener(delegate { ScaleObject(); });
@@ -354,7 +356,7 @@ namespace FenneFen
         /// </summary>
         private void updatePreview()
         {
-            if (isplacing)
+            if (isplacing && hit.collider != null)
             {
                 Child.GetComponent<FurnitureManager>().collider[0].GetComponent<MeshCollider>().convex = true;
                 Child.transform.position = hit.point;

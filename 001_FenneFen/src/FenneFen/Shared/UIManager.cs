@@ -440,9 +440,9 @@ namespace FenneFen.Shared {
         }
 
         public void SendCredits() {
-            // The ID text may carry a leading '-', which is stripped before parsing. A non-numeric
-            // ID or amount makes int.Parse throw before anything is sent.
-            int ID = int.Parse(PlayerSelectID.text.TrimStart('-'));
+            // The ID text reads "CT-<id>"; the three-character prefix is skipped before parsing. A
+            // non-numeric ID or amount makes int.Parse throw before anything is sent.
+            int ID = int.Parse(PlayerSelectID.text.Substring(3));
             int amount = int.Parse(CreditAmount.text);
             using (DarkRiftWriter writer = DarkRiftWriter.Create())
             {
@@ -705,14 +705,11 @@ namespace FenneFen.Shared {
                             }
                         }
                         Debug.Log($"{cList[4]} - {gList[0]} - {gList[1]} - {gList[2]} - {gList[3]}");
-                        // The character fields are read from indexes 0-2 and 4; index 3 is not
-                        // used here.
-                        SetPreviewCharacter(characterManager, cList[0], cList[1], cList[2], int.Parse(cList[4]), int.Parse(gList[0]), int.Parse(gList[1]), int.Parse(gList[2]), int.Parse(gList[3]));
-
                         GameObject f = Instantiate(CommFriend, Vector3.zero, Quaternion.identity);
-                        // The preview character has just been set to this sender's look, so the
-                        // profile picture coroutine renders that sender.
-                        StartCoroutine(CreateProfilePicture(f.transform.GetChild(0).GetChild(0).GetComponent<RawImage>()));
+                        // The pictures share one preview rig and camera, so each waits for the one
+                        // before, then dresses the rig as its sender (character fields 0-2 and 4;
+                        // index 3 is not used here) and renders.
+                        friendPicture = StartCoroutine(FriendPicture(friendPicture, () => SetPreviewCharacter(characterManager, cList[0], cList[1], cList[2], int.Parse(cList[4]), int.Parse(gList[0]), int.Parse(gList[1]), int.Parse(gList[2]), int.Parse(gList[3])), f.transform.GetChild(0).GetChild(0).GetComponent<RawImage>()));
                         f.transform.GetChild(2).GetComponent<Text>().text = com.name;
                         f.transform.GetChild(3).GetComponent<Button>().onClick.AddListener(() => { RequestFriendReply(com.id, false, com, f); });
                         f.transform.GetChild(4).GetComponent<Button>().onClick.AddListener(() => { RequestFriendReply(com.id, true, com, f); });
@@ -723,6 +720,14 @@ namespace FenneFen.Shared {
             }
         }
         
+
+        Coroutine friendPicture;
+
+        IEnumerator FriendPicture(Coroutine before, Action dress, RawImage r) {
+            yield return before;
+            dress();
+            yield return CreateProfilePicture(r);
+        }
 
         public void LoadCommunicatorMessage(CommunicatorMessage com) {
             CommunicatorMainScreen.SetActive(false);
@@ -779,6 +784,9 @@ namespace FenneFen.Shared {
                     {
                         Destroy(child.gameObject);
                     }
+                    // Destroy is deferred, so the old entries are detached at once and GetChild(0)
+                    // below is the first new entry.
+                    CodesList.transform.DetachChildren();
 
                     foreach (string s in c)
                     {
@@ -796,8 +804,7 @@ namespace FenneFen.Shared {
                     }
 
                     // Shows the first listed code. If every code is unlimited, or the list is
-                    // empty, GetChild(0) throws. The destroyed children are also still present
-                    // until frame end, so this may pick an old entry.
+                    // empty, GetChild(0) throws.
                     ShowCodeInfo(CodesList.transform.GetChild(0).GetComponent<Text>().text);
                 }
             }
@@ -962,21 +969,9 @@ namespace FenneFen.Shared {
                 cachedFriendsNotInServerList.Remove(id);
                 if (!Friends.ContainsKey(id))
                 {
-                    string[] gList = d[2].Split(',');
+                    // Empty gear slots arrive as "null" and become 0, as in LoadCommunicator.
+                    string[] gList = d[2].Replace("null", "0").Split(',');
                     string[] cList = d[3].Split(',');
-                    // Only gear slots 1-3 have "null" replaced. A "null" in slot 0 makes int.Parse
-                    // throw and ends the coroutine.
-                    if (gList[3] == "null") {
-                        gList[3] = "0";
-                    }
-                    if (gList[2] == "null")
-                    {
-                        gList[2] = "0";
-                    }
-                    if (gList[1] == "null")
-                    {
-                        gList[1] = "0";
-                    }
                     SetPreviewCharacter(characterManager, cList[0], cList[1], cList[2], int.Parse(cList[4]), int.Parse(gList[0]), int.Parse(gList[1]), int.Parse(gList[2]), int.Parse(gList[3]));
                     // Each new friend gets its own temporary 600x840 texture. The camera's own
                     // target is restored after the one-frame render so the player's avatar picture
@@ -1133,7 +1128,7 @@ namespace FenneFen.Shared {
         /// </summary>
         public void PopulateProfile(GameObject o) {
             string[] info = o.transform.GetChild(0).GetChild(3).GetChild(1).GetComponent<Text>().text.Split(';');
-            string[] gList = info[2].Split(',');
+            string[] gList = info[2].Replace("null", "0").Split(',');
             string[] cList = info[3].Split(',');
             SetPreviewCharacter(characterManager, cList[0], cList[1], cList[2], int.Parse(cList[4]), int.Parse(gList[0]), int.Parse(gList[1]), int.Parse(gList[2]), int.Parse(gList[3]));
             ProfileParent.GetComponent<FenneFen.UI.Profile.ProfileUI>().RedefineProfile(false, o.transform.GetChild(0).GetChild(0).GetComponent<Text>().text, ushort.Parse(o.transform.GetChild(0).GetChild(1).GetComponent<Text>().text.Remove(0, 3)), info[5].ToLower() == "true");
@@ -1264,9 +1259,8 @@ namespace FenneFen.Shared {
                 string yours = r.ReadString();
                 string[] scores = r.ReadStrings();
                 YourRank.text = "YOUR SCORE: " + yours;
-                // The last score entry is never shown, so n scores fill n-1 rows. More than
-                // TopTen.Length+1 scores overruns the array.
-                for (int i = 0; i < (scores.Length)-1; i++)
+                // Scores beyond the TopTen rows are not shown.
+                for (int i = 0; i < scores.Length && i < TopTen.Length; i++)
                 {
                     TopTen[i].text = $"{i + 1}. {scores[i]}";
                 }
@@ -1280,7 +1274,7 @@ namespace FenneFen.Shared {
 
         public void SendBugReport()
         {
-            System.Diagnostics.Process.Start("mailto:support@game-support.example?subject=Bug Report");
+            Application.OpenURL("mailto:support@game-support.example?subject=Bug Report");
         }
 
         /// <summary>

@@ -34,9 +34,7 @@ namespace FenneFen.UI.Profile
 
         public void Deserialize(DeserializeEvent deserializeEvent)
         {
-            // ID is read as UInt16, but Serialize writes it as a 32-bit int, so the two sides are
-            // not symmetric.
-            ID = deserializeEvent.Reader.ReadUInt16();
+            ID = deserializeEvent.Reader.ReadInt32();
             PlayerId = deserializeEvent.Reader.ReadInt32();
             Hero = deserializeEvent.Reader.ReadInt32();
             Quote = deserializeEvent.Reader.ReadInt32();

@@ -53,6 +53,10 @@ namespace FenneFen.UI.Profile
         public void RedefineProfile(bool isOwn, string name, ushort playerId, bool isOnline)
         {
             AssignPlayerInfo(isOwn, name, playerId, isOnline);
+            enabledDirectMessageButton.gameObject.SetActive(!_isOwnProfile);
+            enabledAddFriendButton.gameObject.SetActive(!_isOwnProfile);
+            disabledDirectMessageButton.gameObject.SetActive(_isOwnProfile);
+            disabledAddFriendButton.gameObject.SetActive(_isOwnProfile);
             if (!_isOwnProfile)
             {
                 DirectMessageButtonSetup(playerId);
@@ -61,12 +65,7 @@ namespace FenneFen.UI.Profile
                 {
                     foot.SetActive(false);
                 }
-                return;
             }
-            enabledDirectMessageButton.gameObject.SetActive(false);
-            enabledAddFriendButton.gameObject.SetActive(false);
-            disabledDirectMessageButton.gameObject.SetActive(true);
-            disabledAddFriendButton.gameObject.SetActive(true);
         }
 
         public void BuildSelfProfile()
