@@ -257,6 +257,7 @@ public class HousingTests
         var button = ui.furnitureInv.transform.GetChild(0);
         Assert.Equal("2", button.GetChild(4).GetComponent<Text>().text);
         Assert.Same(Furniture[Chair].ItemIcon, button.GetChild(0).GetComponent<RawImage>().texture);
+        Assert.Equal(Furniture[Chair].prefab.name, button.GetComponent<ShopAndInvButton>().SetName);
 
         Point(Floor, new Vector3(1, 0, 1));
         button.GetComponent<Button>().OnPointerClick(Pointer);

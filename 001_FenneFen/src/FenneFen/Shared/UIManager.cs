@@ -366,8 +366,7 @@ namespace FenneFen.Shared {
                             e.ItemType = 10;
 
                             b.transform.GetChild(0).GetComponent<RawImage>().texture = f.ItemIcon;
-                            // This assigns the component's name, not the item's name.
-                            b.GetComponent<ShopAndInvButton>().SetName = name;
+                            b.GetComponent<ShopAndInvButton>().SetName = f.prefab.name;
                             b.transform.GetChild(4).GetComponent<Text>().text = item[1];
                         }
                         catch (Exception e) {
