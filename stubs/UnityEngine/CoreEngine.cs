@@ -33,6 +33,7 @@ namespace UnityEngine
             SceneManager.ResetScenes();
             Time.time = Time.unscaledTime = Time.fixedTime = Time.realtimeSinceStartup = 0f;
             Time.timeScale = 1f;
+            Time.fixedDeltaTime = 0.02f;
             Time.frameCount = 0;
             Time.deltaTimeValue = Time.unscaledDeltaTime = 0f;
             Input.Clear();

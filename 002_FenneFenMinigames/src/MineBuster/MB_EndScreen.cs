@@ -67,9 +67,9 @@ namespace FenneFen.Minigames.MineBuster
             int credits = manager.score / 139;
             scoreNum.text = manager.score.ToString();
             creditsNum.text = credits.ToString();
-            // The game name is built from the difficulty cast to EnumFCDifficulty, so difficulty
-            // 0, 1 and 2 must line up with that enum's values.
-            string currentGameName = "MB" + ((EnumFCDifficulty)manager.difficulty).ToString();
+            // The game name is built from EnumFCDifficulty, which starts at 1 where difficulty
+            // starts at 0: difficulty 0 sends "MBEasy".
+            string currentGameName = "MB" + ((EnumFCDifficulty)(manager.difficulty + 1)).ToString();
             AccountsManager.SubmitScore(manager.score, Tags.MineBuster, currentGameName);
         }
 

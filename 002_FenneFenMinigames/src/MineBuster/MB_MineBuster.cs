@@ -12,7 +12,7 @@ namespace FenneFen.Minigames.MineBuster
     public class MB_MineBuster : MonoBehaviour
     {
         // keeps track of the current round
-        public int currentRound = 1;
+        public int currentRound = 0;
         private int totalRounds = 15;
 
         // Object types declarations

@@ -71,9 +71,9 @@ namespace FenneFen.Minigames.MineBuster
             InstantiateObjects(minesArray, blueMine, info[round, BLUE_POS]);
             InstantiateObjects(minesArray, redMine, info[round, RED_POS]);
             InstantiateObjects(minesArray, astroid, info[round, ASTROID_POS]);
-            StartCoroutine(InstantiateVultures(minesArray, info[round, VULTURE_POS]));
             InstantiateObjects(minesArray, liveCollectable, shouldExtraLifeSpawn);
-            // Reset so that positions for the vultures spawned later are no longer valid.
+            // The vultures take the last slots; each writes its own slot as it spawns.
+            StartCoroutine(InstantiateVultures(minesArray, info[round, VULTURE_POS]));
             arrayPosition = 0;
             return minesArray;
         }
@@ -122,8 +122,7 @@ namespace FenneFen.Minigames.MineBuster
         // Instantiates vultures one at a time with 1 second delays in between
         private IEnumerator InstantiateVultures(GameObject[] array, int count)
         {
-            // Starts from the cursor value at launch, but the cursor is reset right after, so
-            // later writes use index 0 onward.
+            // Writes from the cursor value at launch, using the loop index for later slots.
             int startPos = arrayPosition;
             if (count != 0)
             {

@@ -5,8 +5,8 @@ using UnityEngine;
 namespace FenneFen.Minigames.MineBuster
 {
     /// <summary>
-    /// Runs its shockwave once on start and again each time a trigger named "Explosion" enters, so
-    /// one blast can set off the next.
+    /// Runs its shockwave once on start and again each time a trigger named "Explosion" enters
+    /// before it has finished, so one blast can set off the next.
     /// </summary>
     public class MB_StartingExplosion : MonoBehaviour
     {
@@ -39,7 +39,9 @@ namespace FenneFen.Minigames.MineBuster
 
         void OnTriggerEnter2D(Collider2D trigger)
         {
-            if (trigger.gameObject.name == "Explosion")
+            // Relit only while still running: the first run destroys this object 2 s after it
+            // finishes, which would cut short a run started later and leave the round open.
+            if (trigger.gameObject.name == "Explosion" && !explosionFinished)
             {
                 StartCoroutine(ExplosionTimer());
             }

@@ -55,7 +55,7 @@ namespace FenneFen.Minigames.RocketRescue
             // Horizontal Cases, horizontal,
             // Vertical Cases, negative
             Vector3 pPos = col.transform.position;
-            Vector3 currentPos = new Vector3(0, 0);
+            Vector3 currentPos = this.transform.position;
             Vector3 thisPos = this.transform.position;
             // Rotated pads push sideways by the player's x relative to the pad: ±10 velocity and a
             // 20-unit shift.
@@ -80,8 +80,8 @@ namespace FenneFen.Minigames.RocketRescue
             else
             {
 
-                // This compares against the world origin (currentPos is zero), not the pad's
-                // position. When y is exactly 0, neither branch runs.
+                // Up or down is judged against the pad's height. When the player is exactly level
+                // with it, neither branch runs.
                 if (pPos.y > currentPos.y)
                 {
                     animationEffect = topEffect;
@@ -91,7 +91,7 @@ namespace FenneFen.Minigames.RocketRescue
 
                 if (pPos.y < currentPos.y)
                 {
-                    playerGravityControl.SetVelocityX(-25);
+                    playerGravityControl.SetVelocityY(-25);
                     animationEffect = bottomEffect;
                     rb.MovePosition(player.transform.position + new Vector3(0, 20f));
                 }

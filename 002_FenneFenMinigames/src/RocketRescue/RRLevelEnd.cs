@@ -71,8 +71,9 @@ namespace FenneFen.Minigames.RocketRescue
 
         void OnCollisionEnter2D(Collision2D col)
         {
-            // A dead craft touching the finish does not count as a landing.
-            if (col.gameObject.GetComponent<RRPlayer>().isDead)
+            // A dead craft touching the finish does not count as a landing, and only the first
+            // landing counts.
+            if (isPlayerLanded || col.gameObject.GetComponent<RRPlayer>().isDead)
             {
                 return;
             }

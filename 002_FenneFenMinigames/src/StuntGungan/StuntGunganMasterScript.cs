@@ -389,9 +389,8 @@ namespace FenneFen.Minigames.StuntGungan
       SettingsCog.SetActive(false);
       QuitScreen.SetActive(true);
       bIsQuitScreenActive = true;
-      // This path uses the raw distance, not distance / 9.6, and sends it directly with the
-      // RepublicDefender tag.
-      FinalDistanceScore = DistanceTravelled;
+      // Scored and submitted as on the end screen.
+      FinalDistanceScore = (int)(DistanceTravelled / 9.6f);
       FinalScore.text = FinalDistanceScore.ToString();
       BestScoreText.text = "BEST SCORE: " + FinalDistanceScore.ToString();
       foreach (Text text in CreditsText)
@@ -401,14 +400,7 @@ namespace FenneFen.Minigames.StuntGungan
 
       CalculateHighScore();
 
-      using (DarkRiftWriter writer = DarkRiftWriter.Create())
-      {
-        writer.Write(FinalDistanceScore);
-        using (Message message = Message.Create(Tags.RepublicDefender, writer))
-        {
-          AccountsManager.client.SendMessage(message, SendMode.Reliable);
-        }
-      }
+      AccountsManager.SubmitScore(FinalDistanceScore, Tags.StuntGungan, "SG");
     }
 
     /// <summary>
