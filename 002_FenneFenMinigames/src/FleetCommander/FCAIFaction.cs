@@ -211,7 +211,7 @@ namespace FenneFen.Minigames.FleetCommander
 
         }
 
-        //if we destroy a ship, remove it's data from the hitSlotIndicies list
+        //if we destroy a ship, remove it's data from the hitSlotIndicies list and aim again from the next hit
         public void onOpponentShipDestroyed(FCShip ship)
         {
             for (int i = 0; i < ship.shipSlots.Length; i++)
@@ -219,6 +219,7 @@ namespace FenneFen.Minigames.FleetCommander
                 FCGridSlot hitSlot = ship.shipSlots[i].gridSlot;
                 hitSlotIndicies.Remove(hitSlot.getIndexOfSlot());
             }
+            pickNextMove();
         }
 
         public void pickNextMove()

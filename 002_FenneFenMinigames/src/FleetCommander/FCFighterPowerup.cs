@@ -102,10 +102,10 @@ namespace FenneFen.Minigames.FleetCommander
                 do
                 {
                     // The target row and col are 1-based. Random.Range with ints excludes its
-                    // maximum, so the offsets run from -2 to +1 around the 0-based target cell.
+                    // maximum, so the offsets run from -2 to +2 around the 0-based target cell.
                     // The code does not clamp near the edges.
-                    int tRow = UnityEngine.Random.Range(target.row - 1 - FIGHTER_SPREAD, target.row - 1 + FIGHTER_SPREAD);
-                    int tCol = UnityEngine.Random.Range(target.col - 1 - FIGHTER_SPREAD, target.col - 1 + FIGHTER_SPREAD);
+                    int tRow = UnityEngine.Random.Range(target.row - 1 - FIGHTER_SPREAD, target.row + FIGHTER_SPREAD);
+                    int tCol = UnityEngine.Random.Range(target.col - 1 - FIGHTER_SPREAD, target.col + FIGHTER_SPREAD);
                     FCGridSlot candidate = defender.grid.grid[tRow, tCol];
                     if (!fighterTargets.Contains(candidate))
                         fighterTargets.Add(candidate);
@@ -203,7 +203,7 @@ namespace FenneFen.Minigames.FleetCommander
                 default:
                     break;
             }
-            checkFire();
+            if (state != EnumFighterState.Complete) checkFire();
         }
 
         private void flyToTarget()

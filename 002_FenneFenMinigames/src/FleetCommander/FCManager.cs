@@ -193,11 +193,8 @@ namespace FenneFen.Minigames.FleetCommander
                         // and starts the first turn.
                         phaseEnd(timeUp: true);
                     }
-                    if (localPlayerFaction.allShipsPlaced())
-                    {
-                        //Player can start
-                        startBtnBtn.interactable = true;
-                    }
+                    //Player can start only while every ship is on the grid
+                    startBtnBtn.interactable = localPlayerFaction.allShipsPlaced();
                     break;
                 case EnumFCGamePhase.Local:
 
@@ -492,12 +489,14 @@ namespace FenneFen.Minigames.FleetCommander
 
         public void onSlotBombed(bool hit, EnumFCPowerup usedPowerup, int shipLength = 0, bool shipDied = false)
         {
-            if (currentPhase != EnumFCGamePhase.Local && currentPhase != EnumFCGamePhase.Opponent)
+            // The winning shot is scored for the winner, as game over is set before it is scored.
+            EnumFCGamePhase side = currentPhase == EnumFCGamePhase.GameOver ? winnerFaction : currentPhase;
+            if (side != EnumFCGamePhase.Local && side != EnumFCGamePhase.Opponent)
             {
                 return; //Something wrong.
             }
             FCFaction faction = localPlayerFaction;
-            if (currentPhase == EnumFCGamePhase.Opponent)
+            if (side == EnumFCGamePhase.Opponent)
             {
                 faction = opponentFaction;
             }

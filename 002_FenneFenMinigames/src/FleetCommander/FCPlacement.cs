@@ -288,9 +288,9 @@ namespace FenneFen.Minigames.FleetCommander
             {
                 ship.setRootSlot(lastSuccessfulPlacement);
                 transform.position = new Vector2(lastSuccessfulPlacement.transform.position.x, lastSuccessfulPlacement.transform.position.y);
-                // The rotation is rebuilt as direction*90 degrees, so the enum order must match
-                // the visual rotation steps.
-                transform.rotation = Quaternion.Euler(0, 0, (int)ship.direction * 90);
+                // The rotation is rebuilt as direction*-90 degrees (clockwise), so the enum order
+                // must match the visual rotation steps.
+                transform.rotation = Quaternion.Euler(0, 0, (int)ship.direction * -90);
                 Debug.Log("using last successful placement");
             }
             else

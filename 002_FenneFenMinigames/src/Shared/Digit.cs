@@ -24,9 +24,10 @@ namespace FenneFen.Minigames.Shared
                 digits[i].SetActive(false);
             }
             comma.SetActive(false);
-            // currentDigitChar stays '\0' here, so the first setDigit call with any valid char
-            // always switches and pops out.
+            // currentDigitChar goes back to '\0' here, so the next setDigit call with any valid
+            // char always switches and pops out.
             currentDigit = digits[0];
+            currentDigitChar = '\0';
         }
         public void setDigit(char c)
         {
