@@ -20,7 +20,7 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public Vector3 localPosition { get => localPositionValue; set { localPositionValue = value; hasChanged = true; } }
-        public Quaternion localRotation { get => localRotationValue; set { localRotationValue = value; hasChanged = true; } }
+        public Quaternion localRotation { get => localRotationValue; set { localRotationValue = Quaternion.Dot(value, value) < 1e-12f ? Quaternion.identity : value; hasChanged = true; } } // a zero quaternion is taken as identity, as the engine's normalizing setter does
         public Vector3 localScale { get => localScaleValue; set { localScaleValue = value; hasChanged = true; } }
         public Vector3 localEulerAngles { get => localRotationValue.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 

@@ -352,6 +352,7 @@ namespace FenneFen.Minigames.LightsaberDuels
                 }
             }
 
+            if (Sequence.Count == 0) return; // no sequence from the server yet
             if (Key == Sequence[Progress])
             {
                 TotalInputs++;
@@ -625,7 +626,7 @@ namespace FenneFen.Minigames.LightsaberDuels
                         }
                         else
                         {
-                            PlayerAnimator = PrepareCharacter.SetupCharacter(Player2, race, name, idName, 2, PlayerAnimator, EnemyAnimator);
+                            EnemyAnimator = PrepareCharacter.SetupCharacter(Player2, race, name, idName, 2, PlayerAnimator, EnemyAnimator);
 
                             OpponentName.text = name;
                         }

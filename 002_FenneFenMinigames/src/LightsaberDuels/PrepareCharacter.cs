@@ -9,9 +9,8 @@ namespace FenneFen.Minigames.LightsaberDuels
     class PrepareCharacter : MonoBehaviour
     {
         /// <summary>
-        /// Parses the saved appearance and gear strings and dresses the character; returns
-        /// playerAnimator, so for any playerNumber other than 1 the caller gets back the value it
-        /// passed in, and the enemyAnimator assignment never reaches the caller.
+        /// Parses the saved appearance and gear strings and dresses the character; returns the
+        /// dressed character's animator (playerAnimator for player 1, enemyAnimator otherwise).
         /// </summary>
         public static Animator SetupCharacter(GameObject p, string player, string playerName, string equipped, int playerNumber, Animator playerAnimator, Animator enemyAnimator)
         {
@@ -97,7 +96,7 @@ namespace FenneFen.Minigames.LightsaberDuels
                 }
             }
 
-            return playerAnimator;
+            return playerNumber == 1 ? playerAnimator : enemyAnimator;
         }
     }
 }

@@ -100,9 +100,8 @@ namespace FenneFen.Minigames.RepublicDefender
                 {
                     if (collider.CompareTag("Enemy"))
                     {
-                        // While this component is alive the check is false, so enemies nearby
-                        // never block a spawn.
-                        if (!this)
+                        // Any enemy but the dropship itself blocks the spot.
+                        if (!collider.transform.IsChildOf(transform))
                         {
                             canSpawn = false;
                         }

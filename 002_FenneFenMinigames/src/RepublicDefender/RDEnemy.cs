@@ -119,7 +119,7 @@ namespace FenneFen.Minigames.RepublicDefender
                     TimeSpan diff = Now.Subtract(LastStunned);
                     // Stun time shrinks with the game speed-up. Example: a 3 second stun at
                     // speedUpValue 2 ends after 1.5 seconds.
-                    if (diff.TotalSeconds >= StunDuration / manager.speedUpValue)
+                    if (diff.TotalSeconds >= StunDuration / (float)manager.speedUpValue)
                     {
                         speed = TrueSpeed;
                         DroidAnimator.speed = 1;
@@ -291,7 +291,7 @@ namespace FenneFen.Minigames.RepublicDefender
 
             // A new stun is ignored until the current one has run out, so stuns do not stack or
             // extend.
-            if (diff.TotalSeconds >= StunDuration / manager.speedUpValue)
+            if (diff.TotalSeconds >= StunDuration / (float)manager.speedUpValue)
             {
                 this.speed = 0;
                 // The boss keeps animating so its attack animations still play during the pause.

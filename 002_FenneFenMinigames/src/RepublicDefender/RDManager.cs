@@ -275,15 +275,10 @@ namespace FenneFen.Minigames.RepublicDefender
                 {
                     WavesText.text = "WAVE " + (Wave + 1).ToString() + " OF " + waves.Length.ToString();
                 }
-                if (waves.Length > Wave)
+                // The wave delay applies only before the first enemy of a wave; the divisor is 1, 2
+                // or 4 from SpeedUp.
+                if (waves.Length > Wave && !(DateTime.Now.Subtract(LastSpawn).TotalSeconds < (waves[Wave].DelayInSeconds / speedUpValue) && EnemySpawnQue == 0))
                 {
-                    // TimeSpan.Seconds is only the seconds component (0-59), not the total, so
-                    // delays of a minute or more wrap. The wave delay applies only before the
-                    // first enemy of a wave; the divisor is 1, 2 or 4 from SpeedUp.
-                    if (DateTime.Now.Subtract(LastSpawn).Seconds < (waves[Wave].DelayInSeconds / speedUpValue) && EnemySpawnQue == 0)
-                    {
-                        return;
-                    }
                     // Once every enemy of the wave has spawned, the next wave starts on a later
                     // frame with its own wave delay still measured from the last spawn.
                     if (EnemySpawnQue >= waves[Wave].enemies.Length)
@@ -294,7 +289,7 @@ namespace FenneFen.Minigames.RepublicDefender
                     }
                     // Each enemy's delay is measured from the previous spawn, not from the wave
                     // start.
-                    if (DateTime.Now.Subtract(LastSpawn).Seconds >= (waves[Wave].enemies[EnemySpawnQue].SpawnDelayInSeconds / speedUpValue))
+                    if (DateTime.Now.Subtract(LastSpawn).TotalSeconds >= (waves[Wave].enemies[EnemySpawnQue].SpawnDelayInSeconds / speedUpValue))
                     {
                         GameObject rdE = Instantiate(waves[Wave].enemies[EnemySpawnQue].EnemyPrefab, Spawns[waves[Wave].enemies[EnemySpawnQue].spawnPoint].cube.transform.position, Quaternion.identity);
                         if (waves[Wave].enemies[EnemySpawnQue].AirUnit)
@@ -485,11 +480,11 @@ namespace FenneFen.Minigames.RepublicDefender
             if (powerUp[currentpowerup] == PowerUp.ThermalDetonator)
             {
                 ThermalDetonatorAbility.GetComponent<DelayedDisable>().enabled = true;
-                RaycastHit[] hits;
-                hits = Physics.SphereCastAll(ThermalDetonatorAbility.transform.GetChild(0).transform.position, 10, Vector3.forward);
+                Collider[] hits;
+                hits = Physics.OverlapSphere(ThermalDetonatorAbility.transform.GetChild(0).transform.position, 10);
                 for (int d = 0; d < hits.Length; d++)
                 {
-                    RaycastHit hit = hits[d];
+                    Collider hit = hits[d];
                     // The layer check is on the hit collider, but the RDEnemy is read from its
                     // parent, so enemy colliders must be direct children of the enemy object.
                     if (hit.transform.gameObject.layer == LayerMask.NameToLayer("Enemy") && hit.transform.parent.gameObject.GetComponent<RDEnemy>().Type.ToString() != EnemyType.Air.ToString())
@@ -512,12 +507,12 @@ namespace FenneFen.Minigames.RepublicDefender
             if (powerUp[currentpowerup] == PowerUp.ScatterMines)
             {
                 ScatterMineAbility.GetComponent<DelayedDisable>().enabled = true;
-                RaycastHit[] hits;
+                Collider[] hits;
                 // Same as the thermal detonator but with radius 15.
-                hits = Physics.SphereCastAll(ScatterMineAbility.transform.GetChild(0).transform.position, 15, Vector3.forward);
+                hits = Physics.OverlapSphere(ScatterMineAbility.transform.GetChild(0).transform.position, 15);
                 for (int d = 0; d < hits.Length; d++)
                 {
-                    RaycastHit hit = hits[d];
+                    Collider hit = hits[d];
                     if (hit.transform.gameObject.layer == LayerMask.NameToLayer("Enemy") && hit.transform.parent.gameObject.GetComponent<RDEnemy>().Type.ToString() != EnemyType.Air.ToString())
                     {
                         hit.transform.parent.GetComponent<RDEnemy>().DealDamage(800);
@@ -541,11 +536,11 @@ namespace FenneFen.Minigames.RepublicDefender
         {
             if (powerUp[currentpowerup] == PowerUp.EMPGrenade)
             {
-                RaycastHit[] hits;
-                hits = Physics.SphereCastAll(EMPGrenadeAbility.transform.GetChild(0).transform.position, 10, Vector3.forward);
+                Collider[] hits;
+                hits = Physics.OverlapSphere(EMPGrenadeAbility.transform.GetChild(0).transform.position, 10);
                 for (int d = 0; d < hits.Length; d++)
                 {
-                    RaycastHit hit = hits[d];
+                    Collider hit = hits[d];
                     if (hit.transform.gameObject.layer == LayerMask.NameToLayer("Enemy"))
                     {
                         try
@@ -625,7 +620,7 @@ namespace FenneFen.Minigames.RepublicDefender
         {
             if (Ability != ability.None && AbilityImage.fillAmount == 1 && Ability == ability.TankMine)
             {
-                TankMineAbility.SetActive(!ThermalDetonatorAbility.activeSelf);
+                TankMineAbility.SetActive(!TankMineAbility.activeSelf);
                 TankMineAbility.transform.GetChild(0).gameObject.SetActive(true);
             }
         }
@@ -661,11 +656,11 @@ namespace FenneFen.Minigames.RepublicDefender
             // are hit.
             if (powerUp[currentpowerup] == PowerUp.SeismicCharge)
             {
-                RaycastHit[] hits;
-                hits = Physics.SphereCastAll(SiesmicChargeAbility.transform.GetChild(0).transform.position, 20, Vector3.forward);
+                Collider[] hits;
+                hits = Physics.OverlapSphere(SiesmicChargeAbility.transform.GetChild(0).transform.position, 20);
                 for (int d = 0; d < hits.Length; d++)
                 {
-                    RaycastHit hit = hits[d];
+                    Collider hit = hits[d];
                     if (hit.transform.gameObject.layer == LayerMask.NameToLayer("Enemy") && hit.transform.parent.gameObject.GetComponent<RDEnemy>().Type.ToString() != EnemyType.Ground.ToString())
                     {
                         try

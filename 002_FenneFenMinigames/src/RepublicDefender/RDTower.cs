@@ -145,9 +145,8 @@ namespace FenneFen.Minigames.RepublicDefender
                     }
                     else if (targets.TrueForAll(value => value.GetComponent<RDEnemy>().Health > 0) || AttackType == Type.Converter) //Makes sures the enemy is still alive
                     {
-                        // TimeSpan.Seconds is only the whole-second part, e.g. 0.9s gives 0 and
-                        // 61s gives 1, not the full elapsed time; lasers always pass this gate.
-                        if (((DateTime.Now).Subtract(LastAttack).Seconds >= (1 / manager.speedUpValue)) || (AttackRate < 1 && (DateTime.Now).Subtract(LastAttack).Seconds >= (AttackRate / manager.speedUpValue)) || AttackType == Type.Laser)//Attack Speed/Frequency
+                        // Lasers always pass this gate.
+                        if (((DateTime.Now).Subtract(LastAttack).TotalSeconds >= (1 / manager.speedUpValue)) || (AttackRate < 1 && (DateTime.Now).Subtract(LastAttack).TotalSeconds >= (AttackRate / manager.speedUpValue)) || AttackType == Type.Laser)//Attack Speed/Frequency
                         {
                             // The pivot's forward axis is compared with the aim direction below,
                             // so the turret fires only once it faces within 10 degrees.
@@ -176,7 +175,7 @@ namespace FenneFen.Minigames.RepublicDefender
 
                             Quaternion Rightrotation = Quaternion.LookRotation(target.GetComponent<RDEnemy>().Target.position - BlasterBone.transform.position);
                             BlasterBone.transform.rotation = Quaternion.Slerp(BlasterBone.transform.rotation, Rightrotation, 4f * Time.deltaTime);
-                            if (((DateTime.Now).Subtract(LastAttack).Seconds >= (AttackRate / manager.speedUpValue))
+                            if (((DateTime.Now).Subtract(LastAttack).TotalSeconds >= (AttackRate / manager.speedUpValue))
                                 && Vector3.Angle(ShootingDirection, (upVector2 - PivotBone.transform.position)) < 10 )
                             {
                                 animator.SetTrigger("Attack");
