@@ -454,7 +454,7 @@ namespace FenneFen.Minigames.BlasterTraining
             // already rebuilt when the target is hidden.
             if (movementType == 0)
             {
-                SetMovementSlide(row, position, speed, stats);
+                SetMovementSlide(row, direction, speed, stats);
             }
             else if (movementType == 1)
             {

@@ -186,7 +186,7 @@ namespace FenneFen.Minigames.StarTyper
         {
             // Only the first typed character is checked, so the boss advances one letter per
             // keystroke.
-            if (input[0] == word[index]) {
+            if (index < word.Length && input[0] == word[index]) {
                 index++;
                 textField.text = colorizeBonusString(word);
                 return true;

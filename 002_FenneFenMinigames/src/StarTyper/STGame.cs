@@ -327,8 +327,8 @@ namespace FenneFen.Minigames.StarTyper
         {
             bool includeExtraLife = false;
             {
-                // True only once at least one end-stage screen has been shown.
-                if (curStage > 0) includeExtraLife = true;
+                // A win once at least one end-stage screen has been shown, unless every life is lost.
+                if (curStage > 0 && player.lives > 0) includeExtraLife = true;
             }
 
             int creds = StarTyperCredits(diffData.Difficulty.ToString(), score);

@@ -21,7 +21,7 @@ namespace FenneFen.Minigames.StarTyper
 
         private Image image;
         private Animator anim;
-        private int lives = 0;
+        public int lives { get; private set; } = 0;
         private int movingDir = 0; //-1 - left 0 - straight 1 - right
 
         private Queue<STEnemyShip> targettedEnemies = new Queue<STEnemyShip>();

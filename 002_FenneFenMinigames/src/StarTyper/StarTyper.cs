@@ -198,7 +198,7 @@ namespace FenneFen.Minigames.StarTyper
                     UnityClient client = networkobject.GetComponent<UnityClient>();
                     AccountsManager.SubmitScore(IntScore, Tags.StarTyper, "ST");
                 }
-                else
+                else if (IntRound < 3)
                 {
                     StartGame = false;
                     NextRoundUI.SetActive(true);
@@ -407,7 +407,7 @@ namespace FenneFen.Minigames.StarTyper
                         Boss.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = Word;
                         // Random.Range(int, int) excludes its upper bound, so this always picks
                         // index 0, the left end point.
-                        TargetPosition = ScreenEndPoints[Random.Range(0, 1)].transform.position;
+                        BossTargetPosition = ScreenEndPoints[Random.Range(0, 1)].transform.position;
                     }
                     if (BossRound == true)
                     {
@@ -470,12 +470,12 @@ namespace FenneFen.Minigames.StarTyper
                             // The boss round accepts only the next letter of the current word. Any
                             // other key costs a life and breaks the streak while no shot is in
                             // flight.
-                            if (chars[currentchar].ToString() == characater && EnemyAwaitingDeath == null)
+                            if (currentchar < chars.Length && chars[currentchar].ToString() == characater && EnemyAwaitingDeath == null)
                             {
                                 TargetPosition = new Vector3(Boss.transform.position.x, Player.transform.position.y, Player.transform.position.z);
                                 EnemyAwaitingDeath = Boss;
                             }
-                            else if (EnemyAwaitingDeath == null && characater != "")
+                            else if (EnemyAwaitingDeath == null && characater != "" && BossLives > 0)
                             {
                                 Lives--;
                                 UpdateHearts(Lives);
@@ -493,7 +493,7 @@ namespace FenneFen.Minigames.StarTyper
                             // height while the ship is alive, all lives are lost.
                             BossTargetPosition = new Vector3((ScreenEndPoints[0].transform.position.x + ScreenEndPoints[1].transform.position.x) / 2, Boss.transform.position.y, Boss.transform.position.z);
 
-                            if (Boss.transform.position.x - BossTargetPosition.x <= 10.0f)
+                            if (Mathf.Abs(Boss.transform.position.x - BossTargetPosition.x) <= 10.0f)
                             {
                                 Boss.transform.position = new Vector3(Boss.transform.position.x, Boss.transform.position.y - (BossSpeed * Time.deltaTime) * 4, Boss.transform.position.z);
                                 if (Boss.transform.position.y <= Player.transform.position.y && Player.transform.GetChild(0).gameObject.activeSelf)
