@@ -231,8 +231,9 @@ public class RrSgMbTests : System.IDisposable
         Launch(sg);
         Engine.Run(1f);
         sg.ShowQuitScreen();
+        var expected = ((int)(sg.DistanceTravelled / 9.6f), "SG");
         var sent = Sent(game, Tags.StuntGungan);
-        Assert.Equal(((int)(sg.DistanceTravelled / 9.6f), "SG"), sent);
+        Assert.Equal(expected, sent);
         Assert.True(sg.QuitScreen.activeSelf && sg.FinalScore.text == sent.Item1 + "");
 
         sg.RestartGame();
