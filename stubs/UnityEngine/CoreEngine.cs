@@ -222,7 +222,6 @@ namespace UnityEngine
             invokes.Add(new InvokeState { owner = owner, name = name, time = Time.time + time, repeat = repeat });
 
         internal static void CancelInvoke(MonoBehaviour owner, string name) => invokes.RemoveAll(i => i.owner == owner && (name == null || i.name == name));
-        internal static bool IsInvoking(MonoBehaviour owner, string name) => invokes.Any(i => i.owner == owner && (name == null || i.name == name));
 
         static void RunInvokes()
         {

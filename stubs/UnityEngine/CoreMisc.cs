@@ -14,8 +14,6 @@ namespace UnityEngine
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
     }
 
     public struct LayerMask
@@ -31,15 +29,11 @@ namespace UnityEngine
             if (!names.Contains(name)) names.Add(name);
             return names.IndexOf(name);
         }
-
-        public static string LayerToName(int layer) => layer < names.Count ? names[layer] : "";
-        public static int GetMask(params string[] layerNames) => layerNames.Aggregate(0, (m, n) => m | 1 << NameToLayer(n));
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
     public enum HideFlags { None = 0, HideAndDontSave = 61, DontSave = 52 }
     public enum Space { World, Self }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
@@ -76,22 +70,12 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
         public string path => SceneUtility.GetScenePathByBuildIndex(buildIndex);
-        public bool isLoaded => SceneManager.GetActiveScene().name == name;
-        public bool IsValid() => name != null;
-
-        public GameObject[] GetRootGameObjects()
-        {
-            var n = name;
-            return Engine.objects.Where(g => g && g.transform.parent == null && g.scene.name == n).ToArray();
-        }
     }
 
     public static class SceneUtility
     {
         public static string GetScenePathByBuildIndex(int index) =>
             index >= 0 && index < SceneManager.BuildScenes.Count ? "Assets/Scenes/" + SceneManager.BuildScenes[index] + ".unity" : "";
-
-        public static int GetBuildIndexByScenePath(string path) => SceneManager.BuildScenes.IndexOf(System.IO.Path.GetFileNameWithoutExtension(path));
     }
 
     public static class SceneManager
@@ -106,10 +90,6 @@ namespace UnityEngine.SceneManagement
         static (Scene scene, LoadSceneMode mode, AsyncOperation op)? pending;
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => BuildScenes.Count;
 
         public static Scene GetActiveScene() => active;
 
@@ -118,8 +98,6 @@ namespace UnityEngine.SceneManagement
             active = new Scene { name = "", buildIndex = -1 };
             pending = null;
             sceneLoaded = null;
-            sceneUnloaded = null;
-            activeSceneChanged = null;
         }
 
         static Scene Resolve(string name)
@@ -166,14 +144,11 @@ namespace UnityEngine.SceneManagement
             var (scene, mode, op) = pending.Value;
             if (op != null && !op.allowSceneActivation) return;
             pending = null;
-            var old = active;
             if (mode == LoadSceneMode.Single)
             {
                 foreach (var g in Engine.objects.Where(g => g && g.transform.parent == null && g.scene.name != Scene.DontDestroy.name).ToArray())
                     Engine.DestroyNow(g);
-                if (old.name != "") sceneUnloaded?.Invoke(old);
                 active = scene;
-                activeSceneChanged?.Invoke(old, scene);
             }
             if (Builders.TryGetValue(scene.name, out var build)) Engine.Build(build);
             op?.Complete();

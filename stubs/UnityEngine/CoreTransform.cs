@@ -11,7 +11,6 @@ namespace UnityEngine
         internal Vector3 localPositionValue;
         internal Quaternion localRotationValue = Quaternion.identity;
         internal Vector3 localScaleValue = Vector3.one;
-        public bool hasChanged;
 
         public Transform parent { get => parentRef; set => SetParent(value, true); }
         public Transform root => parentRef == null ? this : parentRef.root;
@@ -19,9 +18,9 @@ namespace UnityEngine
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
-        public Vector3 localPosition { get => localPositionValue; set { localPositionValue = value; hasChanged = true; } }
-        public Quaternion localRotation { get => localRotationValue; set { localRotationValue = Quaternion.Dot(value, value) < 1e-12f ? Quaternion.identity : value; hasChanged = true; } } // a zero quaternion is taken as identity, as the engine's normalizing setter does
-        public Vector3 localScale { get => localScaleValue; set { localScaleValue = value; hasChanged = true; } }
+        public Vector3 localPosition { get => localPositionValue; set => localPositionValue = value; }
+        public Quaternion localRotation { get => localRotationValue; set { localRotationValue = Quaternion.Dot(value, value) < 1e-12f ? Quaternion.identity : value; } } // a zero quaternion is taken as identity, as the engine's normalizing setter does
+        public Vector3 localScale { get => localScaleValue; set => localScaleValue = value; }
         public Vector3 localEulerAngles { get => localRotationValue.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Vector3 position
@@ -61,7 +60,6 @@ namespace UnityEngine
         }
 
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public void SetParent(Transform p) => SetParent(p, true);
 
@@ -100,8 +98,6 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform FindChild(string name) => Find(name);
-        public int GetSiblingIndex() => parentRef == null ? 0 : parentRef.children.IndexOf(this);
 
         public void SetSiblingIndex(int index)
         {
@@ -156,19 +152,11 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 offsetMin, offsetMax;
 
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
         public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal) sizeDelta = new Vector2(size, sizeDelta.y);
-            else sizeDelta = new Vector2(sizeDelta.x, size);
-        }
 
         public void GetWorldCorners(Vector3[] corners)
         {
@@ -178,7 +166,5 @@ namespace UnityEngine
             corners[2] = TransformPoint(new Vector3(r.x + r.width, r.y + r.height));
             corners[3] = TransformPoint(new Vector3(r.x + r.width, r.y));
         }
-
-        public enum Axis { Horizontal, Vertical }
     }
 }
