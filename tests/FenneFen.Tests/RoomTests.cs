@@ -290,10 +290,18 @@ public class RoomTests
         game.Send(Tags.Teleport, w => w.Write("3;0,0,0;0,0,0;5"));
         Assert.Equal(new ushort[] { 0, 3, 5 }, Room(Rooms.Sent(game, Tags.SpawnInNewRoom)));
         game.Send(Tags.JoinQue, w => { w.Write(2); w.Write(9); });
-        var joined = Room(Rooms.Sent(game, Tags.SpawnInNewRoom, 2));
-        Assert.Equal(new ushort[] { 3, 2 }, joined.Take(2));
-        Assert.Equal(new[] { "Loading", "Arena", "Town" }, loaded);
+        Assert.Equal(new ushort[] { 3, 2, 9 }, Room(Rooms.Sent(game, Tags.SpawnInNewRoom, 2)));
         Assert.Equal(9, UIManager.InstanceID);
+
+        // A player who is in every room is drawn again after the queue, a server Teleport and a direct trip.
+        bool Drawn() { Rooms.Spawn(game, (ushort)(game.ClientId + 40)); return GameObject.Find("NetworkPlayer(Clone)") != null; }
+        Assert.True(Drawn());
+        game.Send(Tags.Teleport, w => w.Write("3;0,0,0;0,0,0;5"));
+        Rooms.Sent(game, Tags.SpawnInNewRoom, 3);
+        Assert.True(Drawn());
+        Rooms.Enter(game, "Town");
+        Assert.True(Drawn());
+        Assert.Equal(new[] { "Loading", "Arena", "Town", "Arena", "Town" }, loaded);
     }
 
     [Fact]

@@ -34,8 +34,11 @@ namespace FenneFen.Core
             if (UseLoadingScreen)
             {
                 SceneManager.LoadScene(LoadingScene);
+                return;
             }
-            else if (int.TryParse(roomToLoad, out int index))
+            // The loading scene clears the last room's players; a direct load clears them here.
+            GameObject.Find("Network").GetComponent<PlayerManager>().ClearCharacters();
+            if (int.TryParse(roomToLoad, out int index))
             {
                 SceneManager.LoadScene(index);
             }

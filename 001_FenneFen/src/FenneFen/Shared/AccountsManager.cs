@@ -416,6 +416,7 @@ namespace FenneFen.Shared
                         // Clears the characters from the previous room before the new scene loads.
                         GameObject.Find("Network").GetComponent<PlayerManager>().ClearCharacters();
                         var teleport = GetComponent<Teleport>();
+                        teleport.instanceID = UIManager.InstanceID;
                         Debug.Log(currentRoom);
                         var file = SceneUtility.GetScenePathByBuildIndex(currentRoom);
                         // Same result as the manual trimming in ChangeServer: the scene's file
