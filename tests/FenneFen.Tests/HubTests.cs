@@ -198,6 +198,8 @@ public class HubTests : IDisposable
         ui.SortFriendsByStatus(false);
         Assert.Equal("False,True", Shown());
         ui.SortFriendsByStatus(true);
+        Reply(Tags.ListFriend, (object)new[] { FriendList[0], FriendList[1].Replace("False;0", "True;2") });
+        Assert.Equal("ONLINE (2)|True,True", ui.onlineText[0].text + "|" + Shown());
 
         Click(Btn(items[0], "0"));
         var select = ui.FriendSelect.transform;

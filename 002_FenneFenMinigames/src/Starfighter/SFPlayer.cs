@@ -262,7 +262,10 @@ namespace FenneFen.Minigames.Starfighter
         public void Heal()
         {
             if (!shields)
-                { shields = true; SFUIManager.Instance.FillHealth(); } // Visual
+            {
+                shields = true;
+                SFUIManager.Instance.FillHealth(); // Visual
+            }
             DamageSFX.Stop(); // Visual
             Health = 100; // reflected on Player UI in SFUIManager
         }

@@ -1026,6 +1026,7 @@ namespace FenneFen.Shared {
                     GameObject f = Friends[(ushort)ushort.Parse(d[0])];
                     if (d[5].ToLower() == "true")
                     {
+                        f.SetActive(true);
                         f.transform.GetChild(0).GetChild(4).GetChild(0).gameObject.SetActive(true);
                         f.transform.GetChild(0).GetChild(4).GetChild(2).gameObject.SetActive(false);
                         f.transform.GetChild(0).GetChild(5).gameObject.SetActive(true);
