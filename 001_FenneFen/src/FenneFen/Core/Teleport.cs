@@ -29,7 +29,8 @@ namespace FenneFen.Core
             Loading = true;
             PlayerPrefs.SetString("sceneLoad", roomToLoad);
             PlayerPrefs.SetInt("door", positionNumber);
-            GameObject.Find("Network").GetComponent<LoadSceneData>().instance = instanceID;
+            GameObject network = GameObject.Find("Network");
+            network.GetComponent<LoadSceneData>().instance = instanceID;
 
             if (UseLoadingScreen)
             {
@@ -37,7 +38,7 @@ namespace FenneFen.Core
                 return;
             }
             // The loading scene clears the last room's players; a direct load clears them here.
-            GameObject.Find("Network").GetComponent<PlayerManager>().ClearCharacters();
+            network.GetComponent<PlayerManager>().ClearCharacters();
             if (int.TryParse(roomToLoad, out int index))
             {
                 SceneManager.LoadScene(index);
