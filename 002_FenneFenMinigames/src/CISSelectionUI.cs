@@ -45,6 +45,8 @@ namespace FenneFen.Minigames
 		// 0 = None, 1 = infantry, 2 = light armor, 3 = heavy armor , 4 = command center
 
 		private int uiScale = 80;
+		// Set when the alternate tier-3 model, one slot past the main one, was bought.
+		private bool isAlternateT3 = false;
 
 		/// <summary>
 		/// Purchase prices, checked against GFStats.energy before AddEnergy is called with the
@@ -534,7 +536,8 @@ namespace FenneFen.Minigames
 		private void SellButtonOnClick()
 		{
 			// The Deactivate calls below, which close index level-2, get the level + 1 so they close
-			// the model built at the current tier: selling at level 2 closes index 1.
+			// the model built at the current tier: selling at level 2 closes index 1. The alternate
+			// tier-3 model sits one slot further, at index 3.
 			switch (upgradePath)
 			{
 				//Infantry
@@ -552,7 +555,7 @@ namespace FenneFen.Minigames
 						energyManager.AddEnergy(commandoSell);
 					}
 
-					DeactivateInfantry(upgradeLevel + 1);
+					DeactivateInfantry(upgradeLevel + (isAlternateT3 ? 2 : 1));
 					break;
 
 				//Light Vehicles
@@ -570,7 +573,7 @@ namespace FenneFen.Minigames
 						energyManager.AddEnergy(homingSpiderDroidSell);
 					}
 
-					DeactivateLightVehicles(upgradeLevel + 1);
+					DeactivateLightVehicles(upgradeLevel + (isAlternateT3 ? 2 : 1));
 					break;
 
 				//Heavy Vehicls
@@ -588,7 +591,7 @@ namespace FenneFen.Minigames
 						energyManager.AddEnergy(MTTSell);
 					}
 
-					DeactivateHeavyVehicles(upgradeLevel + 1);
+					DeactivateHeavyVehicles(upgradeLevel + (isAlternateT3 ? 2 : 1));
 					break;
 
 				//Hero
@@ -606,7 +609,7 @@ namespace FenneFen.Minigames
 						energyManager.AddEnergy(ventressSell);
 					}
 
-					DeactivateHero(upgradeLevel + 1);
+					DeactivateHero(upgradeLevel + (isAlternateT3 ? 2 : 1));
 					break;
 
 				default:
@@ -616,12 +619,26 @@ namespace FenneFen.Minigames
 			// Resets the platform to empty so the next click offers the four base paths again.
 			upgradeLevel = 0;
 			upgradePath = 0;
+			isAlternateT3 = false;
 			platformInfo.upgradeLevel = upgradeLevel;
 			platformInfo.upgradePath = upgradePath;
-			// Restores the buttons the level menus hid; buttons 1 and 2 keep Sell and the path's
-			// upgrade listener.
+			// Restores the buttons the level menus hid, the base paths' listeners bound in Start and
+			// the base labels the level menus replaced.
+			buttonObject2.SetActive(true);
 			buttonObject3.SetActive(true);
 			buttonObject4.SetActive(true);
+			button1.onClick.RemoveAllListeners();
+			button2.onClick.RemoveAllListeners();
+			button3.onClick.RemoveAllListeners();
+			button1.onClick.AddListener(InfantryOnClick);
+			button2.onClick.AddListener(LightVehicleOnClick);
+			button3.onClick.AddListener(HeavyVehicleOnClick);
+			buildingText1.text = "B1 Factory [" + b1Cost + "]";
+			typeText1.text = "INFANTRY";
+			buildingText2.text = "Dwarf Spider Droid Factory [" + dwarfSpiderDroidCost + "]";
+			typeText2.text = "LIGHT VEHICLES";
+			buildingText3.text = "AAT Factory [" + AATCost + "]";
+			typeText3.text = "HEAVY VEHICLES";
 			selectionUI.SetActive(false);
 		}
 
@@ -685,7 +702,10 @@ namespace FenneFen.Minigames
 				default:
 					break;
 			}
-			// Unlike the other purchase handlers, platformInfo is not updated here.
+			// Reached from level 2 only, so level 3 here means the alternate model was bought.
+			isAlternateT3 = upgradeLevel == 3;
+			platformInfo.upgradeLevel = upgradeLevel;
+			platformInfo.upgradePath = upgradePath;
 			selectionUI.SetActive(false);
 		}
 

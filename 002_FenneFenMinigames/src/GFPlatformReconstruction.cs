@@ -10,12 +10,13 @@ namespace FenneFen.Minigames
         public GameObject[] republicPlatforms;
 
         /// <summary>
-        /// Filled with zeroed entries in Start, so any later nonzero level counts as a change.
+        /// Filled with zeroed entries in Awake, before GFNetwork's Start can rebuild from it, so
+        /// any later nonzero level counts as a change.
         /// </summary>
         GFPlatformInfo[] currentInfo = new GFPlatformInfo[12];
 
-        // Start is called before the first frame update
-        void Start()
+        // Awake runs before any Start, so the entries are there whichever Start comes first
+        void Awake()
         {
             for (int i = 0; i < currentInfo.Length; i++)
             {

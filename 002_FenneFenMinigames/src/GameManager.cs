@@ -204,7 +204,8 @@ namespace FenneFen.Minigames {
     }
 
     private void WinRound() {
-      roundNb++;
+      // The ninth round is the last row of roundStats, so winning it deals that round again.
+      roundNb = Mathf.Min(roundNb + 1, roundStats.GetLength(0));
       Debug.Log("ROUND won, going to " + roundNb + " !!!");
       matchFound = 0;
       initRound(roundNb);

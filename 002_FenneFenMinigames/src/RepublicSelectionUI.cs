@@ -432,10 +432,9 @@ namespace FenneFen.Minigames
                     typeText3.text = "COMMAND POST";
                     typeText2.text = "COMMAND POST";
                     break;
-                // Unlike the other paths, button3 is not hidden here, so it stays visible at level
-                // 3.
                 case (3):
                     buttonObject2.SetActive(false);
+                    buttonObject3.SetActive(false);
                     buildingText1.text = "Sell [" + (maceCost / 2).ToString() + "]";
                     typeText1.text = "";
                     break;

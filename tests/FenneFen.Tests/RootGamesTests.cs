@@ -77,6 +77,12 @@ public class RootGamesTests
         Click(round2[0][1]);
         Assert.True(FaceUp(round2[0][0]) && FaceUp(round2[0][1]));
         Assert.Equal(-100 + 7 * 650, gm.score);
+
+        foreach (var p in round2.Skip(1)) { Click(p[0]); Click(p[1]); }
+        Engine.Step();
+        for (int round = 3; round <= 9; round++) { foreach (var p in Pairs(gm)) { Click(p[0]); Click(p[1]); } Engine.Step(); }
+        Assert.Equal(9, gm.roundNb);
+        Assert.Equal(15, Pairs(gm).Length);
     }
 
     [Fact]
@@ -215,6 +221,7 @@ public class RootGamesTests
         GFStats.energy = 1000;
         GFStats.faction = 2;
         CISSelectionUI cis = null;
+        RepublicSelectionUI rep = null;
         AddOnUI addOn = null;
         Text energy = null;
         GameObject canvas = null, hq = null;
@@ -233,6 +240,7 @@ public class RootGamesTests
             energyManager.energyText = energy;
             cis = Platform<CISSelectionUI>("CIS", energyManager);
             addOn = Platform<AddOnUI>("CISAddOn", energyManager, 5);
+            rep = Platform<RepublicSelectionUI>("Republic", energyManager, 10);
             hq = new GameObject("RepublicHQ");
             hq.transform.position = new Vector3(30, 0, 0);
             var platform = Base(cis.gameObject, hq, cis.gameObject);
@@ -282,6 +290,40 @@ public class RootGamesTests
         Press(addOn.button1);
         Assert.Equal("800", energy.text);
         Assert.True(addOn.powerStations[0].activeSelf);
+
+        // The sold platform offers the base paths again; selling the alternate tier 3 closes that model.
+        ClickOn(cis);
+        Assert.Equal("B1 Factory [40]", cis.buildingText1.text);
+        Assert.Equal("Dwarf Spider Droid Factory [100]", cis.buildingText2.text);
+        Press(cis.button1);
+        Assert.Equal("760", energy.text);
+        ClickOn(cis);
+        Press(cis.button2);
+        ClickOn(cis);
+        Press(cis.button3);
+        Assert.Equal("615", energy.text);
+        Assert.Equal(3, cis.platformInfo.upgradeLevel);
+        ClickOn(cis);
+        Press(cis.button1);
+        Assert.Equal("665", energy.text);
+        Assert.True(cis.infantry[3].GetComponent<Animator>().GetBool("Close"));
+        Assert.False(cis.infantry[2].GetComponent<Animator>().GetBool("Close"));
+        ClickOn(cis);
+        Assert.True(cis.buttonObject2.activeSelf);
+
+        // A Republic hero at level 3 offers no alternate tier again.
+        ClickOn(rep);
+        Press(rep.button4);
+        ClickOn(rep);
+        Press(rep.button2);
+        ClickOn(rep);
+        Press(rep.button2);
+        Assert.Equal("215", energy.text);
+        ClickOn(rep);
+        Assert.False(rep.buttonObject3.activeSelf);
+        Press(rep.button3);
+        Assert.Equal("215", energy.text);
+        Assert.Equal(3, rep.upgradeLevel);
     }
 
     class PhysicsWorld : MonoBehaviour
@@ -360,6 +402,19 @@ public class RootGamesTests
         info[2] = new GFPlatformInfo { upgradePath = GFConstants.LIGHT_ARMOR, upgradeLevel = 1 };
         rebuild.ReconstructRepublicPlatforms(info);
         Assert.True(platforms[2].lightVehicles[0].activeSelf);
+
+        // GFNetwork's Start may come before GFPlatformReconstruction's.
+        RepublicSelectionUI late = null;
+        Engine.Build(() =>
+        {
+            var network = Game.Make<GFNetwork>("Network2");
+            network.isMaster = true;
+            network.CISPlatforms = new GameObject[0];
+            late = Platform<RepublicSelectionUI>("Republic", null, 40);
+            network.gameObject.AddComponent<GFPlatformReconstruction>().republicPlatforms = new[] { late.gameObject };
+        });
+        Engine.Step();
+        Assert.True(late.infantry[1].activeSelf);
     }
 
     // ---- side-scrolling shooter ----
