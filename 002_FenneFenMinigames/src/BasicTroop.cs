@@ -99,9 +99,10 @@ namespace FenneFen.Minigames
             Collider[] enemies = Physics.OverlapSphere(this.transform.position, searchRadius);
             for (int i = 0; i < enemies.Length; i++)
             {
-                // Only opposite troop tags count as targets; the first match is used and the rest
-                // are ignored.
-                if ((this.CompareTag("CISTroop") && enemies[i].CompareTag("RepublicTroop")) || (this.CompareTag("RepublicTroop") && enemies[i].CompareTag("CISTroop")))
+                // Only living troops of the opposite tag count as targets; a dead one has left the
+                // network but keeps its collider until the end of the frame. The first match is
+                // used and the rest are ignored.
+                if (((this.CompareTag("CISTroop") && enemies[i].CompareTag("RepublicTroop")) || (this.CompareTag("RepublicTroop") && enemies[i].CompareTag("CISTroop"))) && !enemies[i].GetComponent<GFTroop>().isDead)
                 {
                     navAgent.isStopped = true;
                     animator.SetBool("isAttacking", true);

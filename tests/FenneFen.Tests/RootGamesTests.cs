@@ -375,6 +375,19 @@ public class RootGamesTests
         Engine.Run(3f);
         Assert.False(clone2);
         Assert.True(droid.transform.position.x > 5.5f);
+
+        // A target that leaves the network in the frame its attacker looks again is not picked.
+        GFTroop dying = null, striker = null;
+        Engine.Build(() =>
+        {
+            dying = Troop("RepublicTroop", droid.transform.parent, 100, 0, 0);
+            striker = Troop("CISTroop", droid.transform.parent, 101, 0, 10);
+            striker.GetComponent<BasicTroop>().secondsBetweenAttacks = 0.1f;
+        });
+        Engine.Run(1f);
+        Assert.False(dying);
+        Assert.Equal(-1, striker.attackingID);
+        Assert.False(striker.GetComponent<NavMeshAgent>().isStopped);
     }
 
     [Fact]
