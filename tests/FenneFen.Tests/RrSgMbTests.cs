@@ -97,7 +97,8 @@ public class RrSgMbTests : System.IDisposable
         using var game = Online();
         var r = Rocket();
         Engine.Run(1.1f); // controls unlock after a second
-        Hold(KeyCode.W, 1f);
+        r.G.SetDisableBoosters(20);
+        Hold(KeyCode.W, 1f + 20f / 60); // thrust returns after the boosters' 20 steps
         Assert.True(r.G.velocityY > 0 && r.P.fuelQuantity < 90 && r.P.fuelFill.fillAmount < 0.9f);
 
         r.Touch(r.Coin);
@@ -146,6 +147,14 @@ public class RrSgMbTests : System.IDisposable
         r.Spring.transform.position = r.P.transform.position - new Vector3(0, 60); // craft on top of a pad
         r.Touch(r.Spring);
         Assert.Equal(25f, r.G.velocityY);
+        Engine.Run(1f);
+        Assert.Equal(60f, r.Spring.transform.parent.localScale.y); // back to its height after a hit mid-stretch
+        foreach (var dy in new[] { 50, -50 }) // rubs an obstacle overhead, then one underneath
+        {
+            var q = r.P.transform.position;
+            Engine.Call(r.Rock, "OnCollisionStay2D", Hit(r.Col, q + new Vector3(0, dy)));
+            Assert.True((q - new Vector3(0, dy * 0.4f) - r.P.transform.position).magnitude < 0.01f);
+        }
     }
 
     [Fact]
@@ -314,6 +323,9 @@ public class RrSgMbTests : System.IDisposable
         Touch(mines[0], Opening);
         Engine.Run(0.6f);
         Touch(mines[1], mines[0]);
+        Engine.Run(2.3f);
+        Assert.False(mines[0].explosion.activeSelf); // faded out
+        Touch(mines[0], mines[1]); // the later blast reaches it again
         StepUntil(() => mb.roundEndScreen.activeSelf);
         Assert.Equal((400, "2/2"), (mb.score, mb.goalText.text));
         Assert.Equal(new[] { "2", "0", "0", "0" }, mb.roundEndScreen.GetComponentsInChildren<Text>().Select(x => x.text));
@@ -348,7 +360,7 @@ public class RrSgMbTests : System.IDisposable
         Assert.Equal(4, droids.Length);
         Click();
         Engine.Run(0.8f);
-        foreach (var c in new Component[] { Object.FindObjectOfType<MB_Asteroid>(), droids[0], life }) Touch(c, Opening);
+        foreach (var c in new Component[] { Object.FindObjectOfType<MB_Asteroid>(), droids[0], droids[0], life }) Touch(c, Opening); // a second blast while the droid explodes
         Assert.Equal((50 + 750, 1, 1, 7), (mb.score, mb.destroyedAsteroids, mb.destroyedVultureDroids, mb.lives));
         Assert.True(mb.livesSprites[6].activeSelf);
         mb.GenerateNewRound();

@@ -147,8 +147,9 @@ namespace FenneFen.Minigames.MineBuster
         void OnTriggerEnter2D(Collider2D trigger)
         {
             string name = trigger.gameObject.name;
-            // A mine already exploding ignores further blasts, so it counts and scores only once.
-            if (!objectInfo.isExplosionActive)
+            // A mine that has exploded ignores further blasts, even after its fade, so it counts
+            // and scores only once.
+            if (!isExploded)
             {
                 if (name == "Ring" || name == "Explosion" ||
                     name == "Initial Explosion")

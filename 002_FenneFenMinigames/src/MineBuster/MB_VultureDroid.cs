@@ -29,7 +29,9 @@ namespace FenneFen.Minigames.MineBuster
 
         void OnTriggerEnter2D(Collider2D trigger)
         {
-            if (trigger.gameObject.name == "Ring" || trigger.gameObject.name == "Explosion" || trigger.gameObject.name == "Initial Explosion")
+            // A droid already exploding ignores further blasts, so it scores only once.
+            if (!GetComponent<MB_ObjectInfo>().isExplosionActive &&
+                (trigger.gameObject.name == "Ring" || trigger.gameObject.name == "Explosion" || trigger.gameObject.name == "Initial Explosion"))
             {
                 StartCoroutine(Explode());
             }

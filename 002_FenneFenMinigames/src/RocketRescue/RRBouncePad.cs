@@ -24,6 +24,7 @@ namespace FenneFen.Minigames.RocketRescue
 
         private float minimumStretchScale = 50f;
         private float maximumStretchScale;
+        private Coroutine stretch;
 
         public AudioSource audio;
 
@@ -35,11 +36,13 @@ namespace FenneFen.Minigames.RocketRescue
             {
                 Debug.Log("bounce pad collission");
                 audio.Play();
-                // The rest height is read from the current scale, so a hit during a stretch
-                // records the squashed height as the new maximum.
-                maximumStretchScale = this.gameObject.transform.parent.transform.localScale.y;
+                // The rest height is the tallest scale seen, so a hit during a stretch does not
+                // record the squashed height; the running stretch gives way to the new one.
+                maximumStretchScale = Mathf.Max(maximumStretchScale, this.gameObject.transform.parent.transform.localScale.y);
                 BouncePlayer(other);
-                StartCoroutine(Stretch());
+                if (stretch != null)
+                    StopCoroutine(stretch);
+                stretch = StartCoroutine(Stretch());
                 StartCoroutine(Animation());
             }
         }

@@ -73,14 +73,14 @@ namespace FenneFen.Minigames.RocketRescue
 
             if (player.transform.position.y < posDifference.y) //Player below
             {
-                Vector3 positionFix = new Vector3(-20f, 0f);
+                Vector3 positionFix = new Vector3(0f, -20f);
                 rb.MovePosition(player.transform.position + positionFix);
                 gravCtrl.SetVelocityY(gravCtrl.GetVelocityY() * -1 * 0.5f - 10);
             }
 
             if (player.transform.position.y > posDifference.y) //player above
             {
-                Vector3 positionFix = new Vector3(20f, 0f);
+                Vector3 positionFix = new Vector3(0f, 20f);
                 rb.MovePosition(player.transform.position + positionFix);
                 gravCtrl.SetVelocityY(gravCtrl.GetVelocityY() * -1 * 0.5f + 10);
             }

@@ -81,6 +81,8 @@ namespace FenneFen.Minigames.RocketRescue
             }
 
             lastLoc = transform.position;
+            if (disableBoostersForFrameCount > 0)
+                disableBoostersForFrameCount--;
             changeInX = 0f;
             changeInY = 0f;
 
