@@ -109,7 +109,8 @@ public class ShopTests
         Assert.True(w.Game.Expect(Tags.RequestInv).GetReader().ReadBoolean());
         w.Game.Send(Tags.RequestInv, x => x.Write($"{BootsId},"));
         Assert.Equal(0, w.Game.Expect(Tags.LoadShop).GetReader().ReadInt32());
-        w.Game.Send(Tags.LoadShop, x => { x.Write(1); x.Write("Trooper"); x.Write($"{HelmetId},{BootsId}"); x.Write(70); x.Write(80); x.Write("Helmet,Boots"); x.Write("30,50"); });
+        void Trooper() => w.Game.Send(Tags.LoadShop, x => { x.Write(1); x.Write("Trooper"); x.Write($"{HelmetId},{BootsId}"); x.Write(70); x.Write(80); x.Write("Helmet,Boots"); x.Write("30,50"); });
+        Trooper();
 
         var tile = w.Shop.MenuList.transform.GetChild(0);
         Assert.Equal(("1", "Trooper", "80", "70"), (tile.name, tile.GetChild(0).GetComponent<Text>().text, tile.GetChild(4).GetComponent<Text>().text, tile.GetChild(5).GetChild(0).GetComponent<Text>().text));
@@ -137,6 +138,11 @@ public class ShopTests
         Assert.Same(w.Helmet.ItemIcon, w.UI.ItemRecievedIcon.GetComponentInChildren<RawImage>().texture);
         Engine.Run(2.5f);
         Assert.Equal(0, w.UI.ItemRecievedIcon.transform.childCount);
+
+        // The boots were deleted meanwhile: the refreshed inventory no longer holds them, so the set is half owned again.
+        w.Game.Send(Tags.RequestInv, x => x.Write($"{HelmetId},"));
+        Trooper();
+        Assert.Equal(0.5f, w.Shop.MenuList.transform.GetChild(0).GetChild(3).GetChild(0).GetComponent<Image>().fillAmount);
     }
 
     [Fact]

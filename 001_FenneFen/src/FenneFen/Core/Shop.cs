@@ -307,10 +307,12 @@ namespace FenneFen.Core
             {
                 using (DarkRiftReader reader = e.GetMessage().GetReader())
                 {
-                    // An empty or trailing entry from Split is skipped, and duplicates are ignored
-                    // so the list holds each ID once.
+                    // The reply holds the whole inventory, so the list is rebuilt from it. An empty
+                    // or trailing entry from Split is skipped, and duplicates are ignored so the list
+                    // holds each ID once.
                     string[] inv = reader.ReadString().Split(',');
 
+                    inventory.Clear();
                     foreach (string id in inv) // Append objects to the arraylist
                     {
                         if (string.IsNullOrEmpty(id) || inventory.Contains(id)) continue;
