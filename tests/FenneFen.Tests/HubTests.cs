@@ -212,6 +212,15 @@ public class HubTests : IDisposable
         game.Frames(1);
         Assert.Equal("Rex", Texts(ui.FriendsListContent, "0/0"));
         Assert.False(select.gameObject.activeSelf);
+
+        // A newer list (Rex offline) arrives while a new friend's picture renders (no time passes): the camera is put back.
+        var own = cam.targetTexture;
+        foreach (var list in new[] { new[] { FriendList[1], $"44;Cody;{Gear};{Rooms.Look};x;True;2" }, new[] { FriendList[1] } })
+            using (var w = DarkRiftWriter.Create()) { w.Write(list); game.Server.Send(game.ClientId, Message.Create(Tags.ListFriend, w)); }
+        for (int i = 0; i < 500 && ui.offlineText[0].text != "OFFLINE (1)"; i++) { Engine.Step(0); System.Threading.Thread.Sleep(2); }
+        game.Frames(10);
+        Assert.Equal("OFFLINE (1)|False|Rex", ui.offlineText[0].text + "|" + cam.gameObject.activeSelf + "|" + Texts(ui.FriendsListContent, "0/0"));
+        Assert.Same(own, cam.targetTexture);
     }
 
     [Fact]

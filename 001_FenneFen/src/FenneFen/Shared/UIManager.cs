@@ -829,6 +829,14 @@ namespace FenneFen.Shared {
                     if (generateFriendsCoRoutine != null)
                     {
                         StopCoroutine(generateFriendsCoRoutine);
+                        // A build stopped in a friend's render wait leaves the camera on and aimed at
+                        // that friend's texture; it is put back as the end of the wait would.
+                        if (friendRenderAvatar != null)
+                        {
+                            AvatarCam.gameObject.SetActive(false);
+                            AvatarCam.targetTexture = friendRenderAvatar;
+                            friendRenderAvatar = null;
+                        }
                     }
                     string[] friends = r.ReadStrings();
                     generateFriendsCoRoutine = StartCoroutine(GenerateFriendsList(friends));
@@ -854,6 +862,8 @@ namespace FenneFen.Shared {
         }
 
         private Coroutine generateFriendsCoRoutine = null;
+        // The avatar camera's own target while GenerateFriendsList renders a friend; null otherwise.
+        private RenderTexture friendRenderAvatar = null;
 
         public void ShowCodeInfo(string s) {
             string[] items = Codes[s];
@@ -976,14 +986,15 @@ namespace FenneFen.Shared {
                     // target is restored after the one-frame render so the player's avatar picture
                     // keeps working.
                     RenderTexture T = RenderTexture.GetTemporary(600, 840);
-                    RenderTexture avatar = AvatarCam.targetTexture;
+                    friendRenderAvatar = AvatarCam.targetTexture;
                     AvatarCam.targetTexture = T;
                     AvatarCam.gameObject.SetActive(true);
                     // One friend's avatar is rendered per 0.05 s wait, so a list of 20 new friends
                     // takes about a second.
                     yield return new WaitForSeconds(0.05f);
                     AvatarCam.gameObject.SetActive(false);
-                    AvatarCam.targetTexture = avatar;
+                    AvatarCam.targetTexture = friendRenderAvatar;
+                    friendRenderAvatar = null;
 
                     GameObject f = Instantiate(FriendListItem, Vector3.zero, Quaternion.identity);
                     f.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = d[1];
