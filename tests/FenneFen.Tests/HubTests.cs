@@ -250,6 +250,17 @@ public class HubTests : IDisposable
         Click(p.Find("enabledDirectMessageButton").GetComponent<Button>());
         Assert.Equal("43,False,False", Got(Tags.RequestFriend, "ibb"));
         Assert.True(ui.DMParent.Find("DM CT-43").gameObject.activeSelf);
+
+        // Next session the profile is on the server: the section asks for it when it opens, so the first save updates it.
+        profile.BuildSelfProfile();
+        Engine.Build(() => Wire(about = Game.Make<PopulateAboutSection>("About2", ui.ProfileParent.transform)));
+        Assert.Equal("7", Got(Tags.GetProfile, "u", 3));
+        Reply(Tags.GetProfile, 3, 7, 0, 1);
+        about.NextHero();
+        about.UpdateProfile();
+        saved = Rooms.Sent(game, Tags.UpdateProfile, 2).ReadSerializable<ProfileData>();
+        Assert.Equal((3, 7, 1, 0), (saved.ID, saved.PlayerId, saved.Hero, saved.Quote));
+        Assert.Single(game.Server.Received, m => m.Tag == Tags.CreateProfile);
     }
 
     [Fact]

@@ -35,6 +35,13 @@ namespace FenneFen.UI.Profile
             PopulateSection();
         }
 
+        private void OnEnable()
+        {
+            // The owner's profile is asked for when the section opens, so its reply is in by the
+            // time the owner saves.
+            GetProfile();
+        }
+
         public void PopulateSection()
         {
             trophiesUnlockedText.text = "0";
@@ -134,7 +141,7 @@ namespace FenneFen.UI.Profile
                 }
 
                 // The reply arrives later through Client_MessageReceived, so the null check below
-                // still sees the profile from any earlier reply.
+                // sees the profile from the request sent when the section opened or an earlier save.
                 GetProfile();
                 if (profile == null)
                 {
