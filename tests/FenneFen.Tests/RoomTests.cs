@@ -333,6 +333,17 @@ public class RoomTests
         Assert.Equal((game.ClientId, Animator.StringToHash("idle")), (anims.ReadUInt16(), anims.ReadInt32()));
         anims.ReadSingle();
         Assert.Equal((Animator.StringToHash("run"), 0.25f, true), (anims.ReadInt32(), anims.ReadSingle(), anims.ReadBoolean()));
+
+        // Dragging a panel stops the walk, footsteps included; off the drag the player walks on where no ground ray hits.
+        Assert.True(local.IsMoving() && local.audioSource[0].isPlaying);
+        var panel = Game.Make<DragableUI>("Panel");
+        panel.OnBeginDrag(new PointerEventData(null));
+        game.Frames(5);
+        Assert.False(local.IsMoving() || local.audioSource[0].isPlaying);
+        panel.OnEndDrag(null);
+        Physics.Hits.Clear();
+        game.Frames(5);
+        Assert.True(local.IsMoving());
     }
 
     [Fact]
@@ -357,13 +368,19 @@ public class RoomTests
 
         game.Send(Tags.DespawnPlayerTag, w => w.Write(other));
         Assert.True(avatar == null);
+
+        // Clearing the room, as the loading screen does, takes the whole avatar away.
+        Rooms.Spawn(game, other, name: "Ana");
+        GameObject.Find("Network").SendMessage("ClearCharacters");
+        game.Frames(1);
+        Assert.Null(GameObject.Find("NetworkPlayer(Clone)"));
     }
 
     [Fact]
     public void TakingBootsOffAsksTheServerAndShowsTheBareFeet()
     {
         using var game = new Game(Rooms.Scenes);
-        Rooms.World(game);
+        var accounts = Rooms.World(game);
         var cm = Rooms.Enter(game, "Town", gear: "10,11,null,null,null,null").transform.parent.GetComponent<CharacterManager>();
         Assert.True(cm.MaleGear.GetChild(3).GetComponent<SkinnedMeshRenderer>().enabled);
         var button = Game.Make<UnEquipGear>("Boots");
@@ -374,6 +391,14 @@ public class RoomTests
         game.Send(Tags.UnEquipItem, w => { w.Write(game.ClientId); w.Write((ushort)Rooms.Boots); });
         Assert.False(cm.MaleGear.GetChild(3).GetComponent<SkinnedMeshRenderer>().enabled || UIManager.Instance.CurrentlyEquippedIcons[3].enabled);
         Assert.True(cm.Feet[0].activeSelf);
+
+        // Armour that hid the torso shows it again when taken off, and the preview drops it.
+        cm.Torso = cm.Pelvis = cm.Biceps = cm.Thighs = cm.Collar = cm.Neck = cm.Forearms = cm.Shins = new[] { Rooms.Child("Torso", cm.transform) };
+        game.Send(Tags.EquipItem, w => { w.Write(game.ClientId); w.Write((ushort)Rooms.Armor); w.Write((ushort)1); });
+        Assert.False(cm.Torso[0].activeSelf);
+        game.Send(Tags.UnEquipItem, w => { w.Write(game.ClientId); w.Write((ushort)Rooms.Armor); });
+        Assert.True(cm.Torso[0].activeSelf);
+        Assert.False(accounts.StartscreenCharacter.GetComponent<CharacterManager>().MaleGear.GetChild(1).GetComponent<SkinnedMeshRenderer>().enabled);
     }
 
     [Fact]

@@ -347,7 +347,7 @@ namespace FenneFen.Core
                 spawnedCompanion.transform.parent = Companions.transform;
                 spawnedCompanion.transform.localScale = companionScale;
                 spawnedCompanion.transform.localPosition = Vector3.zero;
-                spawnedCompanion.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                spawnedCompanion.transform.localRotation = Quaternion.identity;
                 
                 // Only the local player's avatar fills the active-pet tile.
                 if (transform.name.Contains("Local"))
@@ -509,6 +509,21 @@ namespace FenneFen.Core
                     }
                 }
 
+                if (itemToUnEquip.ArmorType == ArmorDictionary.armorType.Armor)
+                {
+                    for (int i = 0; i < Torso.Length; i++)
+                    {
+                        Torso[i].SetActive(true);
+                        Pelvis[i].SetActive(true);
+                        Biceps[i].SetActive(true);
+                        Thighs[i].SetActive(true);
+                        Collar[i].SetActive(true);
+                        Neck[i].SetActive(true);
+                        Forearms[i].SetActive(true);
+                        Shins[i].SetActive(true);
+                    }
+                }
+
                 if (local)
                 {
                     // The start-screen copy is unequipped with local false, so it does not call
@@ -518,6 +533,7 @@ namespace FenneFen.Core
                     if (AccountsManager.PlayerHelmet == item) AccountsManager.PlayerHelmet = 0;
                     if (AccountsManager.PlayerGloves == item) AccountsManager.PlayerGloves = 0;
                     if (AccountsManager.PlayerBoots == item) AccountsManager.PlayerBoots = 0;
+                    if (AccountsManager.PlayerArmor == item) AccountsManager.PlayerArmor = 0;
                     UIManager.Instance.PreviewPlayer(AccountsManager.Instance.StartscreenCharacter.GetComponent<CharacterManager>());
                 }
             }

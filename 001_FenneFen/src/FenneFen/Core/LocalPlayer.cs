@@ -134,8 +134,7 @@ namespace FenneFen.Core
                 // This catches situations when you're mostly standing on a steep slope, but not in the middle
                 else
                 {
-                    // The result of this cast is not checked, so hit may still hold data from an
-                    // earlier cast.
+                    // A miss here leaves hit empty, with no collider.
                     Physics.Raycast(contactPoint + Vector3.up, -Vector3.up, out hit);
                     if (Vector3.Angle(hit.normal, Vector3.up) > slideLimit)
                         sliding = true;
@@ -146,12 +145,15 @@ namespace FenneFen.Core
                     falling = false;
                 }
 
+                // No collider under either ray counts as an untagged surface.
+                string surfaceTag = hit.collider != null ? hit.collider.tag : "Untagged";
+
                 //Sets inertia
                 if (Mathf.Min(new Vector3(curSpeedY, 0, curSpeedX).sqrMagnitude, 1) > .225f)
                     lastMoveDirection = moveDirection;
 
                 // If sliding (and it's allowed), or if we're on an object tagged "Slide", get a vector pointing down the slope we're on
-                if ((sliding || hit.collider.tag == "Slide") && hit.collider.tag != "DontSlide" && hit.collider.tag != "Ice")
+                if ((sliding || surfaceTag == "Slide") && surfaceTag != "DontSlide" && surfaceTag != "Ice")
                 {
                     Vector3 hitNormal = hit.normal;
                     moveDirection = new Vector3(hitNormal.x, -hitNormal.y, hitNormal.z);
@@ -159,7 +161,7 @@ namespace FenneFen.Core
                     moveDirection *= slideSpeed;
                 }
                 //Checks to see if the player is moving on an object with the tag "Ice" and that it is supposed to be slip. If so, move in the direction the player was moving.
-                else if (slideOnTaggedObjects && hit.collider.tag.Equals("Ice") && canSlide && curSpeedY == 0)
+                else if (slideOnTaggedObjects && surfaceTag.Equals("Ice") && canSlide && curSpeedY == 0)
                 {
                     // On ice with no forward input, the last motion fades by 0.005 each physics
                     // step; starting from 1 it takes about 200 steps to reach 0, and then sliding
@@ -173,7 +175,7 @@ namespace FenneFen.Core
                     rotation *= Time.deltaTime;
                     transform.Rotate(0, rotation, 0);
                 }
-                else if (slideOnTaggedObjects && hit.collider.tag.Equals("Ice"))
+                else if (slideOnTaggedObjects && surfaceTag.Equals("Ice"))
                 {//allows movement while on a surface with the "Ice" tag. If the player is moving we increase his SlidingMomentum up to the point he equals thir max speed.
                     friction = 1;
                     moveDirection = new Vector3(0, 0, curSpeedY * diagonalFactor);
@@ -202,7 +204,7 @@ namespace FenneFen.Core
                     moveDirection = myTransform.TransformDirection(moveDirection) * speed;
                     float rotation = Input.GetAxis("Horizontal") * rotationSpeed;
                     // Slide-tagged surfaces keep ice momentum and friction as they are.
-                    if (hit.collider.tag != "Slide")
+                    if (surfaceTag != "Slide")
                     {
                         SlidingMomentum = speed;
                         friction = 1;
@@ -288,6 +290,10 @@ namespace FenneFen.Core
             {   //Makes the player not have the ability to move on command for role playing purposes.
                 moveDirection.x = 0;
                 moveDirection.z = 0;
+                // Walking stops with movement, so footsteps, IsMoving and the emote reset below
+                // do not go on from the last step.
+                translation = 0;
+                translation2 = 0;
             }
 
             // Move the controller, and set grounded true or false depending on whether we're standing on something
@@ -334,7 +340,8 @@ namespace FenneFen.Core
         /// </summary>
         void Update()
         {
-            // Movement is turned off while the "Scrollable" object is active in the hierarchy.
+            // Movement follows the "Scrollable" object: on while it is shown, off while the
+            // settings menu or a panel drag hides it.
             ToggleMovement(Scrollable.activeInHierarchy);
 
 

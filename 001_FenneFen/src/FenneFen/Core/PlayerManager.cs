@@ -235,9 +235,9 @@ namespace FenneFen.Core
             {
                 if (controllablePlayer != null)
                 {
-                    // Unlike RemoveCharacter, this destroys only the NetworkPlayer child object,
-                    // not its parent.
-                    Destroy(controllablePlayer.gameObject);
+                    // As in RemoveCharacter, the whole spawned prefab goes through the parent of
+                    // the stored NetworkPlayer.
+                    Destroy(controllablePlayer.transform.parent.gameObject);
                 }
             }
 
