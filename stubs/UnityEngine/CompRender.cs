@@ -117,7 +117,15 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth = 0) { this.width = width; this.height = height; }
-        public static RenderTexture GetTemporary(int width, int height) => new RenderTexture(width, height);
+        static readonly List<RenderTexture> released = new List<RenderTexture>();
+        /// <summary>As the engine pools temporaries: a released texture of the size is handed out again.</summary>
+        public static RenderTexture GetTemporary(int width, int height)
+        {
+            var t = released.Find(r => r && r.width == width && r.height == height);
+            released.Remove(t);
+            return t ?? new RenderTexture(width, height);
+        }
+        public static void ReleaseTemporary(RenderTexture temp) => released.Add(temp);
     }
 
     public class Sprite : Object

@@ -195,6 +195,11 @@ public class SceneTests
         Assert.Equal("0[0]", accounts.StartscreenCharacter.GetComponent<CharacterManager>().SkinColor);
         Assert.Equal(840, ui.PlayerSelectImage[0].texture.height);
         Assert.Null(ui.AvatarCam.targetTexture); // the camera's own target is put back
+
+        var first = ui.PlayerSelectImage[0].texture;
+        Engine.Call(np, "OnMouseDown"); Engine.Run(0.2f);
+        Engine.Call(np, "OnMouseDown"); Engine.Run(0.2f);
+        Assert.Same(first, ui.PlayerSelectImage[0].texture); // released by the second popup, reused by the third
     }
 
     [Fact]
@@ -259,6 +264,21 @@ public class SceneTests
         rig.PlayAttackAnims();
         Assert.True(weapon.gameObject.activeSelf && weapon.Trails[0].activeSelf && muzzle.isPlaying);
         Assert.Equal("pew", muzzle.clip.name);
+
+        // A blade effect that the Weapons slot puts under its weapon carries the trails there.
+        var effect = new GameObject("Blade", typeof(AudioSource)).AddComponent<ProjectileManager>();
+        (effect.Projectiles, effect.Lights, effect.SoundEffects) = (new GameObject[0], new Light[0], new[] { new AudioClip { name = "hum" } });
+        effect.Trails = new[] { Child("Glow", effect.transform, typeof(MeshRenderer)) };
+        effect.Trails[0].GetComponent<Renderer>().sharedMaterial = shared;
+        effect.Trails[0].SetActive(false);
+        AssetManager.WeaponItems[7] = new AssetManager.WeaponDictionary { Weapon = new Mesh(), BladeEffect = effect.gameObject };
+        var arms = slot.AddComponent<Weapons>();
+        arms.WeaponRenderer = Child("Saber", null, typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
+        arms.WeaponRenderer.transform.SetParent(slot.transform);
+        arms.WeaponRenderer.transform.SetAsFirstSibling();
+        arms.EquipWeapon(7, 0);
+        rig.PlayAttackAnims();
+        Assert.True(arms.WeaponRenderer.transform.GetChild(0).GetComponent<ProjectileManager>().Trails[0].activeSelf);
 
         weapon.SetMaterials(Color.white, Color.red, 3f);
         Material Mat(GameObject g) => g.GetComponent<Renderer>().sharedMaterial;

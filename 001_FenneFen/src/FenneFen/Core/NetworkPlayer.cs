@@ -35,6 +35,8 @@ namespace FenneFen.Core
         private Animator anim2;
         private ushort SceneNum;
         private CharacterManager CM;
+        // The popup's texture from the last click on any remote player, released by the next.
+        private static RenderTexture PopUpTexture;
         private string[] animBools =
         {
             "isRunning",
@@ -256,6 +258,7 @@ namespace FenneFen.Core
             UI.SetPreviewCharacter(CM, PlayerSpecies, PlayerHair, PlayerFacialHair, 0, PlayerArmor, PlayerBoots, PlayerGloves, PlayerHelmet);
             // The avatar camera renders into a temporary 600 by 840 texture for 0.05 seconds, then
             // its own target is put back and the temporary texture is shown in the popup images.
+            // The texture of the previous popup is then released.
             RenderTexture T = RenderTexture.GetTemporary(600, 840);
             RenderTexture Avatar = UI.AvatarCam.targetTexture;
             UI.AvatarCam.targetTexture = T;
@@ -267,6 +270,11 @@ namespace FenneFen.Core
             {
                 image.texture = T;
             }
+            if (PopUpTexture != null)
+            {
+                RenderTexture.ReleaseTemporary(PopUpTexture);
+            }
+            PopUpTexture = T;
             // Listeners are cleared before adding so the direct-message button only opens a chat
             // with the player clicked last.
             UI.PlayerPopUp.transform.GetChild(1).GetChild(5).GetComponent<UnityEngine.UI.Button>().onClick.RemoveAllListeners();

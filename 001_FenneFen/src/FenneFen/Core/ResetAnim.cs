@@ -35,7 +35,7 @@ namespace FenneFen.Core
         {
             try
             {
-                Weapon.transform.GetChild(0).GetComponent<ProjectileManager>().EnableTrails();
+                Weapon.transform.GetChild(0).GetComponentInChildren<ProjectileManager>(true).EnableTrails();
             }
             catch
             {
@@ -68,8 +68,7 @@ namespace FenneFen.Core
             GameObject PropCopy = Instantiate(prop);
             PropCopy.transform.SetParent(MountAndActionParent.transform);
             PropCopy.transform.localPosition = new Vector3(0, 0, 0);
-            // An all-zero quaternion is not a valid rotation.
-            PropCopy.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            PropCopy.transform.localRotation = Quaternion.identity;
             PropCopy.transform.localScale = new Vector3(1, 1, 1);
             ActiveProps.Add(PropCopy);
         }
