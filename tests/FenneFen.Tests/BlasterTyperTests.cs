@@ -163,7 +163,7 @@ public class BlasterTyperTests
     }
 
     [Fact]
-    public void BlasterTraining_TenRoundsAndThreeBonusRoundsReachTheWinScreenAndReportTheScore()
+    public void BlasterTraining_NineRoundsAndThreeBonusRoundsReachTheWinScreenAndReportTheScore()
     {
         using var game = Connected(0);
         var bt = Blaster();
@@ -171,7 +171,7 @@ public class BlasterTyperTests
         Engine.Step();
         Assert.Single(bt.enemies, e => e.activeSelf);
         Assert.Equal("2,500", bt.ScoreGoalText.text);
-        for (int round = 1; round <= 10; round++)
+        for (int round = 1; round <= 9; round++)
         {
             bt.SpawnTime = 0;  // each round sets its own; from here one comes out every frame
             Engine.Step();
@@ -188,11 +188,13 @@ public class BlasterTyperTests
             Assert.True(bt.RoundCompleteUI.activeSelf);
             Assert.Equal(Stats(bt).roundScore.ToString(), bt.roundScoreText.GetComponent<Text>().text);
             bt.SetupNextRound();
-            if (round is 3 or 6 or 10)
+            if (round is 3 or 6 or 9)
             {
                 Assert.True(bt.BonusRoundText.activeSelf);
+                Engine.Step();
+                Assert.Equal(round < 9 ? $"{round} / 10" : "10 / 10", bt.RoundText.text);  // after round 9 the final bonus round
                 PlayRound(bt);
-                if (round < 10) bt.SetupNextRound();
+                if (round < 9) bt.SetupNextRound();
             }
         }
         Assert.True(bt.EndScreen.activeSelf && bt.NextButton.activeSelf && !bt.DoneButton.activeSelf && bt.GameTitleEasy.activeSelf);
@@ -217,9 +219,13 @@ public class BlasterTyperTests
         bt.SpawnTime = 0;
         for (int i = 0; i < 600 && !(right.activeSelf && Live(bt, "B1").Length >= 3); i++) Engine.Step();
         var others = Live(bt, "B1").Where(e => e != right).ToArray();
+        var audio = bt.GetComponent<BTAudio>();
+        (audio.critical, audio.bodyShots) = (new AudioClip { length = 60 }, new[] { new AudioClip(), new AudioClip(), new AudioClip() });
 
         Assert.InRange(Click(bt, Chest(others[0])), 55, 63);
+        Assert.False(bt.GetComponent<AudioSource>().isPlaying);  // a body clip (placeholder), not the minute-long critical one
         Assert.InRange(Click(bt, Head(others[1])), 110, 118);
+        Assert.True(bt.GetComponent<AudioSource>().isPlaying);  // the critical clip
         Assert.Equal(0, Click(bt, cover, Head(right)));
         Assert.True(Click(bt, Head(right)) > 100);
         for (int i = 0; i < 60 && right.activeSelf; i++) Engine.Step();

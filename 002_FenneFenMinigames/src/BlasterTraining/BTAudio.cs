@@ -45,13 +45,13 @@ namespace FenneFen.Minigames.BlasterTraining
 
         public void PlayHeadshotAudio()
         {
-            // Index 0 to 2, so bodyShots needs at least three clips.
-            audioSource.PlayOneShot(bodyShots[rand.Next(0, 3)], criticalVolume);
+            audioSource.PlayOneShot(critical, criticalVolume);
         }
 
         public void PlayBodyshotAudio()
         {
-            audioSource.PlayOneShot(critical, bodyVolume);
+            // Index 0 to 2, so bodyShots needs at least three clips.
+            audioSource.PlayOneShot(bodyShots[rand.Next(0, 3)], bodyVolume);
         }
 
         public void PlayFriendlyShot()

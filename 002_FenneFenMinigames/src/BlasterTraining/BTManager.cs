@@ -548,8 +548,8 @@ namespace FenneFen.Minigames.BlasterTraining
             }
 
 
-            //else check to see if round is less than max rounds
-            else if (round < TotalRounds)
+            //else check to see if round is less than max rounds; the round after 9 is the final bonus round
+            else if (round < TotalRounds - 1)
             {
                 //destory last round stuff, spawn new info, clear bonus targets
                 if (round == 3 || round == 6)
