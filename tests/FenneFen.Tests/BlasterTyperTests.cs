@@ -349,6 +349,16 @@ public class BlasterTyperTests
         Engine.Run(3.1f);
         Assert.True(st.GameLostUI.activeSelf);
         Assert.Equal("0", st.LScore.text);
+
+        // The last life mistyped away while the boss still has laps to patrol: the loss screen comes 3 s later too.
+        PlayerPrefs.SetInt("door", 1);
+        st = Typer();
+        st.PlayGame();
+        for (int i = 0; i < 3000 && !st.BossRoundUI.activeSelf; i++) TypeWhatIsShown(st);
+        for (int i = 0; i < 3; i++) Key("Q");
+        Assert.False(st.Player.transform.GetChild(0).gameObject.activeSelf || st.GameLostUI.activeSelf);
+        Engine.Run(3.1f);
+        Assert.True(st.GameLostUI.activeSelf);
     }
 
     // ---- Star Typer stages ----
@@ -426,6 +436,23 @@ public class BlasterTyperTests
         g.stageScreen.onButtonPressed();
         Assert.Equal(new[] { "2", "0", "1x" }, new[] { g.tfRound.text, g.tfHits.text, g.tfMultiplier.text });
         Engine.Run(3f);
+
+        // A double-tapped letter, then a second ship's letter, all before the ship reaches the first one:
+        // it fires from under each ship in turn, and flies on to the second after the spent repeat.
+        STEnemyShip[] two = null;
+        for (int i = 0; i < 1000 && !((two = spawner.enemies.Where(e => e.Alive && !e.IsBoss).ToArray()).Length >= 2 && two[0].textField.text != two[1].textField.text); i++) Engine.Step();
+        var fired = new System.Collections.Generic.Dictionary<GameObject, float>();
+        Key(two[0].textField.text);
+        Key(two[0].textField.text);
+        Key(two[1].textField.text);
+        for (int i = 0; i < 60; i++)
+        {
+            foreach (var laser in Object.FindObjectsOfType<STTweendTranslation>().Where(t => t.gameObject != g.player.gameObject)) fired.TryAdd(laser.gameObject, laser.transform.localPosition.x);
+            Engine.Step();
+        }
+        Assert.Equal(two.Take(2).Select(e => Math.Round(e.getTargetX(), 2)), fired.Values.Select(x => Math.Round(x, 2)));
+        Assert.False(two[1].Alive);
+        score += 2 * 20;  // both at 1x: the repeat is a miss
         for (int i = 0; i < 10 && !g.isGameOver && !g.endScreen.hideEvertying.activeSelf; i++) Key("Z");
         Assert.Equal(new[] { "YOU LOSE!", score.ToString(), Math.Ceiling(Math.Log(score) * 0.0025 * score).ToString(), " EASY" },
             new[] { g.endScreen.winLooseText.text, g.endScreen.scoreText.text, g.endScreen.creditsText.text, g.endScreen.level.text });

@@ -93,7 +93,7 @@ namespace FenneFen.Minigames.StarTyper
 
         private void moveToEnemy()
         {
-            if (movingToEnemy && targettedEnemies.Count == 0)
+            if (movingToEnemy || targettedEnemies.Count == 0)
                 return;
             // The queue head is the current target. A dead head is dropped and the next one is
             // tried.
@@ -173,6 +173,10 @@ namespace FenneFen.Minigames.StarTyper
                 STGame.Instance.onMissed();
                 targettedEnemies.Dequeue();
             }
+            // A head that died before the ship arrived leaves the next targets waiting; moveToEnemy
+            // drops a dead head and flies on to them.
+            if (!movingToEnemy && targettedEnemies.Count > 0)
+                moveToEnemy();
         }
 
         /// <summary>

@@ -452,7 +452,8 @@ namespace FenneFen.Minigames.StarTyper
 
                             // The boss patrols between the left and right ends and turns to the
                             // opposite end within 10 units. Every 2 seconds a lap is counted (once
-                            // per loop pass).
+                            // per loop pass) while the player has lives, so the loss delay's
+                            // StartTime is left alone.
                             for (int i = 0; i < 2; i++)
                             {
                                 if (Vector3.Distance(Boss.transform.position, ScreenEndPoints[i].transform.position) <= 10.0f)
@@ -460,7 +461,7 @@ namespace FenneFen.Minigames.StarTyper
                                     BossTargetPosition = ScreenEndPoints[1 - i].transform.position;
                                 }
                                 //Check if a lap has been crossed
-                                if (Time.fixedTime - StartTime >= 2)
+                                if (Time.fixedTime - StartTime >= 2 && Lives > 0)
                                 {
                                     StartTime = Time.fixedTime;
                                     CurrentLap++;
