@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,12 +22,18 @@ namespace FenneFen.Minigames.BlasterTraining
             // Once the sprite is on element 2, later calls change nothing.
             if (image.sprite != animationSprites[2])
             {
-                // All assignments happen in one frame, so only the last sprite is ever shown; the
-                // array needs at least three entries or the check above throws.
-                for (int i = 0; i < animationSprites.Length; i++)
-                {
-                    image.sprite = animationSprites[i];
-                }
+                // One sprite per frame, so the whole animation shows; the array needs at least
+                // three entries or the check above throws.
+                StartCoroutine(PlaySprites());
+            }
+        }
+
+        IEnumerator PlaySprites()
+        {
+            for (int i = 0; i < animationSprites.Length; i++)
+            {
+                image.sprite = animationSprites[i];
+                yield return null;
             }
         }
 

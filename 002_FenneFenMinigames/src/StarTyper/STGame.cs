@@ -314,6 +314,7 @@ namespace FenneFen.Minigames.StarTyper
 
         public void gameOver()
         {
+            isGameOver = true;
             STEnemySpawner.Instance.onGameOver();
             shipLoop.Stop();
             music.stopAudio(diffData.Difficulty);

@@ -54,7 +54,7 @@ namespace FenneFen.Minigames.StarTyper
             Vector3 pos = default(Vector3);
             // y is negative because the box extends downward from its top-left origin. Subtracting
             // the star size keeps it inside.
-            pos.x = Random.Range(0, starboxW - star.width);
+            pos.x = Random.Range(1, starboxW - star.width);
             pos.y = -Random.Range(0, starboxH - star.height);
             obj.transform.localPosition = pos;
         }

@@ -31,7 +31,7 @@ namespace FenneFen.Minigames.StarTyper
             // height. It stays hidden until it drops below y 0.
             if (pos.y <= -STStarbox.starboxH + 10)
             {
-                pos.x = Random.Range(0, STStarbox.starboxW - width);
+                pos.x = Random.Range(1, STStarbox.starboxW - width);
                 pos.y = -(height - Random.Range(0, 100));
                 image.enabled = false;
             }
