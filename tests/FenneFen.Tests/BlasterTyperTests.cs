@@ -453,6 +453,16 @@ public class BlasterTyperTests
         Assert.Equal(two.Take(2).Select(e => Math.Round(e.getTargetX(), 2)), fired.Values.Select(x => Math.Round(x, 2)));
         Assert.False(two[1].Alive);
         score += 2 * 20;  // both at 1x: the repeat is a miss
+
+        // The last life goes to a ship that slips out at the bottom just after its letter is typed.
+        STEnemyShip late = null;
+        for (int i = 0; i < 2000 && (late = spawner.enemies.FirstOrDefault(e => e.Alive && !e.IsBoss && e.transform.localPosition.y < -280)) == null; i++) Engine.Step();
+        float bottom = -275 - ((RectTransform)late.transform).rect.height / 2;
+        for (int i = 0; i < 10 && g.player.lives > 1; i++) Key("Z");
+        for (int i = 0; i < 100 && late.transform.localPosition.y > bottom + 2; i++) Engine.Step();
+        Key(late.textField.text);
+        Engine.Run(0.5f);
+        Assert.True(g.isGameOver);
         for (int i = 0; i < 10 && !g.isGameOver && !g.endScreen.hideEvertying.activeSelf; i++) Key("Z");
         Assert.Equal(new[] { "YOU LOSE!", score.ToString(), Math.Ceiling(Math.Log(score) * 0.0025 * score).ToString(), " EASY" },
             new[] { g.endScreen.winLooseText.text, g.endScreen.scoreText.text, g.endScreen.creditsText.text, g.endScreen.level.text });

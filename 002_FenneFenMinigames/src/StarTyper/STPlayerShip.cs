@@ -146,6 +146,9 @@ namespace FenneFen.Minigames.StarTyper
             }
             // This is cleared before the queue checks so that a later target can start a new move.
             movingToEnemy = false;
+            // A move still under way when the game ended neither shoots nor counts a miss.
+            if (STGame.Instance.isGameOver)
+                return;
             if (!targettedEnemies.TryPeek(out STEnemyShip peeked))
                 return;
             // A marked enemy already has a laser in flight, so it is never shot twice.
