@@ -395,6 +395,16 @@ public class FleetTests
         Assert.InRange(hit.Count, 1, 6);
         Assert.All(hit, c => Assert.True(Math.Abs(c.row - 4) <= 2 && Math.Abs(c.col - 12) <= 2));
         Assert.Contains(hit, c => c.row - 4 == 2 || c.col - 12 == 2); // the far row and column of the 5x5 are reachable
+
+        // The AI's missile flies left, from its fleet to the player's grid, and points the way it flies.
+        FCFaction ai = M.opponentFaction;
+        Fire(Water(1));
+        Assert.True(Until(() => M.currentPhase == Phase.Opponent));
+        M.onTurnDecisionMade();
+        ai.missileDisplay.usePowerup(ai, Water(0));
+        var shot = ai.missileDisplay.missile.missile;
+        Assert.True(Until(() => shot.activeSelf, 400));
+        Assert.True((shot.transform.rotation * Vector3.right).x < 0);
     }
 
     [Fact]
@@ -405,19 +415,29 @@ public class FleetTests
         Frames(2);
         Drag(Ships[0][0], 0, 0, 1); // cells (0,0),(1,0)
         Drag(Ships[0][1], 1, 1, 1); // cells (1,1),(2,1)
-        for (int i = 2; i < 7; i++) Drag(Ships[0][i], i + 3, 0);
+        foreach (int i in new[] { 2, 3, 5, 6 }) Drag(Ships[0][i], i + 3, 0);
+        Drag(Ships[0][4], 0, 10, 1); // cells (0,10) to (3,10)
         StartBtn.OnPointerClick(Ped);
         if (M.currentPhase == Phase.Local) { Fire(Water(1)); Assert.True(Until(() => M.currentPhase == Phase.Opponent)); }
 
-        // The AI's earlier shots: everything but these four cells, then (1,0), (1,1) and (0,0), sinking the first ship.
+        // The AI's earlier shots: the left half but these four cells, then (1,0), (1,1) and (0,0), sinking the first ship.
         var g = Grids[0].grid;
-        foreach (var c in Cells(0)) c.hit = !(c.placedShip == Ships[0][0] || c.placedShip == Ships[0][1]);
+        foreach (var c in Cells(0)) c.hit = c.col <= 8 && !(c.placedShip == Ships[0][0] || c.placedShip == Ships[0][1]);
         g[1, 0].slotHit(); g[1, 1].slotHit(); g[0, 0].slotHit();
         Assert.True(Ships[0][0].dead);
         Fire(Water(1));
         Assert.True(Until(() => MyTurn));
         Assert.True(g[2, 1].hit);
         Assert.Equal(5, M.localPlayerHealthDisplay.health);
+
+        // The AI's bomber on rows 0-2, columns 9-11, column by column: its first hit (0,10) turns it right (the seed),
+        // the water there sends it on down the column, over its hits, to (3,10).
+        Fire(Water(1));
+        Assert.True(Until(() => M.currentPhase == Phase.Opponent));
+        for (int c = 9; c <= 11; c++) for (int r = 0; r <= 2; r++) { if (c == 10 && r == 0) Random.InitState(2); g[r, c].slotHit(EnumFCPowerup.Bomber); }
+        Fire(Water(1));
+        Assert.True(Until(() => MyTurn));
+        Assert.True(g[3, 10].hit && Ships[0][4].dead);
     }
 
     [Fact]

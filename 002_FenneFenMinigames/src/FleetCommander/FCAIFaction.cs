@@ -275,8 +275,11 @@ namespace FenneFen.Minigames.FleetCommander
                         }
 
                     }
-                    while (oppositeFaction.grid.isValid(nextRowToPick, nextColToPick));
+                    // Steps on only over recorded hits; the cell itself is tested, not the last one picked.
+                    while (hitSlotIndicies.Contains(rippleSlotIndex));
                 }
+                // No unhit cell lines up with the hits: pickMove takes a plain shot instead.
+                nextRowToPick = -1;
             }
         }
 
@@ -290,10 +293,14 @@ namespace FenneFen.Minigames.FleetCommander
                     pickNextMoveDelay -= Time.deltaTime;
                     return;
                 }
-                FCGridSlot slot = oppositeFaction.grid.grid[nextRowToPick, nextColToPick];
-                if (!slot.hit)
+                FCGridSlot slot = oppositeFaction.grid.isValid(nextRowToPick, nextColToPick) ? oppositeFaction.grid.grid[nextRowToPick, nextColToPick] : null;
+                if (slot != null && !slot.hit)
                 {
                     bombSlot(slot);
+                }
+                else
+                {
+                    pickRandomSlot();
                 }
             }
             else if (!usePowerup())

@@ -336,7 +336,7 @@ namespace FenneFen.Minigames.FleetCommander
 
 		/// <summary>
 		/// Rows and columns are 1-based here; the 5x5 fighter area centred on the slot must fit, so
-		/// only 3..14 on each axis pass.
+		/// only 3..13 on each axis pass.
 		/// </summary>
 		public bool canUseFighterAt(FCGridSlot slot)
 		{

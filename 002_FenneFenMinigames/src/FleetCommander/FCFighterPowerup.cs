@@ -348,7 +348,7 @@ namespace FenneFen.Minigames.FleetCommander
             projectile.transform.position = fighters[index].position;
             float x = gridSlot.transform.position.x - projectile.transform.position.x;
             float y = gridSlot.transform.position.y - projectile.transform.position.y;
-            float rotationAngle = Mathf.Atan(y / x) * Mathf.Rad2Deg;
+            float rotationAngle = Mathf.Atan2(y, x) * Mathf.Rad2Deg;
             projectile.transform.rotation = Quaternion.Euler(0, 0, rotationAngle);
 
             var distance = Vector3.Distance(projectile.transform.position, gridSlot.transform.position);

@@ -112,7 +112,7 @@ namespace FenneFen.Minigames.FleetCommander
                     if (lockingAnimationDone)
                     {
                         this.state = EnumMissileState.Firing;
-                        var rotationAngle = Mathf.Atan(missileVel.y / missileVel.x) * Mathf.Rad2Deg;
+                        var rotationAngle = Mathf.Atan2(missileVel.y, missileVel.x) * Mathf.Rad2Deg;
                         this.missile.transform.position = spawnSource;
                         this.missile.transform.rotation = Quaternion.Euler(0, 0, rotationAngle);
                         this.missile.SetActive(true);
