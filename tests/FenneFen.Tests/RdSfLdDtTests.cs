@@ -168,6 +168,26 @@ public class RdSfLdDtTests
     }
 
     [Fact]
+    public void LightsaberDuels_OfflineLoseTwoRoundsToTheAI_CreditsShownAreThoseSent()
+    {
+        using var game = new Game(Rooms.Scenes);
+        var m = Duel(game, false);
+        Dress(game, game.ClientId, "Rex");
+        m.AllowGameToStart();
+        Key(KeyCode.Space);
+        Ago(m, "startTime", 100); // a hundred seconds in
+        for (int i = 0; i < 400 && !m.GameLostScreen.activeSelf; i++)
+        {
+            LDMaster.LastAttack = DateTime.Now.AddSeconds(-6); // the AI's five seconds pass with no key pressed
+            if (LDMaster.GamePaused) Ready(); else Step();
+        }
+        True(m.GameLostScreen.activeSelf);
+        int credits = Int(game, Tags.LDScore);
+        True(credits > 0);
+        Equal(credits.ToString(), m.CreditEndScreenText[0].text);
+    }
+
+    [Fact]
     public void LightsaberDuels_OnlineDuelThroughTheServer()
     {
         using var game = new Game(Rooms.Scenes);
@@ -283,6 +303,7 @@ public class RdSfLdDtTests
         Step();
         Equal(("2 x", "GOOD"), (s.UI.MultiplierText.text, s.UI.textPopUps.transform.GetChild(1).GetChild(1).GetComponent<Text>().text));
         var tie2 = Foe(s, 100, 15);
+        Physics.Hits.Add(new RaycastHit { collider = tie2.gameObject.AddComponent<BoxCollider>(), distance = 100 }); // its wings: the blast meets it twice in one frame
         Key(Mouse1);
         var missile = Object.FindObjectOfType<SFMissile>();
         StepUntil(() => Vector3.Distance(missile.transform.position, tie2.transform.position) < 3, 120); // homing in
@@ -291,8 +312,20 @@ public class RdSfLdDtTests
         True(!tie2 && SFPlayer.Score == 1500 && s.UI.MissileImageEmpty.activeSelf); // 500 x 2
         Pickup(s, Missiles);
         Run(5.2f); // the missile is back, and the pickup makes it a volley of five
+        var tie3 = Foe(s, 100, 1000);
+        tie3.transform.position = new Vector3(60, 0, 100); // ahead, off to the side
         Key(Mouse1);
-        Equal(5, Object.FindObjectsOfType<SFMissile>().Length);
+        var volley = Object.FindObjectsOfType<SFMissile>();
+        Equal(5, volley.Length);
+        // The missile that locked onto it strikes a rock on the way; another of the volley then takes it on.
+        bool Homing(SFMissile x) => x && (Transform)typeof(SFMissile).GetField("target", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(x) == tie3.transform;
+        var locked = volley.Single(Homing);
+        var rock = Go("Rock").AddComponent<BoxCollider>();
+        rock.transform.position = locked.transform.position;
+        Physics.Hits.Add(new RaycastHit { collider = rock, distance = 0 });
+        Call(locked, "OnCollisionEnter", new Collision { collider = rock });
+        Step(); Step();
+        Equal((false, 1), ((bool)locked, volley.Count(Homing)));
         Call(Add<TriggerEndScreen>("RailEnd"), "EndGame"); // animation event at the end of the rail
         Equal((true, "YOU WIN!", "1,500", "2"), (s.UI.EndScreen.activeSelf, s.UI.WinLoseText.text, s.UI.ScoreUI.text, s.UI.KillsText.text));
         Equal(("60%", "1"), (s.UI.AccuracyText.text, s.UI.CreditText[0].text)); // 3 hits of 5 shots
@@ -316,6 +349,11 @@ public class RdSfLdDtTests
         True(!s.UI.EndScreen.activeSelf && s.UI.shieldsOff.activeSelf); // the healed shields took it
         Hit();
         Equal((true, "GAME OVER!", "0"), (s.UI.EndScreen.activeSelf, s.UI.WinLoseText.text, s.UI.CreditText[0].text));
+        Key(Escape); // the pause menu, and its restart button
+        UnityEngine.SceneManagement.SceneManager.BuildScenes.Add("SF_Level1");
+        Click(Btn("Restart", s.M.settingsMenu.transform, s.M.RestartGame));
+        Step();
+        Equal(("SF_Level1", 1f), (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, Time.timeScale)); // the new run is not frozen
     }
 
     sealed class RD { public RDManager M; public RDTowerSelect Pick; public RDTowerManager Site; public Transform Prefabs; public GameObject Cannon, Sniper, Dialog; public Button Play, Slot, Mine, UseMine, Continue, Pack, Second, Upgrade, Sell; }

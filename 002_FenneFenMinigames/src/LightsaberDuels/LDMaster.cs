@@ -321,8 +321,9 @@ namespace FenneFen.Minigames.LightsaberDuels
             foreach (Text scoreText in totalScoreText)
                 scoreText.text = totalScore.ToString();
 
+            // A loss shows the score / 200 that it sends as credits.
             foreach (Text scoreText in CreditEndScreenText)
-                scoreText.text = (totalScore / 82).ToString();
+                scoreText.text = (totalScore / (RoundsWon == 2 ? 82 : 200)).ToString();
         }
 
         public void AllowGameToStart()

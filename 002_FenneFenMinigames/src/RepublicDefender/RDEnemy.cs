@@ -122,7 +122,8 @@ namespace FenneFen.Minigames.RepublicDefender
                     if (diff.TotalSeconds >= StunDuration / (float)manager.speedUpValue)
                     {
                         speed = TrueSpeed;
-                        DroidAnimator.speed = 1;
+                        if (DroidAnimator != null)
+                            DroidAnimator.speed = 1;
                     }
                 }
 
@@ -295,7 +296,7 @@ namespace FenneFen.Minigames.RepublicDefender
             {
                 this.speed = 0;
                 // The boss keeps animating so its attack animations still play during the pause.
-                if (IsBoss == isBoss.No)
+                if (IsBoss == isBoss.No && DroidAnimator != null)
                 {
                     DroidAnimator.speed = 0;
                 }

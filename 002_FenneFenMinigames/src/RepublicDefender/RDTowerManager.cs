@@ -147,8 +147,7 @@ namespace FenneFen.Minigames.RepublicDefender
                 //Set and Adjust tower transform so it will be set into the map correctly
                 gameObject.transform.parent = TowerParent;
                 gameObject.transform.localPosition = new Vector3(0, .07f, 0);
-                // All zeros is not a unit quaternion; Unity's identity is (0,0,0,1).
-                gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                gameObject.transform.localRotation = Quaternion.identity;
                 gameObject.transform.localScale = new Vector3(.02f, .02f, .02f);
                 RDTower turretScript = gameObject.GetComponent<RDTower>();//Gets the tower script 
                 turretScript.EnemyParent = Manager.EnemyParent.transform; // Sets the EnemyParent variable ointo the turret script
@@ -180,7 +179,7 @@ namespace FenneFen.Minigames.RepublicDefender
                 GameObject gameObject = Instantiate(NextUpgrade, Vector3.zero, Quaternion.identity); //Create and set the next upgrade
                 gameObject.transform.parent = TowerParent;
                 gameObject.transform.localPosition = new Vector3(0, .07f, 0);
-                gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                gameObject.transform.localRotation = Quaternion.identity;
                 gameObject.transform.localScale = new Vector3(.02f, .02f, .02f);
                 RDTower turretScript = gameObject.GetComponent<RDTower>();
                 turretScript.EnemyParent = Manager.EnemyParent.transform;

@@ -102,6 +102,9 @@ namespace FenneFen.Minigames.Starfighter
         /// </summary>
         public void Damage(float DamageAmount)
         {
+            // An enemy already at zero is being destroyed this frame; a further hit in that frame
+            // neither counts nor destroys it again.
+            if (Health <= 0) return;
             Health -= DamageAmount;
             // Every hit is counted, including the killing one.
             SFManager.Hits++;

@@ -141,7 +141,9 @@ namespace FenneFen.Minigames.Starfighter
         //reload current scene if restart button is pressed
         public void RestartGame()
         {
-            // Loads by scene name, so the scene must be in the build settings.
+            // Loads by scene name, so the scene must be in the build settings. A restart from the
+            // pause menu must not carry the pause into the new run.
+            Time.timeScale = 1;
             SceneManager.LoadScene("SF_Level1");
         }
     }

@@ -73,6 +73,16 @@ namespace FenneFen.Minigames.Starfighter
             rb.velocity = transform.forward * movementSpeed;
         }
 
+        // A missile that times out or blows up elsewhere lets go of its enemy, so a later missile
+        // can lock onto it.
+        private void OnDestroy()
+        {
+            if (target)
+            {
+                target.GetComponent<SFEnemy>().isLocked = false;
+            }
+        }
+
         private void OnCollisionEnter(Collision collision)
         {
             // Every enemy collider within 20 units is damaged. Destroy is deferred, so the loop

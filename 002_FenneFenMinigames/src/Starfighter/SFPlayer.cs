@@ -77,6 +77,8 @@ namespace FenneFen.Minigames.Starfighter
             LastShot = Time.time;
             invincible = Time.time;
             Score = 0;
+            multiplier = 1;
+            multiplierProgress = 0f;
             TotalShots = 0;
             boosted = false;
             multiMissile = false;
