@@ -1,4 +1,4 @@
-// Fleet Commander (issue 10): a match against the AI from placement to the score on the server, and the rules it rests on.
+// Fleet Commander: a match against the AI from placement to the score on the server, and the rules it rests on.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 8: housing — the lot list, furniture from the server, the build editor and placing new furniture (world from Rooms).
+// Housing — the lot list, furniture from the server, the build editor and placing new furniture (world from Rooms).
 using System.Linq;
 using System.Threading;
 using DarkRift;

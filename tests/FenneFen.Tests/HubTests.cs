@@ -1,4 +1,4 @@
-// Issue 7: the hub's UI jobs (communicator, friends, profile, codes, leaderboard, HUD) from their buttons and hotkeys.
+// The hub's UI jobs (communicator, friends, profile, codes, leaderboard, HUD) from their buttons and hotkeys.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 12: Republic Defender, Starfighter, Lightsaber Duels and Daily Trivia played from their start to the score report.
+// Republic Defender, Starfighter, Lightsaber Duels and Daily Trivia played from their start to the score report.
 using System;
 using System.IO;
 using System.Linq;

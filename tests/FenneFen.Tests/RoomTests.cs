@@ -1,4 +1,4 @@
-// Issue 5: character creation, server choice, room travel, players in a room; Rooms builds the world (shared with other tests).
+// Character creation, server choice, room travel, players in a room; Rooms builds the world (shared with other tests).
 using System;
 using System.Collections.Generic;
 using System.Linq;

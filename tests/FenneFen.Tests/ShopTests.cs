@@ -1,4 +1,4 @@
-// Issue 6: shop, inventory, gear, weapons and credits, driven as a player would with the server stand-in.
+// Shop, inventory, gear, weapons and credits, driven as a player would with the server stand-in.
 using System;
 using System.Linq;
 using FenneFen.Core;
