@@ -1030,11 +1030,11 @@ namespace FenneFen.Shared {
                     }
                     // Keys go through ushort, so ids above 65535 throw here, unlike the int key
                     // used for the cached-list check.
-                    Friends.Add((int)ushort.Parse(d[0]), f);
+                    Friends.Add(ushort.Parse(d[0]), f);
                 }
                 else
                 {
-                    GameObject f = Friends[(ushort)ushort.Parse(d[0])];
+                    GameObject f = Friends[ushort.Parse(d[0])];
                     if (d[5].ToLower() == "true")
                     {
                         f.SetActive(true);
@@ -1091,9 +1091,9 @@ namespace FenneFen.Shared {
         public void UpdateFriendStatus(DarkRiftReader r) {
             ushort id = r.ReadUInt16();
             int sceneID = r.ReadInt32();
-            if (Friends.ContainsKey((int)id))
+            if (Friends.ContainsKey(id))
             {
-                GameObject f = Friends[(int)id];
+                GameObject f = Friends[id];
                 if (sceneID == 0)
                 {
                     f.transform.GetChild(0).GetChild(4).GetChild(2).gameObject.SetActive(true);
