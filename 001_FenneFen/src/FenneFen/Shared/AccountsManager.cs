@@ -379,7 +379,6 @@ namespace FenneFen.Shared
                         // indexing throws.
                         var roomID = int.Parse(LastLocation.Split(';')[0]);
                         var instanceID = int.Parse(LastLocation.Split(';')[3]);
-                        var file = SceneUtility.GetScenePathByBuildIndex(roomID);
 
                         GetComponent<Teleport>().roomToLoad = roomID.ToString();
                         GetComponent<Teleport>().positionNumber = 100;
@@ -517,8 +516,6 @@ namespace FenneFen.Shared
                 writer.Write(email.text);
                 client.SendMessage(Message.Create(Tags.RequestNewEmailConfirmationCode, writer), SendMode.Reliable);
             }
-
-            ;
         }
 
         public void RequestPasswordResetCode(InputField email)
@@ -528,8 +525,6 @@ namespace FenneFen.Shared
                 writer.Write(email.text);
                 client.SendMessage(Message.Create(Tags.RequestPasswordResetCode, writer), SendMode.Reliable);
             }
-
-            ;
         }
 
         public void CreateCharacter(CharacterManager CM, StartScreen start)
