@@ -289,40 +289,40 @@ namespace FenneFen.Shared
                 else Lots.Add(lot.SceneID, lot);
             }
 
-            foreach (ArmorDictionary wp in Armors)
+            foreach (ArmorDictionary armor in Armors)
             {
-                if (ArmorItems.ContainsKey(wp.ID)) Debug.LogWarning("Duplicate Armor Key with ID " + wp.ID);
-                else ArmorItems.Add(wp.ID, wp);
+                if (ArmorItems.ContainsKey(armor.ID)) Debug.LogWarning("Duplicate Armor Key with ID " + armor.ID);
+                else ArmorItems.Add(armor.ID, armor);
             }
 
-            foreach (CompanionPacket wp in Companions)
+            foreach (CompanionPacket companion in Companions)
             {
-                if (CompanionItems.ContainsKey(wp.ID)) Debug.LogWarning("Duplicate Companion Key with ID " + wp.ID);
-                else CompanionItems.Add(wp.ID, wp);
+                if (CompanionItems.ContainsKey(companion.ID)) Debug.LogWarning("Duplicate Companion Key with ID " + companion.ID);
+                else CompanionItems.Add(companion.ID, companion);
             }
 
-            foreach (MiscPacket wp in Misc)
+            foreach (MiscPacket misc in Misc)
             {
-                if (MiscItems.ContainsKey(wp.ID)) Debug.LogWarning("Duplicate Misc Key with ID " + wp.ID);
-                else MiscItems.Add(wp.ID, wp);
+                if (MiscItems.ContainsKey(misc.ID)) Debug.LogWarning("Duplicate Misc Key with ID " + misc.ID);
+                else MiscItems.Add(misc.ID, misc);
             }
 
-            foreach (FurniturePacket wp in furniture)
+            foreach (FurniturePacket piece in furniture)
             {
-                if (Furniture.ContainsKey(wp.ID)) Debug.LogWarning("Duplicate Misc Key with ID " + wp.ID);
-                else Furniture.Add(wp.ID, wp);
+                if (Furniture.ContainsKey(piece.ID)) Debug.LogWarning("Duplicate Misc Key with ID " + piece.ID);
+                else Furniture.Add(piece.ID, piece);
             }
 
-            foreach (ActionAndMountPacket wp in ActionsAndMounts)
+            foreach (ActionAndMountPacket actionOrMount in ActionsAndMounts)
             {
-                if (ActionAndMountItems.ContainsKey(wp.ID)) Debug.LogWarning("Duplicate Action Key with ID " + wp.ID);
-                else ActionAndMountItems.Add(wp.ID, wp);
+                if (ActionAndMountItems.ContainsKey(actionOrMount.ID)) Debug.LogWarning("Duplicate Action Key with ID " + actionOrMount.ID);
+                else ActionAndMountItems.Add(actionOrMount.ID, actionOrMount);
             }
 
-            foreach(ShopPacket wp in ShopIcons)
+            foreach(ShopPacket shopIcon in ShopIcons)
             {
-                if (ShopItems.ContainsKey(wp.SetID)) Debug.LogWarning("Duplicate Shop Key with ID " + wp.SetID);
-                else ShopItems.Add(wp.SetID, wp);
+                if (ShopItems.ContainsKey(shopIcon.SetID)) Debug.LogWarning("Duplicate Shop Key with ID " + shopIcon.SetID);
+                else ShopItems.Add(shopIcon.SetID, shopIcon);
             }
 
             // This shares the serialized array itself rather than copying it. Changes made through
@@ -331,19 +331,19 @@ namespace FenneFen.Shared
 
             // These messages come last, after every lookup is filled. PatchNotesContent must be
             // assigned, or this throws.
-            var msg = new CommunicatorMessage();
-            msg.type = CommunicatorMessage.Type.PatchNotes;
-            msg.title = "Patch Notes";
-            msg.content = PatchNotesContent.text;
+            var patchNotes = new CommunicatorMessage();
+            patchNotes.type = CommunicatorMessage.Type.PatchNotes;
+            patchNotes.title = "Patch Notes";
+            patchNotes.content = PatchNotesContent.text;
 
-            var msg2 = new CommunicatorMessage();
-            msg2.type = CommunicatorMessage.Type.Shop;
-            msg2.title = "Featured Items";
-            msg2.content = PatchNotesContent.text;
+            var featuredItems = new CommunicatorMessage();
+            featuredItems.type = CommunicatorMessage.Type.Shop;
+            featuredItems.title = "Featured Items";
+            featuredItems.content = PatchNotesContent.text;
 
             // Each Start appends both messages again, so repeated runs queue duplicates.
-            UIManager.communicatorMessages.Add(msg);
-            UIManager.communicatorMessages.Add(msg2);
+            UIManager.communicatorMessages.Add(patchNotes);
+            UIManager.communicatorMessages.Add(featuredItems);
         }
     }
 }
