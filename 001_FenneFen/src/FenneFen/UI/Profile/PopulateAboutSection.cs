@@ -52,7 +52,7 @@ namespace FenneFen.UI.Profile
             mostPlayedGameIcon.gameObject.SetActive(false);
             mostPlayedGameCurrentlyUnavailableText.gameObject.SetActive(true);
             // The label shows hero 0 regardless of which hero panel starts active.
-            GetHeroName(0);
+            ShowHeroName(0);
         }
 
         void Client_MessageReceived(object sender, MessageReceivedEventArgs e)
@@ -89,16 +89,16 @@ namespace FenneFen.UI.Profile
         public void NextHero()
         {
             var currentIndex = NextSelection(heroes);
-            GetHeroName(currentIndex);
+            ShowHeroName(currentIndex);
         }
 
         public void PreviousHero()
         {
             var currentIndex = PreviousSelection(heroes);
-            GetHeroName(currentIndex);
+            ShowHeroName(currentIndex);
         }
 
-        private void GetHeroName(int index)
+        private void ShowHeroName(int index)
         {
             heroName.text = heroes[index].gameObject.name;
         }
@@ -157,10 +157,10 @@ namespace FenneFen.UI.Profile
                 profile.Hero = heroIndex;
                 profile.Quote = quoteIndex;
 
-                using DarkRiftWriter writer1 = DarkRiftWriter.Create();
-                writer1.Write(profile);
-                using Message message1 = Message.Create(Tags.UpdateProfile, writer1);
-                AccountsManager.client.SendMessage(message1, SendMode.Reliable);
+                using DarkRiftWriter updateWriter = DarkRiftWriter.Create();
+                updateWriter.Write(profile);
+                using Message updateMessage = Message.Create(Tags.UpdateProfile, updateWriter);
+                AccountsManager.client.SendMessage(updateMessage, SendMode.Reliable);
                 return;
             }
         }
