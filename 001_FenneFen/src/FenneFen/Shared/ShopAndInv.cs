@@ -123,11 +123,11 @@ namespace FenneFen.Shared
                 // itemIDs.Length entries, or this throws.
                 for (int i = 0; i < itemIDs.Length; i++)
                 {
-                    string j = itemIDs[i];
+                    string itemIdText = itemIDs[i];
 
                     // Throws FormatException on a non-numeric or blank entry, for example from a
                     // trailing comma.
-                    int itemId = int.Parse(j);
+                    int itemId = int.Parse(itemIdText);
                     if (AssetManager.WeaponItems.ContainsKey(itemId))
                     {
                         // Each branch clears the current mount or action preview first, so only
@@ -198,7 +198,7 @@ namespace FenneFen.Shared
                     }
 					var itemName = names[i];
 					var itemPrice = prices[i];
-                    Debug.Log(j + " " + itemName);
+                    Debug.Log(itemIdText + " " + itemName);
                     StartCoroutine(shop.GenerateItemButtons(itemId, itemName, itemPrice, SetID, itemIDs[i]));
                 }
             }
