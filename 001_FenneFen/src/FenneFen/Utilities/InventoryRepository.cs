@@ -11,7 +11,7 @@ namespace FenneFen.Utilities
         {
             var children = transform.GetComponentsInChildren<ShopAndInvButton>();
 
-            // An ordinal-culture string compare. A null SetName throws here.
+            // A culture-sensitive string compare. A null SetName throws here.
             Array.Sort(children, (ShopAndInvButton x, ShopAndInvButton y) => { return x.SetName.CompareTo(y.SetName); });
 
             var i = 0;
