@@ -107,8 +107,8 @@ namespace FenneFen.Core
                             // players get 0.
                             if(itemType == 5)
                             {
-                                float f = reader.ReadSingle();
-                                GameObject.FindGameObjectWithTag("Player").transform.parent.GetComponent<CharacterManager>().WeaponScript.GetComponent<Weapons>().EquipWeapon(itemID, f);
+                                float weaponType = reader.ReadSingle();
+                                GameObject.FindGameObjectWithTag("Player").transform.parent.GetComponent<CharacterManager>().WeaponScript.GetComponent<Weapons>().EquipWeapon(itemID, weaponType);
                                 return;
                             }
                             GameObject.FindGameObjectWithTag("Player").transform.parent.GetComponent<CharacterManager>().EquipItem(itemID, true);
@@ -145,50 +145,51 @@ namespace FenneFen.Core
                 {
                     using (DarkRiftReader reader = message.GetReader())
                     {
-                        int Credits = reader.ReadInt32();
-                        int CreditsEarned = reader.ReadInt32();
+                        int amount = reader.ReadInt32();
+                        int total = reader.ReadInt32();
                         // Any positive value in the third integer counts as true.
-                        bool type = reader.ReadInt32() > 0;
-                        UIM.CreditsGained(Credits, CreditsEarned, type);
+                        bool showPopUp = reader.ReadInt32() > 0;
+                        UIM.CreditsGained(amount, total, showPopUp);
                     }
                 }
                 if(message.Tag == Tags.PurchaseSuccessful)
                 {
                     using (DarkRiftReader reader = message.GetReader())
                     {
-                        int ItemType = reader.ReadInt32();
-                        int ItemID =0;
-                        // Only item type 0 carries an item id; other types are reported with id 0.
-                        if(ItemType == 0)
+                        int itemID = reader.ReadInt32();
+                        int setID =0;
+                        // Only item id 0 (a whole set) carries a set id; other items are reported
+                        // with set id 0.
+                        if(itemID == 0)
                         {
-                            ItemID = reader.ReadInt32();
+                            setID = reader.ReadInt32();
 
                         }
-                        UIM.RecievedItem(ItemType, ItemID);
+                        UIM.RecievedItem(itemID, setID);
                     }
                 }
                 if(message.Tag == Tags.OpenInv)
                 {
                     using (DarkRiftReader reader = message.GetReader())
                     {
-                        string ID = reader.ReadString();
-                        string Num = reader.ReadString();
+                        string ids = reader.ReadString();
+                        string names = reader.ReadString();
                         // Both strings are comma-separated lists with a leading and trailing
                         // comma, e.g. ",12,40," gives commas at 0, 3 and 6 and items "12" and
                         // "40"; entries are paired by position.
-                        List<int> IDindex = AllIndexesOf(ID, ",");
-                        List<int> Numindex = AllIndexesOf(Num, ",");
+                        List<int> idIndexes = AllIndexesOf(ids, ",");
+                        List<int> nameIndexes = AllIndexesOf(names, ",");
                         // With fewer than two commas there is no complete entry, so nothing is
                         // built.
-                        if (IDindex.Count > 1)
+                        if (idIndexes.Count > 1)
                         {
-                            for (int j = 1; j < IDindex.Count; j++)
+                            for (int j = 1; j < idIndexes.Count; j++)
                             {
-                                string ID1 = ID.Substring(IDindex[j - 1] + 1, (IDindex[j] - (IDindex[j - 1] + 1)));
-                                string Num1 = Num.Substring(Numindex[j - 1] + 1, (Numindex[j] - (Numindex[j - 1] + 1)));
+                                string itemID = ids.Substring(idIndexes[j - 1] + 1, (idIndexes[j] - (idIndexes[j - 1] + 1)));
+                                string itemName = names.Substring(nameIndexes[j - 1] + 1, (nameIndexes[j] - (nameIndexes[j - 1] + 1)));
                                 InventoryUI IU = transform.GetChild(0).GetComponent<InventoryUI>();
                                 IU.SetupInventoryPreview();
-                                IU.GenerateInvButton(Int32.Parse(ID1), Num1);
+                                IU.GenerateInvButton(Int32.Parse(itemID), itemName);
                             }
                         }
                     }
