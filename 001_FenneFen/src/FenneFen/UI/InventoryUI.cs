@@ -148,11 +148,11 @@ namespace FenneFen.UI
             // Determine the item type
 
             // Item type, 0 if the item is invalid
-            ushort validity;
+            ushort itemType;
 
             Texture texture;
 
-            bool statPartOfSystem = false;
+            bool isAttachment = false;
 
             try
             {
@@ -164,32 +164,32 @@ namespace FenneFen.UI
                     texture = stats.ItemIcon;
                     if (stats.ArmorType == AssetManager.ArmorDictionary.armorType.Armor)
                     {
-                        validity = 1;
+                        itemType = 1;
                     }
                     else if (stats.ArmorType == AssetManager.ArmorDictionary.armorType.Gloves)
                     {
-                        validity = 2;
+                        itemType = 2;
                     }
                     else if (stats.ArmorType == AssetManager.ArmorDictionary.armorType.Boots)
                     {
-                        validity = 3;
+                        itemType = 3;
                     }
                     else
                     {
                         // Every armor type other than Armor, Gloves or Boots is treated as a
                         // helmet.
-                        validity = 4;
+                        itemType = 4;
                     }
                 }
                 else if (AssetManager.WeaponItems.ContainsKey(ID))
                 {
                     texture = AssetManager.WeaponItems[ID].ItemIcon;
-                    validity = 5;
+                    itemType = 5;
                 }
                 else if (AssetManager.CompanionItems.ContainsKey(ID))
                 {
                     texture = AssetManager.CompanionItems[ID].ItemIcon;
-                    validity = 6;
+                    itemType = 6;
                     if (character.Companions.transform.childCount > 0) character.Companions.transform.GetChild(0).GetComponent<CompanionFollow>().DroidID = ID;
                 }
                 else if (AssetManager.ActionAndMountItems.ContainsKey(ID))
@@ -200,16 +200,16 @@ namespace FenneFen.UI
                     // counts as an action (7).
                     if (stats.ActionFile == null)
                     {
-                        validity = 8;
+                        itemType = 8;
                     }
                     else
                     {
-                        validity = 7;
+                        itemType = 7;
                     }
                 }
                 else
                 {
-                    validity = 0;
+                    itemType = 0;
                     texture = new Texture2D(1, 1);
 
                     foreach (CompanionFollow.attachments attachment in character.Companions.transform.GetChild(0).GetComponent<CompanionFollow>().Attachments)
@@ -219,13 +219,13 @@ namespace FenneFen.UI
                             // An attachment is equipped as its companion, so the button carries
                             // the companion's ID and type 6 instead of the attachment's own ID.
                             ID = attachment.DroidID; // Change the attachment ID
-                            validity = 6; // Change its type to Companion
+                            itemType = 6; // Change its type to Companion
                             texture = attachment.AttachmentIcon;
-                            statPartOfSystem = true;
+                            isAttachment = true;
                             break;
                         }
                     }
-                    if (validity == 0)
+                    if (itemType == 0)
                     {
                         return;
                     }
@@ -239,12 +239,12 @@ namespace FenneFen.UI
                     EquipGear buttonValues = newitem.GetComponent<EquipGear>();
                     // IDs above 65535 wrap when cast to ushort.
                     buttonValues.ItemID = (ushort)ID;
-                    buttonValues.ItemType = validity;
+                    buttonValues.ItemType = itemType;
                     newitem.transform.GetChild(0).GetComponent<RawImage>().texture = texture;
                     newitem.GetComponent<ShopAndInvButton>().SetName = name;
 
                     // Attachment buttons hide their grandparent panel after a click.
-                    if (statPartOfSystem)
+                    if (isAttachment)
                     {
                         newitem.GetComponent<Button>().onClick.AddListener(() =>
                         {
