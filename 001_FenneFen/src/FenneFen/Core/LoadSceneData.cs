@@ -99,16 +99,16 @@ namespace FenneFen.Core
                     // The first int of the message is read only to skip it.
                     reader.ReadInt32();
                     int ownerId = reader.ReadInt32();
-                    string furnituremassage = reader.ReadString();
-                    if (!string.IsNullOrEmpty(furnituremassage))
+                    string furnitureMessage = reader.ReadString();
+                    if (!string.IsNullOrEmpty(furnitureMessage))
                     {
                         // Each item is separated by ';' and laid out as
                         // "id:x,y,z:rx,ry,rz:scale:?:instanceId"; field 4 is never read. An empty
                         // message or empty item spawns nothing.
-                        string[] Furniturestate = furnituremassage.Split(';');
-                        foreach (string i in Furniturestate)
+                        string[] furnitureItems = furnitureMessage.Split(';');
+                        foreach (string item in furnitureItems)
                         {
-                            if (!string.IsNullOrEmpty(i))
+                            if (!string.IsNullOrEmpty(item))
                             {
                                 try
                                 {
@@ -116,19 +116,19 @@ namespace FenneFen.Core
                                     // reads as 1.5 even where the local culture uses a comma.
                                     CultureInfo cCulture = (CultureInfo)CultureInfo.CurrentCulture.Clone();
                                     cCulture.NumberFormat.NumberDecimalSeparator = ".";
-                                    string[] q = i.Split(':');
-                                    string[] posi = q[1].Split(',');
-                                    string[] rot = q[2].Split(',');
-                                    int ID = int.Parse(q[0]);
+                                    string[] fields = item.Split(':');
+                                    string[] pos = fields[1].Split(',');
+                                    string[] rot = fields[2].Split(',');
+                                    int ID = int.Parse(fields[0]);
                                     GameObject go = Instantiate(AssetManager.Furniture[ID].prefab, Vector3.zero, Quaternion.identity);
-                                    go.transform.position = new Vector3(float.Parse(posi[0], cCulture), float.Parse(posi[1], cCulture), float.Parse(posi[2], cCulture));
+                                    go.transform.position = new Vector3(float.Parse(pos[0], cCulture), float.Parse(pos[1], cCulture), float.Parse(pos[2], cCulture));
                                     go.transform.eulerAngles = new Vector3(float.Parse(rot[0], cCulture), float.Parse(rot[1], cCulture), float.Parse(rot[2], cCulture));
                                     // Field 3 is one number used for all three axes, so furniture
                                     // is always scaled uniformly.
-                                    go.transform.localScale = new Vector3(float.Parse(q[3], cCulture), float.Parse(q[3], cCulture), float.Parse(q[3], cCulture));
+                                    go.transform.localScale = new Vector3(float.Parse(fields[3], cCulture), float.Parse(fields[3], cCulture), float.Parse(fields[3], cCulture));
 
                                     FurnitureManager fm = go.GetComponent<FurnitureManager>();
-                                    fm.instanceId = int.Parse(q[5]);
+                                    fm.instanceId = int.Parse(fields[5]);
                                     fm.itemId = ID;
                                     // Furniture is put on layer 11.
                                     SharedFunctionsRepository.SetObjectLayer(go, 11);
@@ -138,7 +138,7 @@ namespace FenneFen.Core
                                 }
                                 catch
                                 {
-                                    Debug.LogError(string.Format("Failed to load furniture item {0} in {1}", i, instance));
+                                    Debug.LogError(string.Format("Failed to load furniture item {0} in {1}", item, instance));
                                 }
                             }
                         }
@@ -257,9 +257,9 @@ namespace FenneFen.Core
                         // a value containing "nan" falls back to point 0.
                         if (!AccountsManager.LastLocation.ToLower().Contains("nan"))
                         {
-                            string[] a = AccountsManager.LastLocation.Split(';');
-                            string[] pos = a[1].Split(',');
-                            string[] rot = a[2].Split(',');
+                            string[] location = AccountsManager.LastLocation.Split(';');
+                            string[] pos = location[1].Split(',');
+                            string[] rot = location[2].Split(',');
                             CultureInfo cCulture = (CultureInfo)CultureInfo.CurrentCulture.Clone();
                             cCulture.NumberFormat.NumberDecimalSeparator = ".";
                             Character.transform.position = new Vector3(float.Parse(pos[0], cCulture), float.Parse(pos[1], cCulture), float.Parse(pos[2], cCulture));
