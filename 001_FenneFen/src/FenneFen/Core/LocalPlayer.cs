@@ -43,7 +43,7 @@ namespace FenneFen.Core
         public Animator MaleAnimator;
         public Animator FemaleAnimator;
         private float translation;
-        private float translation2;
+        private float turnTranslation;
         public int mount;
         public int weapon; //apperance change to sync
         public bool LeftHand;
@@ -53,7 +53,7 @@ namespace FenneFen.Core
         public GameObject Companions;
         public AudioSource[] audioSource;
         private bool Jumped;
-        private float time;
+        private float groundDistance;
         private GameObject Scrollable;
         private bool isMoving;
         private Weapons weaponObj;
@@ -125,7 +125,7 @@ namespace FenneFen.Core
 
                 if (Physics.Raycast(myTransform.position, -Vector3.up, out hit, rayDistance))
                 {
-                    time = hit.distance;
+                    groundDistance = hit.distance;
                     if (Vector3.Angle(hit.normal, Vector3.up) > slideLimit)
                         sliding = true;
                 }
@@ -236,9 +236,9 @@ namespace FenneFen.Core
                 if (CanMove)
                 {
                     translation = Input.GetAxis("Vertical") * speed;
-                    translation2 = Input.GetAxis("Horizontal") * speed;
+                    turnTranslation = Input.GetAxis("Horizontal") * speed;
                     translation *= Time.deltaTime;
-                    translation2 *= Time.deltaTime;
+                    turnTranslation *= Time.deltaTime;
                     if (translation > 0f)
                     {
                         Vector3 forward = Camera.main.transform.forward;
@@ -293,18 +293,18 @@ namespace FenneFen.Core
                 // Walking stops with movement, so footsteps, IsMoving and the emote reset below
                 // do not go on from the last step.
                 translation = 0;
-                translation2 = 0;
+                turnTranslation = 0;
             }
 
             // Move the controller, and set grounded true or false depending on whether we're standing on something
             grounded = (controller.Move(moveDirection * Time.deltaTime) & CollisionFlags.CollidedBelow) != 0;
 
-            if (translation != 0 || translation2 != 0)
+            if (translation != 0 || turnTranslation != 0)
             {   //Plays the running noise while walking from object to object
                 if (!audioSource[0].isPlaying && grounded)
                 {
                     // Turning without walking plays the footstep loop at lower pitch.
-                    if (translation2 != 0 && translation == 0)
+                    if (turnTranslation != 0 && translation == 0)
                         audioSource[0].pitch = 0.7f;
                     else
                         audioSource[0].pitch = 1;
@@ -319,7 +319,7 @@ namespace FenneFen.Core
                 }
             }
 
-            if (translation != 0 || translation2 != 0)
+            if (translation != 0 || turnTranslation != 0)
             { //move check in order to reset emote, this check will help with lag server resend.
                 // Moving cancels a running emote, unless mounted or child 5 has children.
                 if (mount == 0 && transform.GetChild(5).childCount == 0)
@@ -382,7 +382,7 @@ namespace FenneFen.Core
                 {//Is the player either not touching the ground or was the player just moving?
                     // Landing after a jump or a fall clip triggers "Falling" and clears the
                     // pending "Fall" trigger.
-                    if (Jumped || anim.GetCurrentAnimatorClipInfo(0)[0].clip.name.ToString().ToLower().Contains("fall"))
+                    if (Jumped || anim.GetCurrentAnimatorClipInfo(0)[0].clip.name.ToLower().Contains("fall"))
                     {
                         Jumped = false;
                         anim.SetTrigger("Falling");
@@ -416,7 +416,7 @@ namespace FenneFen.Core
                 if (mount != 0)
                 {
                     anim.SetInteger("Emote", 0);
-                    if (anim.GetCurrentAnimatorClipInfo(0)[0].clip.name.ToString().ToLower().Contains("_stand"))
+                    if (anim.GetCurrentAnimatorClipInfo(0)[0].clip.name.ToLower().Contains("_stand"))
                         anim.SetBool("isIdle", true);
                     anim.SetBool("mount", true);
                 }
@@ -441,7 +441,7 @@ namespace FenneFen.Core
                     anim.SetBool("TurnLeft", false);
                     anim.SetBool("TurnRight", false);
                 }
-                else if (translation2 < 0 && translation == 0 && CanMove)//rotating left
+                else if (turnTranslation < 0 && translation == 0 && CanMove)//rotating left
                 {
                     anim.SetBool("isRunning", false);
                     anim.SetBool("isIdle", false);
@@ -449,7 +449,7 @@ namespace FenneFen.Core
                     anim.SetBool("TurnLeft", true);
                     anim.SetBool("TurnRight", false);
                 }
-                else if (translation2 > 0 && translation == 0 && CanMove)//rotating Right
+                else if (turnTranslation > 0 && translation == 0 && CanMove)//rotating Right
                 {
                     anim.SetBool("isRunning", false);
                     anim.SetBool("isIdle", false);
@@ -505,7 +505,7 @@ namespace FenneFen.Core
 
         public bool IsMoving()
         {
-            return translation != 0 || translation2 != 0;
+            return translation != 0 || turnTranslation != 0;
         }
 
         public Weapons getWeaponObj()
