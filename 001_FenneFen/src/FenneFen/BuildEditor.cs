@@ -227,16 +227,16 @@ namespace FenneFen
         private bool RaycastChecktag(string tag)
         {
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-            RaycastHit hasHit;
+            RaycastHit tagHit;
 
             int layerMask = 1 << 11;
 
-            if (Physics.Raycast(ray, out hasHit, 100, layerMask))
+            if (Physics.Raycast(ray, out tagHit, 100, layerMask))
             {
-                if(hasHit.transform.tag == tag)
+                if(tagHit.transform.tag == tag)
                 {
                     // oldObject changes only when the tag matches.
-                    oldObject = hasHit.transform.parent.gameObject;
+                    oldObject = tagHit.transform.parent.gameObject;
                     return true;
                 }
                 else
@@ -334,20 +334,20 @@ namespace FenneFen
         {
             if (isplacing && drawGizmos) {
                 // The gizmo radius is 1/32 of the scene scale.
-                float point = sceneData.transform.localScale.x * 0.03125f;
+                float radius = sceneData.transform.localScale.x * 0.03125f;
 
                 Gizmos.color = Color.red;
-                Gizmos.DrawSphere(hit.point, point);
+                Gizmos.DrawSphere(hit.point, radius);
                 Gizmos.DrawLine(hit.point, hit.point + (hit.normal * -1000));
                 Vector3 closestBoundsPoint = Child.GetComponent<FurnitureManager>().collider[0].ClosestPointOnBounds(hit.point + (hit.normal * -1000));
                 Gizmos.color = Color.cyan;
-                Gizmos.DrawSphere(closestBoundsPoint, point);
+                Gizmos.DrawSphere(closestBoundsPoint, radius);
 
                 Vector3 dif = closestBoundsPoint - hit.point;
                 Vector3 refPoint = hit.point - dif;
 
                 Gizmos.color = Color.green;
-                Gizmos.DrawSphere(refPoint, point);
+                Gizmos.DrawSphere(refPoint, radius);
             }
         }
 
@@ -435,12 +435,12 @@ namespace FenneFen
         }
 
         // Help function to assign a coroutine call to an EventTrigger type
-        private void SetButtonEvent(EventTriggerType type, EventTriggerType type2, GameObject g, IEnumerator f)
+        private void SetButtonEvent(EventTriggerType beginType, EventTriggerType endType, GameObject g, IEnumerator f)
         {
             // Create new event entry
             EventTrigger.Entry entryBegin = new EventTrigger.Entry();
             // Set event type
-            entryBegin.eventID = type; // Example EventTriggerType.PointerDown
+            entryBegin.eventID = beginType; // Example EventTriggerType.PointerDown
             // Add method to coroutine
             entryBegin.callback.AddListener((eventData) => { StartCoroutine(f); });
             // Add entry to the EventTrigger component of the GameObject
@@ -449,7 +449,7 @@ namespace FenneFen
             // Create new event entry
             EventTrigger.Entry entryEnd = new EventTrigger.Entry();
             // Set event type
-            entryEnd.eventID = type2; // Example EventTriggerType.PointerUp
+            entryEnd.eventID = endType; // Example EventTriggerType.PointerUp
             // Add method to coroutine
             entryEnd.callback.AddListener((eventData) => { StopCoroutine(f); });
             // Add entry to the EventTrigger component of the GameObject
