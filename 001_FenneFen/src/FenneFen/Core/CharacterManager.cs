@@ -243,38 +243,38 @@ namespace FenneFen.Core
                     // long set, anything else hides both.
                     if (itemToEquip.clothingLength == ArmorDictionary.ClothingLength.Long)
                     {
-                        foreach (GameObject uni in LongPantsBones)
+                        foreach (GameObject longPantsBone in LongPantsBones)
                         {
-                            uni.transform.localScale = Vector3.one;
+                            longPantsBone.transform.localScale = Vector3.one;
                         }
 
-                        foreach (GameObject shortUni in ShortPantsBones)
+                        foreach (GameObject shortPantsBone in ShortPantsBones)
                         {
-                            shortUni.transform.localScale = Vector3.one;
+                            shortPantsBone.transform.localScale = Vector3.one;
                         }
                     }
                     else if (itemToEquip.clothingLength == ArmorDictionary.ClothingLength.Medium)
                     {
-                        foreach (GameObject uni in LongPantsBones)
+                        foreach (GameObject longPantsBone in LongPantsBones)
                         {
-                            uni.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
+                            longPantsBone.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
                         }
 
-                        foreach (GameObject shortUni in ShortPantsBones)
+                        foreach (GameObject shortPantsBone in ShortPantsBones)
                         {
-                            shortUni.transform.localScale = Vector3.one;
+                            shortPantsBone.transform.localScale = Vector3.one;
                         }
                     }
                     else
                     {
-                        foreach (GameObject uni in LongPantsBones)
+                        foreach (GameObject longPantsBone in LongPantsBones)
                         {
-                            uni.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
+                            longPantsBone.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
                         }
 
-                        foreach (GameObject shortUni in ShortPantsBones)
+                        foreach (GameObject shortPantsBone in ShortPantsBones)
                         {
-                            shortUni.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
+                            shortPantsBone.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
                         }
                     }
 
@@ -387,10 +387,10 @@ namespace FenneFen.Core
                     GameObject mount = Instantiate(itemToEquip.ActionFile, Vector3.zero, Quaternion.identity);
                     // Scale and rotation are saved and restored around the reparent, the same way
                     // as companions.
-                    Vector3 temoscale = mount.transform.localScale;
+                    Vector3 mountScale = mount.transform.localScale;
                     Quaternion tempRot = mount.transform.localRotation;
                     mount.transform.parent = MountsAndActions.transform;
-                    mount.transform.localScale = temoscale;
+                    mount.transform.localScale = mountScale;
                     mount.transform.localRotation = tempRot;
                     mount.transform.localPosition = Vector3.zero;
 
@@ -498,14 +498,14 @@ namespace FenneFen.Core
                         Feet[i].SetActive(true);
                     }
 
-                    foreach (GameObject uni in LongPantsBones)
+                    foreach (GameObject longPantsBone in LongPantsBones)
                     {
-                        uni.transform.localScale = Vector3.one;
+                        longPantsBone.transform.localScale = Vector3.one;
                     }
 
-                    foreach (GameObject shortUni in ShortPantsBones)
+                    foreach (GameObject shortPantsBone in ShortPantsBones)
                     {
-                        shortUni.transform.localScale = Vector3.one;
+                        shortPantsBone.transform.localScale = Vector3.one;
                     }
                 }
 
@@ -841,13 +841,13 @@ namespace FenneFen.Core
                         // without its eye slot yet (right after SetSpecies) gets it first.
                         if (Head.GetComponent<Renderer>().materials.Length < 2) SetEyeColor(EyeColor);
                         Material skin = Head.GetComponent<Renderer>().materials[0];
-                        Material skin2 = Head.GetComponent<Renderer>().materials[1];
+                        Material eye = Head.GetComponent<Renderer>().materials[1];
                         Material overlaymat = new Material(Species.OverlaySelectionVars[overlay].OverlayMaterial);
                         Material[] outfit = new[]
                         {
 
                             skin,
-                            skin2,
+                            eye,
                             overlaymat
                         };
                         Head.GetComponent<Renderer>().materials = outfit;
