@@ -31,8 +31,8 @@ namespace FenneFen.Core
         public float rotateLerpSpeed = 50f;
 
         public TextMeshPro Name;
-        private Animator anim;
-        private Animator anim2;
+        private Animator maleAnim;
+        private Animator femaleAnim;
         private ushort SceneNum;
         private CharacterManager CM;
         // The popup's texture from the last click on any remote player, released by the next.
@@ -147,16 +147,16 @@ namespace FenneFen.Core
         {
             // The prefab must have Animator components on its first two children; Awake fails on a
             // missing one.
-            anim = transform.GetChild(0).GetComponent<Animator>();
-            anim2 = transform.GetChild(1).GetComponent<Animator>();
+            maleAnim = transform.GetChild(0).GetComponent<Animator>();
+            femaleAnim = transform.GetChild(1).GetComponent<Animator>();
             this.NewPosition = this.transform.position;
             this.NewRotation = this.transform.eulerAngles;
             SceneNum = (ushort) SceneManager.GetActiveScene().buildIndex;
             CM = this.GetComponent<CharacterManager>();
             // Both child animators are flagged as network-driven so their states come from server
             // updates through Animate.
-            anim.SetBool("Network", true);
-            anim2.SetBool("Network", true);
+            maleAnim.SetBool("Network", true);
+            femaleAnim.SetBool("Network", true);
         }
 
         void OnDestroy()
@@ -189,18 +189,18 @@ namespace FenneFen.Core
 
         public void Animate(int currentHash, float NormalizedTime, int NextHash, float duration, bool isTransition)
         {
-            anim.SetBool("Network", true);
-            anim2.SetBool("Network", true);
+            maleAnim.SetBool("Network", true);
+            femaleAnim.SetBool("Network", true);
             if (isTransition)
             {
                 // A crossfade is only started when neither animator is already heading to the
                 // target state, so repeated identical updates do not restart the blend.
-                if (anim.GetNextAnimatorStateInfo(0).fullPathHash != NextHash)
+                if (maleAnim.GetNextAnimatorStateInfo(0).fullPathHash != NextHash)
                 {
-                    if (anim2.GetNextAnimatorStateInfo(0).fullPathHash != NextHash)
+                    if (femaleAnim.GetNextAnimatorStateInfo(0).fullPathHash != NextHash)
                     {
-                        anim.CrossFade(NextHash, duration);
-                        anim2.CrossFade(NextHash, duration);
+                        maleAnim.CrossFade(NextHash, duration);
+                        femaleAnim.CrossFade(NextHash, duration);
                     }
                 }
             }
@@ -208,12 +208,12 @@ namespace FenneFen.Core
             {
                 // Play is only forced when neither animator is already in the reported state,
                 // which keeps a running clip from restarting each message.
-                if (anim.GetCurrentAnimatorStateInfo(0).fullPathHash != currentHash)
+                if (maleAnim.GetCurrentAnimatorStateInfo(0).fullPathHash != currentHash)
                 {
-                    if (anim2.GetCurrentAnimatorStateInfo(0).fullPathHash != currentHash)
+                    if (femaleAnim.GetCurrentAnimatorStateInfo(0).fullPathHash != currentHash)
                     {
-                        anim.Play(currentHash);
-                        anim2.Play(currentHash);
+                        maleAnim.Play(currentHash);
+                        femaleAnim.Play(currentHash);
                     }
                 }
             }
@@ -235,46 +235,46 @@ namespace FenneFen.Core
             RuntimePreviewGenerator.PreviewDirection = -Vector3.forward;
             RuntimePreviewGenerator.TransparentBackground = true;
             RuntimePreviewGenerator.Padding = 0.01f;
-            string Name1 = Name.text;
-            string Name2 = "<No Squad Available>";
+            string playerName = Name.text;
+            string squadName = "<No Squad Available>";
             // A name label with a line break holds the player name on the first line and the squad
             // on the second; without one the squad shows a placeholder.
-            if (Name1.Contains("\r\n") || (Name1.Contains("\n")) || (Name1.Contains("\r")))
+            if (playerName.Contains("\r\n") || (playerName.Contains("\n")) || (playerName.Contains("\r")))
             {
                 string[] Names = Name.text.Split(new string[] { "\r\n", "\r", "\n" },StringSplitOptions.None);
                 Debug.Log(Names.Length);
-                Name2 = Names[1];
-                Name1 = Names[0];
+                squadName = Names[1];
+                playerName = Names[0];
             }
             UIManager UI = UIManager.Instance;
             UI.PlayerPopUp.SetActive(false);
             foreach (UnityEngine.UI.Text text in UI.PlayerSelectName)
             {
-                text.text = Name1;
+                text.text = playerName;
             }
-            UI.PlayerSelectSquad.text = Name2;
+            UI.PlayerSelectSquad.text = squadName;
             UI.PlayerSelectID.text = "CT-" + ID;
-            CharacterManager CM = AccountsManager.Instance.StartscreenCharacter.GetComponent<CharacterManager>();
-            UI.SetPreviewCharacter(CM, PlayerSpecies, PlayerHair, PlayerFacialHair, 0, PlayerArmor, PlayerBoots, PlayerGloves, PlayerHelmet);
+            CharacterManager previewCharacter = AccountsManager.Instance.StartscreenCharacter.GetComponent<CharacterManager>();
+            UI.SetPreviewCharacter(previewCharacter, PlayerSpecies, PlayerHair, PlayerFacialHair, 0, PlayerArmor, PlayerBoots, PlayerGloves, PlayerHelmet);
             // The avatar camera renders into a temporary 600 by 840 texture for 0.05 seconds, then
             // its own target is put back and the temporary texture is shown in the popup images.
             // The texture of the previous popup is then released.
-            RenderTexture T = RenderTexture.GetTemporary(600, 840);
-            RenderTexture Avatar = UI.AvatarCam.targetTexture;
-            UI.AvatarCam.targetTexture = T;
+            RenderTexture texture = RenderTexture.GetTemporary(600, 840);
+            RenderTexture avatarTarget = UI.AvatarCam.targetTexture;
+            UI.AvatarCam.targetTexture = texture;
             UI.AvatarCam.gameObject.SetActive(true);
             yield return new WaitForSeconds(.05f);
             UI.AvatarCam.gameObject.SetActive(false);
-            UI.AvatarCam.targetTexture = Avatar;
+            UI.AvatarCam.targetTexture = avatarTarget;
             foreach (UnityEngine.UI.RawImage image in UI.PlayerSelectImage)
             {
-                image.texture = T;
+                image.texture = texture;
             }
             if (PopUpTexture != null)
             {
                 RenderTexture.ReleaseTemporary(PopUpTexture);
             }
-            PopUpTexture = T;
+            PopUpTexture = texture;
             // Listeners are cleared before adding so the direct-message button only opens a chat
             // with the player clicked last.
             UI.PlayerPopUp.transform.GetChild(1).GetChild(5).GetComponent<UnityEngine.UI.Button>().onClick.RemoveAllListeners();
