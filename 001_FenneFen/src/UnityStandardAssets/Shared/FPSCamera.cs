@@ -56,14 +56,15 @@ namespace UnityStandardAssets.Shared
             // make the freecam speed faster if its a controller
             if (InputControl.Instance.GetInputType() == InputControl.InputType.Controller)
             {
-                // speed is rebuilt from s every tick, so only s (captured from speed in Start)
-                // sets the base. Controller input gets eight times it, e.g. 15 becomes 120.
-                speed = s * 8;
+                // speed is rebuilt from baseSpeed every tick, so only baseSpeed (captured from
+                // speed in Start) sets the base. Controller input gets eight times it, e.g. 15
+                // becomes 120.
+                speed = baseSpeed * 8;
             }
             else
             {
-                // else use default speed (s is the default speed)
-                speed = s;
+                // else use default speed (baseSpeed is the default speed)
+                speed = baseSpeed;
             }
 
 
@@ -150,19 +151,19 @@ namespace UnityStandardAssets.Shared
             if (Input.GetKey(KeyCode.Alpha1) || Input.GetKey(KeyCode.Keypad1))
             {
                 // Decrease Depth of Field Focus
-                DepthOfFieldModel.Settings clone1 = cam.GetComponent<PostProcessingBehaviour>().profile.depthOfField.settings;
+                DepthOfFieldModel.Settings dofSettings = cam.GetComponent<PostProcessingBehaviour>().profile.depthOfField.settings;
                 // settings comes back as a struct copy, so the edit only takes effect once
                 // assigned back. The step is 0.1 per tick while held.
-                clone1.focusDistance = clone1.focusDistance - 0.1f;
-                cam.GetComponent<PostProcessingBehaviour>().profile.depthOfField.settings = clone1;
+                dofSettings.focusDistance = dofSettings.focusDistance - 0.1f;
+                cam.GetComponent<PostProcessingBehaviour>().profile.depthOfField.settings = dofSettings;
             }
 
             if (Input.GetKey(KeyCode.Alpha2) || Input.GetKey(KeyCode.Keypad2))
             {
                 // Increase Depth of Field Focus
-                DepthOfFieldModel.Settings clone2 = cam.GetComponent<PostProcessingBehaviour>().profile.depthOfField.settings;
-                clone2.focusDistance = clone2.focusDistance + 0.1f;
-                cam.GetComponent<PostProcessingBehaviour>().profile.depthOfField.settings = clone2;
+                DepthOfFieldModel.Settings dofSettings = cam.GetComponent<PostProcessingBehaviour>().profile.depthOfField.settings;
+                dofSettings.focusDistance = dofSettings.focusDistance + 0.1f;
+                cam.GetComponent<PostProcessingBehaviour>().profile.depthOfField.settings = dofSettings;
             }
 
             if (Input.GetKey(KeyCode.Alpha5) || Input.GetKey(KeyCode.Keypad5))
@@ -203,14 +204,14 @@ namespace UnityStandardAssets.Shared
         /// <summary>
         /// Base look speed, copied from speed in Start.
         /// </summary>
-        float s;
+        float baseSpeed;
         void Start()
         {
             // freezing the mouse at the middle of the screen
             Cursor.lockState = CursorLockMode.Locked;
             Cursor.visible = false;
             FolderInfo.text = "SCREENSHOT FOLDER: " + Application.dataPath + "/screenshots";
-            s = speed;
+            baseSpeed = speed;
         }
 
         void OnEnable()
