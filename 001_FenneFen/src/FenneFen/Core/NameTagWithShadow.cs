@@ -19,7 +19,7 @@ namespace FenneFen.Core
         private void Start()
         {
             // If the layer "Hide With F3" does not exist, NameToLayer returns -1.
-            nameTag.gameObject.layer = LayerMask.NameToLayer("Hide With F3"); ;
+            nameTag.gameObject.layer = LayerMask.NameToLayer("Hide With F3");
             dropShadow.gameObject.layer = LayerMask.NameToLayer("Hide With F3");
         }
 

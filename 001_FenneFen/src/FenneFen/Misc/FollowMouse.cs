@@ -43,7 +43,7 @@ namespace FenneFen.Misc
                 var ray = Camera.main.ScreenPointToRay(mousePos);
 
                 // When the ray hits nothing on hitLayers, the position is left unchanged.
-                if(Physics.Raycast(ray, out hit, Mathf.Infinity, (int)hitLayers))
+                if(Physics.Raycast(ray, out hit, Mathf.Infinity, hitLayers))
                 {
                     transform.position = hit.point;
                 }
