@@ -80,19 +80,19 @@ namespace FenneFen.Core
             Cam = Instantiate(Cam).transform.GetChild(0).gameObject; //Cam Registration
             Cam.transform.position = transform.position;
 
-            float ItemGearLocalScale;
+            float camRigScale;
             if (MaleGear.activeSelf)
             {
                 // Camera rig scale follows the player scale, divided by 5 for male gear and 5.2
                 // for female; scale 1 gives 0.2 or about 0.192.
-                ItemGearLocalScale = transform.parent.localScale.x / 5.0f;
+                camRigScale = transform.parent.localScale.x / 5.0f;
             }
             else
             {
-                ItemGearLocalScale = transform.parent.localScale.x / 5.2f;
+                camRigScale = transform.parent.localScale.x / 5.2f;
             }
 
-            Cam.transform.parent.localScale = new Vector3(ItemGearLocalScale, ItemGearLocalScale, ItemGearLocalScale);
+            Cam.transform.parent.localScale = new Vector3(camRigScale, camRigScale, camRigScale);
             // Speed and jump follow the parent scale, overriding the Inspector values; scale 2
             // gives speed 8, jump 6 and gravity 12.
             speed = 4f * transform.parent.localScale.x;
