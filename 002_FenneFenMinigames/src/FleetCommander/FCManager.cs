@@ -521,19 +521,17 @@ namespace FenneFen.Minigames.FleetCommander
         {
             // The enum value is used as an index into 6-slot counters, so EnumFCAnimationType must
             // stay within 0..5.
-            int num = (int)type;
             int[] animations = currentPhase == EnumFCGamePhase.Local ? localPlayerActiveAnimations : opponentActiveAnimations;
 
             // Any animation pauses the turn timer; it resumes only in phaseEnd.
             stopTimerForAnimation();
-            animations[num] += 1;
+            animations[(int)type] += 1;
         }
         public void onAnimationComplete(EnumFCAnimationType type)
         {
-            int num = (int)type;
             int[] animations = currentPhase == EnumFCGamePhase.Local ? localPlayerActiveAnimations : opponentActiveAnimations;
 
-            animations[num] -= 1;
+            animations[(int)type] -= 1;
 
             //See if all animations have completed
             bool allDone = true;
