@@ -72,8 +72,8 @@ namespace FenneFen.Minigames.FleetCommander
 
 
         //Active Animations and isAnimating() 
-        private readonly int[] localPlayerActiveAnimations = new int[6];
-        private readonly int[] opponentActiveAnimations = new int[6];
+        private readonly int[] localPlayerActiveAnimations = new int[(int)EnumFCAnimationType.SIZE];
+        private readonly int[] opponentActiveAnimations = new int[(int)EnumFCAnimationType.SIZE];
         private float phaseTimeLeft;
         private float startupTime = 0.5f;
         //Stop Timer De Sync
@@ -538,7 +538,7 @@ namespace FenneFen.Minigames.FleetCommander
             // The turn ends when every counter for the current side is back at zero. Because of
             // this, every onAnimationStart needs a matching onAnimationComplete, or the turn never
             // ends.
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < (int)EnumFCAnimationType.SIZE; i++)
             {
                 if (animations[i] != 0)
                 {

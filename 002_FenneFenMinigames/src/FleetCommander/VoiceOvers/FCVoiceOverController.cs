@@ -10,7 +10,7 @@ namespace FenneFen.Minigames.FleetCommander.VoiceOvers
         /// Indexed by the enum value, so every EnumFCVoiceOver value must be below 13 and have a
         /// child registered, or playVO throws.
         /// </summary>
-        private FCVoiceOver[] voiceOvers = new FCVoiceOver[13];
+        private FCVoiceOver[] voiceOvers = new FCVoiceOver[(int)EnumFCVoiceOver.SIZE];
 
         private float voCoolDown;
 
