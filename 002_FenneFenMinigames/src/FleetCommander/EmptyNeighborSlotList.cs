@@ -100,19 +100,19 @@ namespace FenneFen.Minigames.FleetCommander
             FCGrid grid = slot.grid;
             // The box is centred on row-1 and col-1 rather than the slot itself; edges are
             // clamped, so radius 1 gives at most 9 slots, or 4 at a corner.
-            int rzero = slot.row - 1;
-            int czero = slot.col - 1;
+            int centerRow = slot.row - 1;
+            int centerCol = slot.col - 1;
 
-            int r0p = System.Math.Max(0, rzero - radius);
-            int r0m = System.Math.Min(FCGrid.GRID_DIM - 1, rzero + radius);
+            int minRow = System.Math.Max(0, centerRow - radius);
+            int maxRow = System.Math.Min(FCGrid.GRID_DIM - 1, centerRow + radius);
 
-            int c0p = System.Math.Max(0, czero - radius);
-            int c0m = System.Math.Min(FCGrid.GRID_DIM - 1, czero + radius);
+            int minCol = System.Math.Max(0, centerCol - radius);
+            int maxCol = System.Math.Min(FCGrid.GRID_DIM - 1, centerCol + radius);
 
             int count = 0;
-            for (int i = r0p; i <= r0m; i++)
+            for (int i = minRow; i <= maxRow; i++)
             {
-                for (int j = c0p; j <= c0m; j++)
+                for (int j = minCol; j <= maxCol; j++)
                 {
                     if (!grid.grid[i, j].hit)
                     {
