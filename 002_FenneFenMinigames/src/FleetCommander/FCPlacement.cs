@@ -197,9 +197,9 @@ namespace FenneFen.Minigames.FleetCommander
                         int row = lastHoveredSlot.row - 1;//inefficiency. Should of stored index instead of M,N. oh well
                         // Each search walks only the anchor's row or column up to the grid edge,
                         // and stops at the first valid slot.
-                        for (int i2 = lastHoveredSlot.col - 1; i2 < FCGrid.GRID_DIM; i2++)
+                        for (int scanCol = lastHoveredSlot.col - 1; scanCol < FCGrid.GRID_DIM; scanCol++)
                         {
-                            finalSlot = grid.grid[row, i2];
+                            finalSlot = grid.grid[row, scanCol];
                             if (ship.validPlacement(finalSlot))
                             {
                                 lastHoveredSlot = finalSlot;
@@ -211,9 +211,9 @@ namespace FenneFen.Minigames.FleetCommander
                     case EnumFCShipDirection.Down:
                         //searching to "down"
                         int col = lastHoveredSlot.col - 1;
-                        for (int i2 = lastHoveredSlot.row - 1; i2 < FCGrid.GRID_DIM; i2++)
+                        for (int scanRow = lastHoveredSlot.row - 1; scanRow < FCGrid.GRID_DIM; scanRow++)
                         {
-                            finalSlot = grid.grid[i2, col];
+                            finalSlot = grid.grid[scanRow, col];
                             if (ship.validPlacement(finalSlot))
                             {
                                 lastHoveredSlot = finalSlot;
@@ -225,9 +225,9 @@ namespace FenneFen.Minigames.FleetCommander
                     case EnumFCShipDirection.Left:
                         // searching to "left"
                         row = lastHoveredSlot.row - 1;
-                        for (int i2 = lastHoveredSlot.col - 1; i2 >= 0; i2--)
+                        for (int scanCol = lastHoveredSlot.col - 1; scanCol >= 0; scanCol--)
                         {
-                            finalSlot = grid.grid[row, i2];
+                            finalSlot = grid.grid[row, scanCol];
                             if (ship.validPlacement(finalSlot))
                             {
                                 lastHoveredSlot = finalSlot;
@@ -240,9 +240,9 @@ namespace FenneFen.Minigames.FleetCommander
                     case EnumFCShipDirection.Up:
                         //searching to the up
                         col = lastHoveredSlot.col - 1;
-                        for (int i2 = lastHoveredSlot.row - 1; i2 >= 0; i2--)
+                        for (int scanRow = lastHoveredSlot.row - 1; scanRow >= 0; scanRow--)
                         {
-                            finalSlot = grid.grid[i2, col];
+                            finalSlot = grid.grid[scanRow, col];
                             if (ship.validPlacement(finalSlot))
                             {
                                 lastHoveredSlot = finalSlot;
@@ -278,7 +278,7 @@ namespace FenneFen.Minigames.FleetCommander
         private void cancelPlacement()
         {
             
-            EnumFCShipDirection userOffset = ship.direction;//tracks the current value for if things go FUBAR :)
+            EnumFCShipDirection userDirection = ship.direction;//tracks the current value for if things go FUBAR :)
             if (lastSuccessfulDirection != (EnumFCShipDirection)(-1))
             {
                 Debug.Log("restoring the ship's direction");
@@ -295,7 +295,7 @@ namespace FenneFen.Minigames.FleetCommander
             }
             else
             {
-                ship.direction = userOffset;
+                ship.direction = userDirection;
                 if (lastHoveredSlot && ship.validPlacement(lastHoveredSlot) && !ship.rootSlot)
                 {
 
