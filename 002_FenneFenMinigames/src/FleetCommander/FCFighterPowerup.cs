@@ -335,9 +335,9 @@ namespace FenneFen.Minigames.FleetCommander
             // must be at least six fighter projectiles.
             if (fighterTargets.Count == 0) return;
             FCManager.Instance.onAnimationStart(EnumFCAnimationType.Projectile);
-            int grid = UnityEngine.Random.Range(0, fighterTargets.Count);
-            FCGridSlot gridSlot = fighterTargets[grid];
-            fighterTargets.RemoveAt(grid);
+            int targetIndex = UnityEngine.Random.Range(0, fighterTargets.Count);
+            FCGridSlot gridSlot = fighterTargets[targetIndex];
+            fighterTargets.RemoveAt(targetIndex);
             int index = UnityEngine.Random.Range(0, fighterProjectiles.Count);
 
             FCFighterProjectile projectile = fighterProjectiles[index];
