@@ -138,7 +138,6 @@ namespace FenneFen.Minigames.RepublicDefender
 
                 // If MaxHealth is zero this yields NaN or infinity.
                 HPBar.fillAmount = (float)Health / (float)MaxHealth;
-                int n;
 
                 // Grevious is excluded here, so zero health never runs this death branch for him.
                 if (Health <= 0 && !IsGrevious)
@@ -153,8 +152,7 @@ namespace FenneFen.Minigames.RepublicDefender
                         {
                             // Int Range excludes the upper bound, so triggers death1 to
                             // death(DeathAnimCount-1).
-                            n = UnityEngine.Random.Range(1, DeathAnimCount);
-                            DroidAnimator.SetTrigger("death" + n.ToString());
+                            DroidAnimator.SetTrigger("death" + UnityEngine.Random.Range(1, DeathAnimCount).ToString());
                         }
                         if (this.isDropship)
                         {
@@ -245,8 +243,7 @@ namespace FenneFen.Minigames.RepublicDefender
                         }
                         if (DroidAnimator != null)
                         {
-                            n = UnityEngine.Random.Range(1, DeathAnimCount);
-                            DroidAnimator.SetTrigger("death" + n.ToString());
+                            DroidAnimator.SetTrigger("death" + UnityEngine.Random.Range(1, DeathAnimCount).ToString());
                         }
 
                         dead = true;
@@ -305,17 +302,17 @@ namespace FenneFen.Minigames.RepublicDefender
             }
         }
 
-        public void DealDamage(int i)
+        public void DealDamage(int damage)
         {
             // Shields absorb the whole hit; damage beyond the remaining shield does not carry over
             // to Health.
             if (this.ShieldHealth <= 0)
             {
-                this.Health -= i;
+                this.Health -= damage;
             }
             else
             {
-                this.ShieldHealth -= i;
+                this.ShieldHealth -= damage;
             }
         }
 

@@ -152,7 +152,6 @@ namespace FenneFen.Minigames.RepublicDefender
                             // so the turret fires only once it faces within 10 degrees.
                             Vector3 ShootingDirection = PivotBone.transform.TransformDirection(Vector3.forward * 1f);
 
-                            Vector3 targetDir = target.transform.position - PivotBone.transform.position;
                             if (AttackType == Type.Laser)
                             {
                                 line.SetPosition(0, EffectLaunchPoint.transform.position);
@@ -164,19 +163,19 @@ namespace FenneFen.Minigames.RepublicDefender
                                 }
                                 target.GetComponent<RDEnemy>().DamageEffect.Play();
                             }
-                            Vector3 upVector2 = target.GetComponent<RDEnemy>().Target.position;
+                            Vector3 aimPoint = target.GetComponent<RDEnemy>().Target.position;
                             // The pivot's own height is kept so that this bone turns only around
                             // the vertical axis; BlasterBone below gets the full aim.
-                            upVector2.y = PivotBone.transform.position.y;
-                            Quaternion Uprotation2 = Quaternion.LookRotation(upVector2 - PivotBone.transform.position);
+                            aimPoint.y = PivotBone.transform.position.y;
+                            Quaternion pivotRotation = Quaternion.LookRotation(aimPoint - PivotBone.transform.position);
                             // Moves 4*deltaTime of the way toward the aim each step, so the turn
                             // eases in rather than snapping.
-                            PivotBone.transform.rotation = Quaternion.Slerp(PivotBone.transform.rotation, Uprotation2, 4f * Time.deltaTime);
+                            PivotBone.transform.rotation = Quaternion.Slerp(PivotBone.transform.rotation, pivotRotation, 4f * Time.deltaTime);
 
-                            Quaternion Rightrotation = Quaternion.LookRotation(target.GetComponent<RDEnemy>().Target.position - BlasterBone.transform.position);
-                            BlasterBone.transform.rotation = Quaternion.Slerp(BlasterBone.transform.rotation, Rightrotation, 4f * Time.deltaTime);
+                            Quaternion blasterRotation = Quaternion.LookRotation(target.GetComponent<RDEnemy>().Target.position - BlasterBone.transform.position);
+                            BlasterBone.transform.rotation = Quaternion.Slerp(BlasterBone.transform.rotation, blasterRotation, 4f * Time.deltaTime);
                             if (((DateTime.Now).Subtract(LastAttack).TotalSeconds >= (AttackRate / manager.speedUpValue))
-                                && Vector3.Angle(ShootingDirection, (upVector2 - PivotBone.transform.position)) < 10 )
+                                && Vector3.Angle(ShootingDirection, (aimPoint - PivotBone.transform.position)) < 10 )
                             {
                                 animator.SetTrigger("Attack");
                                 if (AttackType == Type.SingleTarget)
@@ -231,10 +230,9 @@ namespace FenneFen.Minigames.RepublicDefender
                                             // converted, so each one gives energy only once.
                                             if (enemy.Waypoints.Length > 0)
                                             {
-                                                Transform[] EmptyWayPoints = new Transform[0];
                                                 enemy.manager.Energy += Damage;
                                                 enemy.Energy += Damage;
-                                                enemy.Waypoints = EmptyWayPoints;
+                                                enemy.Waypoints = new Transform[0];
                                             }
                                         }
                                     }
@@ -294,19 +292,19 @@ namespace FenneFen.Minigames.RepublicDefender
         /// <returns></returns>
         public List<GameObject> GetTarget(int amount = 0)
         {
-            List<GameObject> TempList = new List<GameObject>();
+            List<GameObject> candidates = new List<GameObject>();
             for (int i = 0; i < EnemyParent.transform.childCount; i++)
             {
-                GameObject item3 = EnemyParent.transform.GetChild(i).gameObject;
+                GameObject enemy = EnemyParent.transform.GetChild(i).gameObject;
                 // Distances are refreshed before sorting because the "first" ordering reads
                 // targettingDist.
-                item3.GetComponent<RDEnemy>().CalcDist();
-                TempList.Add(item3);
+                enemy.GetComponent<RDEnemy>().CalcDist();
+                candidates.Add(enemy);
             }
-            TempList.RemoveAll(e => isOutOfRange(e.transform));
-            // Despite its name, isValidTyping returns true for enemies the turret cannot hit, so
-            // RemoveAll drops exactly those.
-            TempList.RemoveAll(e => isValidTyping(e));
+            candidates.RemoveAll(e => isOutOfRange(e.transform));
+            // isWrongType returns true for enemies the turret cannot hit, so RemoveAll drops
+            // exactly those.
+            candidates.RemoveAll(e => isWrongType(e));
             switch (targetMode) // Sorts Distances by mode:- Closest/First
             {
                 case TargetMode.closest:
@@ -314,12 +312,12 @@ namespace FenneFen.Minigames.RepublicDefender
                 case TargetMode.first:
                     // "first" sorts by targettingDist[0] highest first, then [1] lowest first;
                     // "closest" and "last" keep child order.
-                    TempList = TempList.OrderByDescending(item => item.GetComponent<RDEnemy>().targettingDist[0]).ThenBy(item => item.GetComponent<RDEnemy>().targettingDist[1]).ToList();
+                    candidates = candidates.OrderByDescending(item => item.GetComponent<RDEnemy>().targettingDist[0]).ThenBy(item => item.GetComponent<RDEnemy>().targettingDist[1]).ToList();
                     break;
                 default:
                     break;
             }
-            return TempList.Take(amount).ToList();
+            return candidates.Take(amount).ToList();
         }
         public void DisableEffect()
         {
@@ -330,7 +328,7 @@ namespace FenneFen.Minigames.RepublicDefender
         {
             return  Vector3.Distance(transform.position, e.position) > range;
         }
-        private bool isValidTyping(GameObject e)
+        private bool isWrongType(GameObject e)
         {
             // True means the enemy's type is not the one this turret is set to target; Both never
             // excludes anything.

@@ -143,13 +143,13 @@ namespace FenneFen.Minigames.RepublicDefender
             // ID is only checked against the upper bound; a negative ID throws.
             if (Towers.Length > ID && Manager.Energy >= Towers[ID].GetComponent<RDTower>().BuyPrice)
             {
-                GameObject gameObject = Instantiate(Towers[ID], Vector3.zero, Quaternion.identity);
+                GameObject turret = Instantiate(Towers[ID], Vector3.zero, Quaternion.identity);
                 //Set and Adjust tower transform so it will be set into the map correctly
-                gameObject.transform.parent = TowerParent;
-                gameObject.transform.localPosition = new Vector3(0, .07f, 0);
-                gameObject.transform.localRotation = Quaternion.identity;
-                gameObject.transform.localScale = new Vector3(.02f, .02f, .02f);
-                RDTower turretScript = gameObject.GetComponent<RDTower>();//Gets the tower script 
+                turret.transform.parent = TowerParent;
+                turret.transform.localPosition = new Vector3(0, .07f, 0);
+                turret.transform.localRotation = Quaternion.identity;
+                turret.transform.localScale = new Vector3(.02f, .02f, .02f);
+                RDTower turretScript = turret.GetComponent<RDTower>();//Gets the tower script 
                 turretScript.EnemyParent = Manager.EnemyParent.transform; // Sets the EnemyParent variable ointo the turret script
                 turretScript.DeadEnemyParent = Manager.DeadEnemyParent; // Sets the EnemyParent variable ointo the turret script
                 NextUpgrade = turretScript.NextUpgrade; //Saves the Next Upgrade for later
@@ -160,7 +160,7 @@ namespace FenneFen.Minigames.RepublicDefender
 
                 UpgradeButtons.SetActive(true);
                 PurchaseButtons.SetActive(false); //Turns off UI
-                currentTurret = gameObject; //Saves the Current turret 
+                currentTurret = turret; //Saves the Current turret 
                 LastPurchase = DateTime.Now;
             }
         }
@@ -176,12 +176,12 @@ namespace FenneFen.Minigames.RepublicDefender
                 currentTurret.GetComponent<RDTower>().DisableEffect();
                 currentTurret.GetComponent<RDTower>().enabled = false;
 
-                GameObject gameObject = Instantiate(NextUpgrade, Vector3.zero, Quaternion.identity); //Create and set the next upgrade
-                gameObject.transform.parent = TowerParent;
-                gameObject.transform.localPosition = new Vector3(0, .07f, 0);
-                gameObject.transform.localRotation = Quaternion.identity;
-                gameObject.transform.localScale = new Vector3(.02f, .02f, .02f);
-                RDTower turretScript = gameObject.GetComponent<RDTower>();
+                GameObject turret = Instantiate(NextUpgrade, Vector3.zero, Quaternion.identity); //Create and set the next upgrade
+                turret.transform.parent = TowerParent;
+                turret.transform.localPosition = new Vector3(0, .07f, 0);
+                turret.transform.localRotation = Quaternion.identity;
+                turret.transform.localScale = new Vector3(.02f, .02f, .02f);
+                RDTower turretScript = turret.GetComponent<RDTower>();
                 turretScript.EnemyParent = Manager.EnemyParent.transform;
                 turretScript.DeadEnemyParent = Manager.DeadEnemyParent;
                 NextUpgrade = turretScript.NextUpgrade;
@@ -190,7 +190,7 @@ namespace FenneFen.Minigames.RepublicDefender
                 Manager.Energy -= turretScript.BuyPrice;
                 Manager.TurretValue += turretScript.BuyPrice;
 
-                currentTurret = gameObject; //Save Current turret var for next Upgrade
+                currentTurret = turret; //Save Current turret var for next Upgrade
                 if (NextUpgrade == null)
                 {
                     UpgradeButtons.SetActive(false);

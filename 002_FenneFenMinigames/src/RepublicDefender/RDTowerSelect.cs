@@ -87,7 +87,6 @@ namespace FenneFen.Minigames.RepublicDefender
             }
             TurretList = new List<Turret>(); //Where we store selected turrets
             ScriptsCont = GameObject.Find("Scripts"); // Grabbing Scripts container
-            int[] Temp = new int[maxturrets];
             foreach (int item in AutoTurrets) // Passes through AutoTurret List
             {
                 SelectTurret(item);
@@ -162,15 +161,15 @@ namespace FenneFen.Minigames.RepublicDefender
 
         private bool checkid(int CheckID) // Checks to make sure if a given ID is in the List
         {
-            bool value = false;
+            bool found = false;
             for (int i = 0; i < TurretList.Count; i++)
             {
                 if (TurretList[i].ID == CheckID)
                 {
-                    value = true;
+                    found = true;
                 }
             }
-            return value;
+            return found;
         }
         #region DetailFunctions
         public void enableDetail(int index)
