@@ -122,19 +122,19 @@ namespace FenneFen.Minigames.Starfighter
             {
                 using DarkRiftReader reader = message.GetReader();
 
-                string temp = reader.ReadString();
-                string temp2 = reader.ReadString();
+                string idText = reader.ReadString();
+                string nameText = reader.ReadString();
 
                 // For example, "1501,1502" with "A,B" adds 1501 -> A and 1502 -> B. A non-numeric
                 // ID makes int.Parse throw, and an ID already present (including 0) makes inv.Add
                 // throw.
-                List<string> strings = temp.Split(',').ToList();
-                List<string> names = temp2.Split(',').ToList();
-                Debug.Log(temp);
-                for (int i = 0; i < strings.Count; i++)
+                List<string> ids = idText.Split(',').ToList();
+                List<string> names = nameText.Split(',').ToList();
+                Debug.Log(idText);
+                for (int i = 0; i < ids.Count; i++)
                 {
-                    if (strings[i] != "")
-                        inv.Add(int.Parse(strings[i]), names[i]);
+                    if (ids[i] != "")
+                        inv.Add(int.Parse(ids[i]), names[i]);
 
                 }
             }

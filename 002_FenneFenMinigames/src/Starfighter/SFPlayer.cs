@@ -89,10 +89,10 @@ namespace FenneFen.Minigames.Starfighter
 
             ///// SHOOTING AND MOVEMENT /////
 
-            Vector3 tar = Camera.main.ScreenToViewportPoint(Input.mousePosition);
+            Vector3 viewportPoint = Camera.main.ScreenToViewportPoint(Input.mousePosition);
             // Aims only while the cursor is inside the viewport (0 to 1 on both axes), so the ship
             // keeps its last heading when the mouse leaves the game area.
-            if (!(tar.x < 0 || tar.x > 1 || tar.y < 0 || tar.y > 1)) // if this is in the puzzlespace
+            if (!(viewportPoint.x < 0 || viewportPoint.x > 1 || viewportPoint.y < 0 || viewportPoint.y > 1)) // if this is in the puzzlespace
             {
                 // Depth 500 puts the aim point 500 units in front of the camera, and both child
                 // models look at that same world point.
@@ -219,12 +219,12 @@ namespace FenneFen.Minigames.Starfighter
                 }
             }
             ///// VISUALS AND SFX /////
-            foreach (GameObject ba in BlasterBolts)
+            foreach (GameObject bolt in BlasterBolts)
             {
                 foreach (ParticleSystem m in MuzzleFlashes) { m.Play(); }
-                ba.GetComponent<ParticleSystem>().Play();
-                ba.GetComponent<AudioSource>().clip = BlasterSFX[UnityEngine.Random.Range(0, BlasterSFX.Length)];
-                ba.GetComponent<AudioSource>().Play();
+                bolt.GetComponent<ParticleSystem>().Play();
+                bolt.GetComponent<AudioSource>().clip = BlasterSFX[UnityEngine.Random.Range(0, BlasterSFX.Length)];
+                bolt.GetComponent<AudioSource>().Play();
                 // LastShot is stamped inside the bolt loop. If BlasterBolts is empty it is never
                 // stamped, and the cooldown never starts.
                 LastShot = Time.time;
@@ -237,14 +237,14 @@ namespace FenneFen.Minigames.Starfighter
             if (MissileCount <= 0) return;
             // Five missiles with the pickup, otherwise one. The pickup is used up on this shot,
             // but only one MissileCount is spent.
-            int ct = (multiMissile) ? ct = 5 : ct = 1;
+            int missiles = multiMissile ? 5 : 1;
             multiMissile = false;
             TotalShots++; // count for accuracy calculation
             // the Missiles only need a direction when created
             BlasterBolts[0].GetComponent<AudioSource>().clip = missileFire;
             BlasterBolts[0].GetComponent<AudioSource>().Play();
             Ray r = Camera.main.ScreenPointToRay(Input.mousePosition);
-            for (int i = 0; i < ct; i++)
+            for (int i = 0; i < missiles; i++)
             {
                 // Spawns are spaced 3 units apart from x = -6: one missile at -6, or five at -6,
                 // -3, 0, 3, 6. All share the cursor ray's direction.

@@ -103,9 +103,9 @@ namespace FenneFen.Minigames.Starfighter
             }
 
             // a smooth transition from high health to low health  /////
-            float x = Mathf.Lerp(oldHealth, SFPlayer.Health, 0.05F);
-            oldHealth = x;
-            HealthUI.sizeDelta = new Vector2(x, x);
+            float smoothedHealth = Mathf.Lerp(oldHealth, SFPlayer.Health, 0.05F);
+            oldHealth = smoothedHealth;
+            HealthUI.sizeDelta = new Vector2(smoothedHealth, smoothedHealth);
             // when you hit an ally and break your streak 
             if (SFManager.Hits >= 1)
             {
