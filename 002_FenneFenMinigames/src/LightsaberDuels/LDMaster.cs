@@ -14,7 +14,7 @@ namespace FenneFen.Minigames.LightsaberDuels
     {
         int TotalInputs = 1;
         int TotalSuccesfulKeyPress = 1;
-        bool Status = true;
+        bool HUDVisible = true;
         private TimeSpan timeScoreModifier;
         public Text[] timeScoreModifierText;
         private DateTime startTime;
@@ -612,12 +612,12 @@ namespace FenneFen.Minigames.LightsaberDuels
                     {
                         ushort id = reader.ReadUInt16();
                         string race = reader.ReadString();
-                        string idName = reader.ReadString();
+                        string equipped = reader.ReadString();
                         string name = reader.ReadString();
 
                         if(id == client.ID)
                         {
-                            PlayerAnimator = PrepareCharacter.SetupCharacter(Player1, race, name, idName, 1, PlayerAnimator, EnemyAnimator);
+                            PlayerAnimator = PrepareCharacter.SetupCharacter(Player1, race, name, equipped, 1, PlayerAnimator, EnemyAnimator);
 
                             PlayerName.text = name;
                             foreach(Text t in IntroPlayerNames)
@@ -627,7 +627,7 @@ namespace FenneFen.Minigames.LightsaberDuels
                         }
                         else
                         {
-                            EnemyAnimator = PrepareCharacter.SetupCharacter(Player2, race, name, idName, 2, PlayerAnimator, EnemyAnimator);
+                            EnemyAnimator = PrepareCharacter.SetupCharacter(Player2, race, name, equipped, 2, PlayerAnimator, EnemyAnimator);
 
                             OpponentName.text = name;
                         }
@@ -654,26 +654,26 @@ namespace FenneFen.Minigames.LightsaberDuels
                             KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), ReceivedSequence[i]);
                             Sequence.Add(key);
 
-                            int c;
+                            int prefabIndex;
 
                             if (key == KeyCode.UpArrow)
                             {
-                                c = 0;
+                                prefabIndex = 0;
                             }
                             else if (key == KeyCode.DownArrow)
                             {
-                                c = 1;
+                                prefabIndex = 1;
                             }
                             else if (key == KeyCode.LeftArrow)
                             {
-                                c = 2;
+                                prefabIndex = 2;
                             }
                             else
                             {
-                                c = 3;
+                                prefabIndex = 3;
                             }
 
-                            GameObject g = Instantiate(SequencePrefabs[c], Vector3.zero, Quaternion.identity);
+                            GameObject g = Instantiate(SequencePrefabs[prefabIndex], Vector3.zero, Quaternion.identity);
                             g.transform.SetParent(SequenceUI.transform);
                             g.transform.localScale = Vector3.one;
 
@@ -712,7 +712,7 @@ namespace FenneFen.Minigames.LightsaberDuels
                             int score = reader.ReadInt32();
                             int comboScore = reader.ReadInt32();
                             int newRound = reader.ReadInt32();
-                            int rw = reader.ReadInt32();
+                            int roundsWon = reader.ReadInt32();
 
                             if (IsComboRound)
                             {
@@ -726,18 +726,18 @@ namespace FenneFen.Minigames.LightsaberDuels
                             PlayerScore = score;
                             PlayerCombo = comboScore;
                             Round = newRound;
-                            RoundsWon = rw;
+                            RoundsWon = roundsWon;
 
                             if (score == 0)
                             {
                                 EnemyScore = 0;
                             }
 
-                            if (rw == 1)
+                            if (roundsWon == 1)
                             {
                                 PlayerRoundsWonUI.sprite = RoundWonImage;
                             }
-                            else if (rw == 2)
+                            else if (roundsWon == 2)
                             {
                                 PlayerRoundsWonUI.sprite = GameWonImage;
                             }
@@ -774,7 +774,7 @@ namespace FenneFen.Minigames.LightsaberDuels
                             int enemyScore = reader.ReadInt32();
                             int enemyCombo = reader.ReadInt32();
                             int newRound = reader.ReadInt32();
-                            int rl = reader.ReadInt32();
+                            int roundsLost = reader.ReadInt32();
 
                             if (IsComboRound)
                             {
@@ -793,13 +793,13 @@ namespace FenneFen.Minigames.LightsaberDuels
                             }
                             EnemyCombo = enemyCombo;
                             Round = newRound;
-                            RoundsLost = rl;
+                            RoundsLost = roundsLost;
 
-                            if (rl == 1)
+                            if (roundsLost == 1)
                             {
                                 EnemyRoundsWonUI.sprite = RoundWonImage;
                             }
-                            else if (rl == 2)
+                            else if (roundsLost == 2)
                             {
                                 EnemyRoundsWonUI.sprite = GameWonImage;
                             }
@@ -963,11 +963,11 @@ namespace FenneFen.Minigames.LightsaberDuels
 
         private void HideHUD()
         {
-            Status = !Status;
+            HUDVisible = !HUDVisible;
 
             foreach (GameObject g in CaptureHUD)
             {
-                g.SetActive(Status);
+                g.SetActive(HUDVisible);
             }
         }
 
