@@ -11,7 +11,7 @@ namespace FenneFen.Minigames {
 		System.Random rand;
 
 		private float timeBetweenSpawns = 1f;
-    private float timeSinceLastSpawn;
+    private float lastSpawnTime;
 
 		// Start is called before the first frame update
 		void Start()
@@ -22,14 +22,13 @@ namespace FenneFen.Minigames {
 		// Update is called once per frame
 		void Update()
 		{
-			// timeSinceLastSpawn holds the time of the last spawn, starting at zero, so the first
-			// spawn comes after one second.
-			if (Time.time - timeSinceLastSpawn >= timeBetweenSpawns)
+			// lastSpawnTime starts at zero, so the first spawn comes after one second.
+			if (Time.time - lastSpawnTime >= timeBetweenSpawns)
 			{
-				int randValue = rand.Next(0, enemies.Length);
-				GameObject enemy = (GameObject)Instantiate(enemies[randValue], enemies[randValue].transform.position, Quaternion.identity);
+				int enemyIndex = rand.Next(0, enemies.Length);
+				GameObject enemy = Instantiate(enemies[enemyIndex], enemies[enemyIndex].transform.position, Quaternion.identity);
 				enemy.SetActive(true);
-				timeSinceLastSpawn = Time.time;
+				lastSpawnTime = Time.time;
 			}
 		}
 	}

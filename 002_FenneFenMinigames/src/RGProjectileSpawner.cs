@@ -11,7 +11,7 @@ namespace FenneFen.Minigames{
 		public GameObject forwardCannon;
 		public GameObject laser;
 
-		float timeSinceLastLaserFired;
+		float lastLaserFiredTime;
 		float timeBetweenLasers = 0.2f;
 
 		// Start is called before the first frame update
@@ -24,13 +24,13 @@ namespace FenneFen.Minigames{
 		void Update()
 		{
 			if (Input.GetKey(KeyCode.Mouse0))
-				if (Time.time - timeSinceLastLaserFired > timeBetweenLasers){
-					FireFowardLaser();
-					timeSinceLastLaserFired = Time.time;
+				if (Time.time - lastLaserFiredTime > timeBetweenLasers){
+					FireForwardLaser();
+					lastLaserFiredTime = Time.time;
 				}
 		}
 
-		void FireFowardLaser()
+		void FireForwardLaser()
 		{
 			Instantiate(laser, new Vector2(forwardCannon.transform.position.x, forwardCannon.transform.position.y + 13), Quaternion.identity);
 			Instantiate(laser, new Vector2(forwardCannon.transform.position.x, forwardCannon.transform.position.y - 13), Quaternion.identity);
