@@ -115,46 +115,46 @@ namespace FenneFen.Minigames {
 
       float scaleFactor = canvas.scaleFactor;
       float containerAreaWidth = 811 * scaleFactor;
-      float containerAreaheight = 257 * scaleFactor;
+      float containerAreaHeight = 257 * scaleFactor;
 
       columnsNb = roundStats[roundNb - 1, 0];
       rowsNb = roundStats[roundNb - 1, 1];
 
       // Number of distinct pairs, e.g. round 1 is 6 x 2 = 12 cards, so 6 pairs.
-      int totalCards = (int) ((roundStats[roundNb - 1, 0] * roundStats[roundNb - 1, 1])/2);
+      int totalPairs = (roundStats[roundNb - 1, 0] * roundStats[roundNb - 1, 1])/2;
 
       sprites = ShuffleSprites(sprites);
-      int[] rand = new int[totalCards*2];
+      int[] spriteIndices = new int[totalPairs*2];
 
       // Writes each pair index twice, e.g. 0,0,1,1,2,2, so each sprite appears exactly twice
       // before shuffling.
-      for (int rangePos = 0; rangePos < totalCards*2-1; rangePos += 2) {
-        rand[rangePos] = rangePos / 2;
-        rand[rangePos + 1] = rangePos / 2;
+      for (int rangePos = 0; rangePos < totalPairs*2-1; rangePos += 2) {
+        spriteIndices[rangePos] = rangePos / 2;
+        spriteIndices[rangePos + 1] = rangePos / 2;
       }
-      rand = ShuffleArray(rand);
+      spriteIndices = ShuffleArray(spriteIndices);
 
       Transform reference = referenceCard.transform;
       // Gap spread evenly between cards; a round with a single column or row would divide by zero.
       float spaceHorizontal = (containerAreaWidth - (((RectTransform) reference).rect.width*columnsNb))/(columnsNb-1);
-      float spaceVertical = (containerAreaheight - (((RectTransform) reference).rect.height*rowsNb))/(rowsNb-1);
+      float spaceVertical = (containerAreaHeight - (((RectTransform) reference).rect.height*rowsNb))/(rowsNb-1);
 
       Vector3 center = reference.position;
 
-      for (int column = 0; column < rowsNb; column ++) {
-        for (int pos = 0; pos < columnsNb; pos ++) {
+      for (int row = 0; row < rowsNb; row ++) {
+        for (int column = 0; column < columnsNb; column ++) {
           Card card;
-          if (column == 0 && pos == 0){
+          if (row == 0 && column == 0){
             card = referenceCard;
           }else{
             card = Instantiate(referenceCard, cardContainer.transform, true);
           }
-          int index = (column * columnsNb) + pos;
+          int index = (row * columnsNb) + column;
           // Needs at least as many sprites as pairs in the round, or this indexes past the array.
-          Sprites temp = sprites[rand[index]];
-          card.setCard(temp.id, temp.sprite, temp.hologram, temp.fullName);
-          float x = ((((RectTransform) reference).rect.width +spaceHorizontal)*pos) + center.x;
-          float y = ((-((RectTransform) reference).rect.height + -spaceVertical)*column) + center.y;
+          Sprites cardSprites = sprites[spriteIndices[index]];
+          card.setCard(cardSprites.id, cardSprites.sprite, cardSprites.hologram, cardSprites.fullName);
+          float x = ((((RectTransform) reference).rect.width +spaceHorizontal)*column) + center.x;
+          float y = ((-((RectTransform) reference).rect.height + -spaceVertical)*row) + center.y;
           card.transform.position = new Vector3(
             x, 
             y, 
