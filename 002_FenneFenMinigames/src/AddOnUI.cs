@@ -123,7 +123,7 @@ namespace FenneFen.Minigames
         {
             // Buttons are set up for the current path and level before the UI is shown.
             SetButtons();
-            selectionUI.transform.localScale = new Vector3(uiScale, uiScale, uiScale);;
+            selectionUI.transform.localScale = new Vector3(uiScale, uiScale, uiScale);
             selectionUI.SetActive(true);
         }
 

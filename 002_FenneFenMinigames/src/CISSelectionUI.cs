@@ -63,7 +63,7 @@ namespace FenneFen.Minigames
 		private int AATCost = 100;
 		private int HailFireCost = 150;
 		private int MTTCost = 200;
-		private int superTank = 200;
+		private int superTankCost = 200;
 		private int savageOpresscost = 100;
 		private int grievousCost = 150;
 		private int ventressCost = 200;
@@ -379,7 +379,7 @@ namespace FenneFen.Minigames
 
 					buildingText2.text = "MTT Factory [" + MTTCost + "]";
 					typeText2.text = "HEAVY VEHICLES";
-					buildingText3.text = "Super Tank [" + superTank + "]";
+					buildingText3.text = "Super Tank [" + superTankCost + "]";
 					typeText3.text = "HEAVY VEHICLES";
 
 					break;
@@ -678,10 +678,10 @@ namespace FenneFen.Minigames
 				//HEAVY VEHICLES
 				//=============================================================================
 				case HEAVY_ARMOR:
-					if (GFStats.energy >= superTank)
+					if (GFStats.energy >= superTankCost)
 					{
 						upgradeLevel += 1;
-						energyManager.AddEnergy(-superTank);
+						energyManager.AddEnergy(-superTankCost);
 						DeactivateHeavyVehicles(upgradeLevel);
 						ActivateHeavyVehicle(upgradeLevel + 1); // + 1 because it is not the base of the tree. it is a seperate path from the MTT.
 					}

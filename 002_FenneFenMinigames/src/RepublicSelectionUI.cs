@@ -24,7 +24,7 @@ namespace FenneFen.Minigames
         int atrtCost = 100;
         int atptcost = 150;
         int atptSniperCost = 200;
-        int atptGrenadier = 200;
+        int atptGrenadierCost = 200;
 
         //Heavy Vehicle Cost
         int saberTankCost = 100;
@@ -284,7 +284,7 @@ namespace FenneFen.Minigames
                     typeText1.text = "";
                     buildingText2.text = "AT-PT Sniper Factory [" + atptSniperCost + "]";
                     typeText2.text = "LIGHT VEHICLES";
-                    buildingText3.text = "AT-PT Grenadier [" + atptGrenadier + "]";
+                    buildingText3.text = "AT-PT Grenadier [" + atptGrenadierCost + "]";
                     typeText3.text = "LIGHT VEHICLES";
                     break;
                 case (3):
@@ -450,7 +450,7 @@ namespace FenneFen.Minigames
         {
             switch (upgradePath)
             {
-                case (1):
+                case (INFANTRY):
                     if (GFStats.energy >= sniperCost)
                     {
                         upgradeLevel += 1;
@@ -461,16 +461,16 @@ namespace FenneFen.Minigames
                         ActivateInfantry(upgradeLevel + 1);
                     }
                     break;
-                case (2):
-                    if (GFStats.energy >= atptGrenadier)
+                case (LIGHT_ARMOR):
+                    if (GFStats.energy >= atptGrenadierCost)
                     {
                         upgradeLevel += 1;
-                        energyManager.AddEnergy(-atptGrenadier);
+                        energyManager.AddEnergy(-atptGrenadierCost);
                         DeactivateLightVehicles(upgradeLevel);
                         ActivateLightVehicle(upgradeLevel + 1);
                     }
                     break;
-                case (3):
+                case (HEAVY_ARMOR):
                     if (GFStats.energy >= atteRepeaterCost)
                     {
                         upgradeLevel += 1;
@@ -479,7 +479,7 @@ namespace FenneFen.Minigames
                         ActivateHeavyVehicle(upgradeLevel + 1);
                     }
                     break;
-                case (4):
+                case (HERO):
                     if (GFStats.energy >= yodaCost)
                     {
                         upgradeLevel += 1;
