@@ -103,8 +103,7 @@ namespace FenneFen.Minigames
         {
             if (!isGameSinglePlayer && !isMaster)
             {
-                int faction = GFStats.faction;
-                if (faction == GFConstants.CIS)
+                if (GFStats.faction == GFConstants.CIS)
                 {
 
                 }

@@ -29,10 +29,10 @@ namespace FenneFen.Minigames.Shared
 
         public void onAnimationPause()
         {
-            // Speed zero freezes the pop-up on screen; cr restores speed after duration seconds so
-            // the animation finishes and hides it.
+            // Speed zero freezes the pop-up on screen; onWaitBeforeHide restores speed after
+            // duration seconds so the animation finishes and hides it.
             anim.speed = 0;
-            StartCoroutine(cr());
+            StartCoroutine(onWaitBeforeHide());
         }
 
         void doHide()
@@ -40,7 +40,7 @@ namespace FenneFen.Minigames.Shared
             anim.speed = 1;
         }
 
-        IEnumerator cr()
+        IEnumerator onWaitBeforeHide()
         {
             yield return new WaitForSeconds(duration);
             doHide();

@@ -65,13 +65,13 @@ namespace FenneFen.Minigames.Shared
             {
                 // Step is a power of ten leaving under 100 steps to go, e.g. a gap of 12345 gives
                 // an increment of 1000.
-                int tmpT = Math.Abs(targetNum - currentNum);
+                int gap = Math.Abs(targetNum - currentNum);
                 int inc = 1;
 
-                while (tmpT >= 100)
+                while (gap >= 100)
                 {
                     inc *= 10;
-                    tmpT /= 10;
+                    gap /= 10;
                 }
 
                 increment = inc;
@@ -116,13 +116,13 @@ namespace FenneFen.Minigames.Shared
             // Recomputed each tick so the roll slows down as the gap shrinks.
             if (autoIncrementValue)
             {
-                int tmpT = Math.Abs(targetNum - currentNum);
+                int gap = Math.Abs(targetNum - currentNum);
                 int inc = 1;
 
-                while (tmpT >= 100)
+                while (gap >= 100)
                 {
                     inc *= 10;
-                    tmpT /= 10;
+                    gap /= 10;
                 }
                 increment = inc;
             }
