@@ -58,7 +58,6 @@ namespace FenneFen.Minigames.RocketRescue
             // Horizontal Cases, horizontal,
             // Vertical Cases, negative
             Vector3 pPos = col.transform.position;
-            Vector3 currentPos = this.transform.position;
             Vector3 thisPos = this.transform.position;
             // Rotated pads push sideways by the player's x relative to the pad: ±10 velocity and a
             // 20-unit shift.
@@ -85,14 +84,14 @@ namespace FenneFen.Minigames.RocketRescue
 
                 // Up or down is judged against the pad's height. When the player is exactly level
                 // with it, neither branch runs.
-                if (pPos.y > currentPos.y)
+                if (pPos.y > thisPos.y)
                 {
                     animationEffect = topEffect;
                     playerGravityControl.SetVelocityY(25);
                     rb.MovePosition(player.transform.position - new Vector3(0, 20));
                 }
 
-                if (pPos.y < currentPos.y)
+                if (pPos.y < thisPos.y)
                 {
                     playerGravityControl.SetVelocityY(-25);
                     animationEffect = bottomEffect;

@@ -50,12 +50,9 @@ namespace FenneFen.Minigames.RocketRescue
             // The x and y tests below are independent. A corner contact can get both a horizontal
             // and a vertical push in one step, and an exact tie on an axis gets no push on that
             // axis.
-            Vector3 posDifference = col.GetContact(0).point;
+            Vector3 contactPoint = col.GetContact(0).point;
             
-            Vector3 playerPos = col.gameObject.transform.position;
-                
-            
-            if (player.transform.position.x > posDifference.x) //Player to right
+            if (player.transform.position.x > contactPoint.x) //Player to right
             {
                 Vector3 positionFix = new Vector3(30f, 0f);
                 rb.MovePosition(player.transform.position + positionFix);
@@ -64,21 +61,21 @@ namespace FenneFen.Minigames.RocketRescue
                 gravCtrl.SetVelocityX(gravCtrl.GetVelocityX() * -1 * 0.5f + 20);
             }
 
-            if (player.transform.position.x < posDifference.x) //Player to left
+            if (player.transform.position.x < contactPoint.x) //Player to left
             {
                 Vector3 positionFix = new Vector3(-30f, 0f);
                 rb.MovePosition(player.transform.position + positionFix);
                 gravCtrl.SetVelocityX(gravCtrl.GetVelocityX() * -1 * 0.5f - 20);
             }
 
-            if (player.transform.position.y < posDifference.y) //Player below
+            if (player.transform.position.y < contactPoint.y) //Player below
             {
                 Vector3 positionFix = new Vector3(0f, -20f);
                 rb.MovePosition(player.transform.position + positionFix);
                 gravCtrl.SetVelocityY(gravCtrl.GetVelocityY() * -1 * 0.5f - 10);
             }
 
-            if (player.transform.position.y > posDifference.y) //player above
+            if (player.transform.position.y > contactPoint.y) //player above
             {
                 Vector3 positionFix = new Vector3(0f, 20f);
                 rb.MovePosition(player.transform.position + positionFix);

@@ -20,7 +20,7 @@ namespace FenneFen.Minigames.RocketRescue
         int range = 700;
         float xSpeed = 180;
         float ySpeed = 160;
-        int directionState = 2;
+        int directionState = CENTER;
 
         public GameObject player;
         public AudioSource[] beepSounds;
@@ -145,7 +145,6 @@ namespace FenneFen.Minigames.RocketRescue
 
             Vector2 pos = rb.position;
 
-            double distance = CalculateDistance(playerPos, pos);
             float xSlope = (float) CalculateXSlope(playerPos, pos);
             float ySlope = (float) CalculateYSlope(playerPos, pos);
 
@@ -200,9 +199,9 @@ namespace FenneFen.Minigames.RocketRescue
         /// </summary>
         private double CalculateYSlope(Vector2 a, Vector2 b)
         {
-            double hypotenuse = a.y - b.y;
+            double opposite = a.y - b.y;
             double adjacent = a.x - b.x;
-            double ratio = hypotenuse / adjacent;
+            double ratio = opposite / adjacent;
 
             if (ratio < 0)
             {
@@ -222,9 +221,9 @@ namespace FenneFen.Minigames.RocketRescue
         /// </summary>
         private double CalculateXSlope(Vector2 a, Vector2 b)
         {
-            double hypotenuse = a.y - b.y;
+            double opposite = a.y - b.y;
             double adjacent = a.x - b.x;
-            double ratio = adjacent / hypotenuse;
+            double ratio = adjacent / opposite;
             if(ratio < 0)
             {
                 ratio *= -1;

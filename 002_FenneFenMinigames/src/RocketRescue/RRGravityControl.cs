@@ -280,9 +280,7 @@ namespace FenneFen.Minigames.RocketRescue
             player.isDead = false;
             player.fuelQuantity = 100f;
 
-            var pos = player.safePos;
-
-            transform.position = pos;
+            transform.position = player.safePos;
 
         }
 

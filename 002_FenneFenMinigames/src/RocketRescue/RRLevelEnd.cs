@@ -105,9 +105,7 @@ namespace FenneFen.Minigames.RocketRescue
             // overwritten by physics.
             playerClass.isLevelOver = true;
 
-            Vector3 goPos = new Vector3(player.transform.position.x, transform.position.y - 103f);
-
-            player.transform.position = goPos;
+            player.transform.position = new Vector3(player.transform.position.x, transform.position.y - 103f);
             rb.SetRotation(0);
 
             gravity.SetVelocityX(0);

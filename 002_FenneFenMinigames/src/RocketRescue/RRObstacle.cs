@@ -22,7 +22,6 @@ namespace FenneFen.Minigames.RocketRescue
                 return;
             }
             RRPlayer player = collision.gameObject.GetComponentInParent<RRPlayer>();
-            RREffects effectManager = collision.gameObject.GetComponentInParent<RREffects>();
             player.HurtPlayerLoseFuel(10);
         }
     }

@@ -220,8 +220,7 @@ namespace FenneFen.Minigames.RocketRescue
 
             TextMeshPro text = lowFuelText.GetComponent<TextMeshPro>();
             text.outlineColor = Color.white;
-            Color col = new Color(text.color.r, text.color.g, text.color.b, 0f);
-            text.color = col;
+            text.color = new Color(text.color.r, text.color.g, text.color.b, 0f);
 
             while (text.color.a < 1f)
             {
@@ -270,7 +269,7 @@ namespace FenneFen.Minigames.RocketRescue
         public void UpdateFuelUI()
         {
             // Assumes a 100-unit tank to get the 0–1 fill amount.
-            fuelFill.fillAmount = fuelQuantity / 100;
+            fuelFill.fillAmount = fuelQuantity / MAX_FUEL;
         }
     }
 }
