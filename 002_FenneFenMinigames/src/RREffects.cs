@@ -120,8 +120,8 @@ namespace FenneFen.Minigames {
             smokeTimer = 0;
           }
           Debug.Log("spawned smoke");
-          Quaternion rotation = Quaternion.Euler(0, 0, (float) playerScript.rand.Next(0, 360));
-          GameObject smoke = (GameObject) GameObject.Instantiate(smokePrefab, player.transform.position, rotation);
+          Quaternion rotation = Quaternion.Euler(0, 0, playerScript.rand.Next(0, 360));
+          GameObject smoke = GameObject.Instantiate(smokePrefab, player.transform.position, rotation);
           SpriteRenderer sprite = smoke.GetComponent<SpriteRenderer>();
 
           // Alpha drops 0.03 per 0.05 s, so a puff fades over about 34 steps, roughly 1.7 s.

@@ -28,7 +28,7 @@ namespace FenneFen.Minigames.StuntGungan
             MainCamera = gameObject.GetComponent<Camera>();
             // Taken once at start; the x value is treated as the half-width of the view in later
             // sums.
-            ScreenBounds = (Vector2)MainCamera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, MainCamera.transform.position.z));
+            ScreenBounds = MainCamera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, MainCamera.transform.position.z));
 
             // Children must be built before LastScreenPosition is set so the first LateUpdate sees
             // zero movement.
@@ -54,14 +54,14 @@ namespace FenneFen.Minigames.StuntGungan
             int childrenNeeded = (int)Mathf.Ceil(ScreenBounds.x * 3 / objectWidth);
 
             //Holds the object to clone from.
-            GameObject clone = Instantiate(obj) as GameObject;
+            GameObject clone = Instantiate(obj);
 
             // Loop is inclusive, so childrenNeeded + 1 copies are made, placed from world x = 0
             // rightwards.
             for (int i = 0; i <= childrenNeeded; i++)
             {
                 //Instantiates the copies.
-                GameObject partObject = Instantiate(clone) as GameObject;
+                GameObject partObject = Instantiate(clone);
 
                 //Makes them children of the original.
                 partObject.transform.SetParent(obj.transform);

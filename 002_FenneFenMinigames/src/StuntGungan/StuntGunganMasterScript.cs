@@ -19,7 +19,7 @@ namespace FenneFen.Minigames.StuntGungan
     public Image power;
     public GameObject forcePushImage;
     private bool onFirstLaunch = true;
-    private float timeSinceLastSoundPlayed = 0;
+    private float lastSoundPlayedTime = 0;
     public GameObject UltimateBinksLauncher;
 
     public Button ForcePushUpButton;
@@ -126,7 +126,7 @@ namespace FenneFen.Minigames.StuntGungan
         {
           // Ground-hit sounds stay muted until 2 s after launch, because the collision handler
           // needs this value to be more than 1 s in the past.
-          timeSinceLastSoundPlayed = Time.time + 2;
+          lastSoundPlayedTime = Time.time + 2;
 
           onFirstLaunch = false;
           rb2D.AddForce(arrow.transform.right * thrust * power.fillAmount);
@@ -216,10 +216,10 @@ namespace FenneFen.Minigames.StuntGungan
       }
     }
 
-    void DisplayForcePush(Vector2 vector2)
+    void DisplayForcePush(Vector2 direction)
     {
       // Any direction other than exactly Vector2.up uses the down-push angle.
-      if (vector2 == Vector2.up)
+      if (direction == Vector2.up)
       {
         forcePushImage.transform.eulerAngles = new Vector3(0, 0, 40);
       }
@@ -250,10 +250,10 @@ namespace FenneFen.Minigames.StuntGungan
           Cam.GetComponent<Animator>().SetTrigger("ChangeState");
           onFirstLaunch = true;
         }
-        else if ((!onFirstLaunch && timeSinceLastSoundPlayed < Time.time - 1))
+        else if ((!onFirstLaunch && lastSoundPlayedTime < Time.time - 1))
         {
           launch.SetTrigger("Collide");
-          timeSinceLastSoundPlayed = Time.time;
+          lastSoundPlayedTime = Time.time;
           Debug.Log("sound being played");
           if (!EndScreen.activeSelf)
           {
@@ -371,7 +371,7 @@ namespace FenneFen.Minigames.StuntGungan
         BestScoreText.text = "BEST SCORE: " + FinalDistanceScore.ToString();
         foreach (Text text in CreditsText)
         {
-          text.text = ((int)(FinalDistanceScore / 29)).ToString();
+          text.text = (FinalDistanceScore / 29).ToString();
         }
         CalculateHighScore();
 
@@ -395,7 +395,7 @@ namespace FenneFen.Minigames.StuntGungan
       BestScoreText.text = "BEST SCORE: " + FinalDistanceScore.ToString();
       foreach (Text text in CreditsText)
       {
-        text.text = ((int)(FinalDistanceScore / 29)).ToString();
+        text.text = (FinalDistanceScore / 29).ToString();
       }
 
       CalculateHighScore();
