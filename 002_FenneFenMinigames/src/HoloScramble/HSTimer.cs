@@ -44,7 +44,7 @@ namespace FenneFen.Minigames.HoloScramble
                 timeLeft -= Time.deltaTime;
 
                 // Example: 75.4 seconds left shows as 1:15.
-                int currentMinute = (int)(timeLeft / 60); ;
+                int currentMinute = (int)(timeLeft / 60);
 
 
                 int currentSecond = (int)(timeLeft % 60);
@@ -57,7 +57,7 @@ namespace FenneFen.Minigames.HoloScramble
                 if (timeLeft < 10)
                 {
 
-                    timeLeftText.text = currentMinute.ToString() + ":" + '0' + Mathf.Round((float)currentSecond).ToString();
+                    timeLeftText.text = currentMinute.ToString() + ":" + '0' + Mathf.Round(currentSecond).ToString();
                     timeLeftText.color = Color.red;
 
                     // The expiry check sits inside the under-ten branch, which always holds once
@@ -75,7 +75,7 @@ namespace FenneFen.Minigames.HoloScramble
 
                 else
                 {
-                    timeLeftText.text = currentMinute.ToString() + ":" + Mathf.Round((float)currentSecond).ToString("00");
+                    timeLeftText.text = currentMinute.ToString() + ":" + Mathf.Round(currentSecond).ToString("00");
                 }
 
             }

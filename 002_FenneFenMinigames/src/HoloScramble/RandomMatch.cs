@@ -43,15 +43,15 @@ namespace FenneFen.Minigames.HoloScramble
             {
                 //obtain a random index
 
-                int tst = UnityEngine.Random.Range(i, pos.Length);
+                int randomIndex = UnityEngine.Random.Range(i, pos.Length);
 
                 //switch the index's value
 
                 Vector3 tmp = pos[i];
                 // Fisher–Yates swap: each slot picks from itself and the slots after it, so every
                 // order of the pieces is equally likely.
-                pos[i] = pos[tst];
-                pos[tst] = tmp;
+                pos[i] = pos[randomIndex];
+                pos[randomIndex] = tmp;
 
 
             }

@@ -59,11 +59,11 @@ namespace FenneFen.Minigames.MineBuster
             }
             // Each axis gets a magnitude in the range with a random sign; harder difficulties push
             // faster, e.g. hard gives 40 to 60 per axis.
-            float y = Random.Range(min, max);
-            y = (Random.value < 0.5f) ? -y : y;
             float x = Random.Range(min, max);
             x = (Random.value < 0.5f) ? -x : x;
-            rb.AddForce(new Vector2(y, x));
+            float y = Random.Range(min, max);
+            y = (Random.value < 0.5f) ? -y : y;
+            rb.AddForce(new Vector2(x, y));
         }
 
         void OnCollisionEnter2D(Collision2D collision)

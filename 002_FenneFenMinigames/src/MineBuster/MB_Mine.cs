@@ -127,11 +127,11 @@ namespace FenneFen.Minigames.MineBuster
                     max = 40f;
                     break;
             }
-            float y = Random.Range(min, max);
-            y = (Random.value < 0.5f) ? -y : y;
             float x = Random.Range(min, max);
             x = (Random.value < 0.5f) ? -x : x;
-            rb.AddForce(new Vector2(y, x));
+            float y = Random.Range(min, max);
+            y = (Random.value < 0.5f) ? -y : y;
+            rb.AddForce(new Vector2(x, y));
         }
 
         void OnCollisionEnter2D(Collision2D collision)
@@ -189,7 +189,7 @@ namespace FenneFen.Minigames.MineBuster
         IEnumerator AnimateExplosion()
         {
             explosion.transform.localScale =
-                new Vector3((float).1, (float).1);
+                new Vector3(.1f, .1f);
             explosionSprite.color =
                 new Color(explosionSprite.color.r, explosionSprite.color.g,
                     explosionSprite.color.b, 0.3f);
@@ -202,8 +202,8 @@ namespace FenneFen.Minigames.MineBuster
             {
                 explosion.transform.localScale +=
                     new Vector3(scale / 20, scale / 20);
-                explosionSprite.color += new Color(0, 0, 0, (float) 0.005);
-                yield return new WaitForSeconds((float) .025);
+                explosionSprite.color += new Color(0, 0, 0, 0.005f);
+                yield return new WaitForSeconds(.025f);
             }
             StartCoroutine(FadeAlpha());
         }
@@ -218,7 +218,7 @@ namespace FenneFen.Minigames.MineBuster
             for (int i = 0; i < 30; i++)
             {
                 explosionSprite.color -= new Color(0, 0, 0, delta);
-                yield return new WaitForSeconds((float).025);
+                yield return new WaitForSeconds(.025f);
             }
         }
 
@@ -232,8 +232,8 @@ namespace FenneFen.Minigames.MineBuster
                 explosion.transform.localScale +=
                     new Vector3(scale / 50, scale / 50);
                 explosionSprite.color -=
-                    new Color(0, 0, 0, (float).03);
-                yield return new WaitForSeconds((float).025);
+                    new Color(0, 0, 0, .03f);
+                yield return new WaitForSeconds(.025f);
             }
             // Cleared only after the fade, so the manager does not end the round while the blast
             // is still visible.
@@ -268,7 +268,7 @@ namespace FenneFen.Minigames.MineBuster
             for (int i = 0; i < 60; i++)
             {
                 effect.transform.localScale += delta;
-                yield return new WaitForSeconds((float).025);
+                yield return new WaitForSeconds(.025f);
             }
             Destroy(effect);
         }
@@ -285,7 +285,7 @@ namespace FenneFen.Minigames.MineBuster
             for (int i = 0; i < frames; i++)
             {
                 sprite.color -= new Color(0, 0, 0, decreasingDelta);
-                yield return new WaitForSeconds((float).025);
+                yield return new WaitForSeconds(.025f);
             }
         }
 

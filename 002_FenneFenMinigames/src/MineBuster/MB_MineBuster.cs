@@ -129,7 +129,7 @@ namespace FenneFen.Minigames.MineBuster
             MB_StartingExplosion.explosionFinished = false;
             // Round 15 or later with the goal met shows the final end screen rather than the
             // round-end panel.
-            if (destroyedMines >= goalNeededToWinRound && currentRound < 15)
+            if (destroyedMines >= goalNeededToWinRound && currentRound < totalRounds)
             {
                 audioSource.Stop();
                 winSting.Play();
@@ -137,7 +137,7 @@ namespace FenneFen.Minigames.MineBuster
                     destroyedMines.ToString(), destroyedAsteroids.ToString(),
                     destroyedVultureDroids.ToString(), "0");
             }
-            else if (destroyedMines >= goalNeededToWinRound && currentRound >= 15)
+            else if (destroyedMines >= goalNeededToWinRound && currentRound >= totalRounds)
             {
                 endScreen.EnableEndScreen(true);
             }
