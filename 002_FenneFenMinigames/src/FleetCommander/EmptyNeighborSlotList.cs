@@ -98,8 +98,8 @@ namespace FenneFen.Minigames.FleetCommander
         public static int getEmptyNeighborSlotCount(FCGridSlot slot, int radius)
         {
             FCGrid grid = slot.grid;
-            // The box is centred on row-1 and col-1 rather than the slot itself; edges are
-            // clamped, so radius 1 gives at most 9 slots, or 4 at a corner.
+            // Slot rows and columns are 1-based, so the box is centred on the slot itself; edges
+            // are clamped, so radius 1 gives at most 9 slots, or 4 at a corner.
             int centerRow = slot.row - 1;
             int centerCol = slot.col - 1;
 
