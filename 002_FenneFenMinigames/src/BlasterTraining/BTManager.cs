@@ -635,7 +635,7 @@ namespace FenneFen.Minigames.BlasterTraining
             else
             {
                 // The round is pinned at 10 so the HUD reads 10 / 10 for the final bonus round.
-                round = 10;
+                round = TotalRounds;
                 RoundTime = 31;
 
                 RoundText.gameObject.SetActive(false);

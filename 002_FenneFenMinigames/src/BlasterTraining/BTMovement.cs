@@ -68,18 +68,18 @@ namespace FenneFen.Minigames.BlasterTraining
                 SetRow(row);
                 hasEverBeenActivated = true;
             }
-            movementType = 0;
+            movementType = Constants.SLIDE;
             this.row = row;
             direction = side;
             this.speed = speed;
             this.stats = stats;
-            if (side == 0)
+            if (side == Constants.LEFT)
             {
-                posX = -400;
+                posX = Constants.LEFT_X;
             } 
-            else if (side == 1)
+            else if (side == Constants.RIGHT)
             {
-                posX = 400;
+                posX = Constants.RIGHT_X;
             }
             vector = new Vector3(posX, posY);
             transform.localPosition = vector;
@@ -90,7 +90,7 @@ namespace FenneFen.Minigames.BlasterTraining
         /// </summary>
         public void SetMovementPopupCover(float row, int position, float speed, BTStats stats)
         {
-            movementType = 1;
+            movementType = Constants.POPUP;
             if (!hasEverBeenActivated)
             {
                 SetRow(row);
@@ -152,7 +152,7 @@ namespace FenneFen.Minigames.BlasterTraining
             // Makes the sink take as long as the rise, so the target returns to its starting
             // height.
             returnTime = moveTime;
-            if (position == 0) {
+            if (position == Constants.LEFT) {
                 switch (row) {
                     case 0.5f:
                         posX = -200;
@@ -184,7 +184,7 @@ namespace FenneFen.Minigames.BlasterTraining
                         break;
                 }   
             }
-            if (position == 3) {
+            if (position == Constants.MID) {
                 switch (row) {
                     case 1:
                         posX = 0;
@@ -208,7 +208,7 @@ namespace FenneFen.Minigames.BlasterTraining
                         break;
                 }   
             }
-            if (position == 1) {
+            if (position == Constants.RIGHT) {
                 switch (row) {
                     case 1:
                         posX = 200;
@@ -240,7 +240,7 @@ namespace FenneFen.Minigames.BlasterTraining
                         break;
                     }   
             }
-            if (position == 4) {
+            if (position == Constants.MID_RIGHT) {
                 posX = 125;
                 posY = -345;
             }
@@ -260,7 +260,7 @@ namespace FenneFen.Minigames.BlasterTraining
             }
             // Cleared so the next MovePeak frame turns the new durations into deadlines.
             hasBeenActivated = false;
-            movementType = 2;
+            movementType = Constants.PEAK;
             this.row = row;
             this.position = position;
             this.speed = speed;
@@ -315,7 +315,7 @@ namespace FenneFen.Minigames.BlasterTraining
                     this.speed = 50;
                     break;
             }
-            if (position == 0) {
+            if (position == Constants.LEFT) {
                 direction = 1;
                 switch (row) {
                     case 0.5f:
@@ -340,7 +340,7 @@ namespace FenneFen.Minigames.BlasterTraining
                         break;
                 }    
             }
-            if (position == 1) {
+            if (position == Constants.RIGHT) {
                 direction = 0;
                 switch (row) {
                     case 1:
@@ -361,7 +361,7 @@ namespace FenneFen.Minigames.BlasterTraining
                         break;
                 }    
             }
-            if (position == 3) {
+            if (position == Constants.MID) {
                 // rand.Next(0, 100) % 2 gives either 0 or 1.
                 direction = rand.Next(0, 100) % 2;
                 switch (row) {
@@ -389,48 +389,48 @@ namespace FenneFen.Minigames.BlasterTraining
             switch (row)
             {
                 case 0.5f:
-                    scaleFactor = 1.05f;
-                    posY = -113;
+                    scaleFactor = Constants.SCALE0;
+                    posY = Constants.Y1;
                     transform.SetParent(maskFront1.transform);
                     break;
                 case 1f:
-                    scaleFactor = 0.9f;
-                    posY = -113;
+                    scaleFactor = Constants.SCALE1;
+                    posY = Constants.Y1;
                     transform.SetParent(mask1.transform);
                     break;
                 case 1.5f:
                     scaleFactor = 0.84999996f;
-                    posY = -113;
+                    posY = Constants.Y1;
                     transform.SetParent(maskFront2.transform);
                     break;
                 case 2:
-                    scaleFactor = 0.68f;
-                    posY = -80;
+                    scaleFactor = Constants.SCALE2;
+                    posY = Constants.Y2;
                     transform.SetParent(mask2.transform);
                     break;
                 case 3:
-                    scaleFactor = 0.45f;
-                    posY = -60;
+                    scaleFactor = Constants.SCALE3;
+                    posY = Constants.Y3;
                     transform.SetParent(mask3.transform);
                     break;
                 case 3.5f:
-                    scaleFactor = 0.45f;
-                    posY = -60;
+                    scaleFactor = Constants.SCALE3;
+                    posY = Constants.Y3;
                     transform.SetParent(mask3.transform);
                     break;
                 case 4:
-                    scaleFactor = 0.35f;
-                    posY = -50;
+                    scaleFactor = Constants.SCALE4;
+                    posY = Constants.Y4;
                     transform.SetParent(mask4.transform);
                     break;
                 case 4.5f:
-                    scaleFactor = 0.35f;
-                    posY = -50;
+                    scaleFactor = Constants.SCALE4;
+                    posY = Constants.Y4;
                     transform.SetParent(maskFront4.transform);
                     break;
                 case 5:
-                    scaleFactor = 0.25f;
-                    posY = -43;
+                    scaleFactor = Constants.SCALE5;
+                    posY = Constants.Y5;
                     transform.SetParent(mask5.transform);
                     break;
             }
@@ -452,15 +452,15 @@ namespace FenneFen.Minigames.BlasterTraining
             }
             // The setter runs before SetActive(false) and ResetTarget, so the stored fields are
             // already rebuilt when the target is hidden.
-            if (movementType == 0)
+            if (movementType == Constants.SLIDE)
             {
                 SetMovementSlide(row, direction, speed, stats);
             }
-            else if (movementType == 1)
+            else if (movementType == Constants.POPUP)
             {
                 SetMovementPopupCover(row, position, speed, stats);
             }
-            else if (movementType == 2)
+            else if (movementType == Constants.PEAK)
             {
                 SetMovementPeakCover(row, position, speed, rand, stats);
             }
@@ -481,13 +481,13 @@ namespace FenneFen.Minigames.BlasterTraining
         {
             switch (movementType)
             {
-                case 0:
+                case Constants.SLIDE:
                     MoveSlide();
                     break;
-                case 1:
+                case Constants.POPUP:
                     MovePopup();
                     break;
-                case 2:
+                case Constants.PEAK:
                     MovePeak();
                     break;
                 default:

@@ -118,7 +118,7 @@ namespace FenneFen.Minigames.BlasterTraining {
         private GameObject InstantiateTarget(int targetType, int movementStyle, float row, int position, int speed) {
             GameObject instObj;
             switch (targetType) {
-                case 0:
+                case Constants.B1:
                     // Every prefab is spawned at the world origin with no rotation. The setup call
                     // on BTMovement below receives row and position, so placement depends on that
                     // call and not on this Instantiate.
@@ -128,15 +128,15 @@ namespace FenneFen.Minigames.BlasterTraining {
                     // is added, it needs the layer matching the group it should behave like.
                     instObj.layer = 12;
                     break;
-                case 1:
+                case Constants.B2:
                     instObj = Instantiate(b2, Vector3.zero, Quaternion.identity);
                     instObj.layer = 12;
                     break;
-                case 2:
+                case Constants.CLONE:
                     instObj = Instantiate(clone, Vector3.zero, Quaternion.identity);
                     instObj.layer = 19;
                     break;
-                case 3:
+                case Constants.JEDI:
                     instObj = Instantiate(jedi, Vector3.zero, Quaternion.identity);
                     instObj.layer = 19;
                     break;
@@ -151,13 +151,13 @@ namespace FenneFen.Minigames.BlasterTraining {
             // and the setup call throws. A movementStyle outside 0 to 2 matches no case, so the
             // target is returned with BTMovement never set up.
             switch (movementStyle) {
-                case 0:
+                case Constants.SLIDE:
                     instObj.GetComponent<BTMovement>().SetMovementSlide(row, position, speed, stats);
                     break;
-                case 1:
+                case Constants.POPUP:
                     instObj.GetComponent<BTMovement>().SetMovementPopupCover(row, position, speed, stats);
                     break;
-                case 2:
+                case Constants.PEAK:
                     // Only peak cover receives the shared System.Random, so it is the only style
                     // here whose behaviour can vary between spawns. All three styles share the one
                     // rand instance, so they draw from the same sequence.

@@ -221,7 +221,7 @@ namespace FenneFen.Minigames.BlasterTraining
             // Row 2 gives a scale of 0.65, so bonus text is 0.065 by 0.65.
             transform.localScale = new Vector3(0.1f, 1f) * GetCriticalScaleValue(2);
             textType = SCORE_TYPE;
-            score = 200;
+            score = BTBonusManager.BONUS_SCORE;
             hitScoreText.text = " + " + score.ToString();
             transform.position = target.transform.position + new Vector3(0f, 80f,0f);
             gameObject.SetActive(true);
