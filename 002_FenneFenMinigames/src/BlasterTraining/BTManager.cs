@@ -269,8 +269,8 @@ namespace FenneFen.Minigames.BlasterTraining
                     // SpawnTime.
                     if (DateTime.Now.Subtract(lastSpawn).TotalSeconds >= 3)
                     {
-                        GameObject bt = bonusManager.GetInstantiatedBonusTarget();
-                        bt.GetComponent<BTBonusTarget>().AddStartingForce();
+                        GameObject bonusTarget = bonusManager.GetInstantiatedBonusTarget();
+                        bonusTarget.GetComponent<BTBonusTarget>().AddStartingForce();
 
                         lastSpawn = DateTime.Now;
                         bonusManager.isBonusActive = true;
@@ -507,14 +507,14 @@ namespace FenneFen.Minigames.BlasterTraining
                     // "0,2" turns on Paths[0] and Paths[2]. An entry that is not a number, or is
                     // out of range, throws here.
                     string currentRoundEnvText = RoundEnv[round].GetComponent<Text>().text;
-                    string[] roundEnvNames = currentRoundEnvText.Split(',');
+                    string[] pathIndices = currentRoundEnvText.Split(',');
 
                     foreach (GameObject go in Paths)
                     {
                         go.SetActive(false);
                     }
 
-                    foreach (string s in roundEnvNames)
+                    foreach (string s in pathIndices)
                     {
                         Paths[Int32.Parse(s)].SetActive(true);
 
@@ -597,14 +597,14 @@ namespace FenneFen.Minigames.BlasterTraining
                     RoundEnv[round].SetActive(true);
 
                     string roundEnvText = RoundEnv[round].GetComponent<Text>().text;
-                    string[] roundEnvNames = roundEnvText.Split(',');
+                    string[] pathIndices = roundEnvText.Split(',');
 
                     foreach (GameObject go in Paths)
                     {
                         go.SetActive(false);
                     }
 
-                    foreach (string s in roundEnvNames)
+                    foreach (string s in pathIndices)
                     {
                         Paths[Int32.Parse(s)].SetActive(true);
 
@@ -759,7 +759,7 @@ namespace FenneFen.Minigames.BlasterTraining
             //check for UI effects, if a UI effect is hit, it will change bodyshot/head shot values
             bool headShot = false;
             int uiIndex = 0;
-            GameObject obj = null;
+            GameObject hitTarget = null;
 
             //a mask returns raycast as Image so dont put in same list
             foreach (RaycastResult result in results)
@@ -776,7 +776,7 @@ namespace FenneFen.Minigames.BlasterTraining
             {
 
 
-                if (result.gameObject.TryGetComponent<BoxCollider2D>(out BoxCollider2D BC2D))
+                if (result.gameObject.TryGetComponent<BoxCollider2D>(out _))
 
                 {
                     try
@@ -789,11 +789,11 @@ namespace FenneFen.Minigames.BlasterTraining
 
                         //just for removing the change b2 sprite from this
                         //for loop when done
-                        obj = result.gameObject.transform.parent.parent.parent.parent.parent.gameObject;
+                        hitTarget = result.gameObject.transform.parent.parent.parent.parent.parent.gameObject;
                         bool isB2B = false;
 
                         //check the sorting of the enemy vs the UI effects
-                        int enemySortingLayer = obj.transform.parent.gameObject.GetComponent<Canvas>().sortingOrder;
+                        int enemySortingLayer = hitTarget.transform.parent.gameObject.GetComponent<Canvas>().sortingOrder;
 
                         //if the enemy is already dead dont run
                         if (EnemyBtTarget.Health <= 0)
@@ -803,7 +803,7 @@ namespace FenneFen.Minigames.BlasterTraining
 
                         //we can check if enemies are hit correctly and root movement script
                         //so we can reset movement script if an ally is hit
-                        if(obj.tag == "B1" || obj.tag == "B2")
+                        if(hitTarget.tag == "B1" || hitTarget.tag == "B2")
                         {
                             //if enemy sorting layer is below ui, dont run and dont activate laser
                             if (enemySortingLayer > uiIndex)
@@ -812,12 +812,12 @@ namespace FenneFen.Minigames.BlasterTraining
                                 ImpactSparks.transform.position = result.gameObject.transform.position;
                                 ImpactSparks.SetActive(true);
 
-                                if (obj.tag == "B2")
+                                if (hitTarget.tag == "B2")
                                 {
 
                                     //we in b2, b2 script has change b2 sprite function,
                                     //so we get that here
-                                    obj.GetComponent<BTMovement>().SetB2Script(result.gameObject.transform.parent.parent.parent.GetComponent<BT_B2Script>());
+                                    hitTarget.GetComponent<BTMovement>().SetB2Script(result.gameObject.transform.parent.parent.parent.GetComponent<BT_B2Script>());
                                     result.gameObject.transform.parent.parent.parent.GetComponent<BT_B2Script>().ChangeSprites();
                                     isB2B = true;
                                 }
@@ -857,7 +857,7 @@ namespace FenneFen.Minigames.BlasterTraining
                                     if (!headShot)
                                     {
                                         GameObject hitBodyShotText = Instantiate(HitBodyText, Vector3.zero, Quaternion.identity);
-                                        hitBodyShotText.GetComponent<BTText>().SetBodyshotText(mousePos, obj, rand);
+                                        hitBodyShotText.GetComponent<BTText>().SetBodyshotText(mousePos, hitTarget, rand);
                                     }
 
                                     //add random amount to account for added targets
@@ -870,7 +870,7 @@ namespace FenneFen.Minigames.BlasterTraining
 
                                     //show text above hit target
                                     GameObject hitScoreText = Instantiate(HitScoreText, Vector3.zero, Quaternion.identity);
-                                    hitScoreText.GetComponent<BTText>().SetScoreText(hitscore, mousePos, obj);
+                                    hitScoreText.GetComponent<BTText>().SetScoreText(hitscore, mousePos, hitTarget);
 
                                 }
 
@@ -885,7 +885,7 @@ namespace FenneFen.Minigames.BlasterTraining
 
                         //incase we missed an enemy and hit an ally
                         //set the movement script as attacking player
-                        else if(obj.tag == "Clone" || obj.tag == "Jedi")
+                        else if(hitTarget.tag == "Clone" || hitTarget.tag == "Jedi")
                         {
 
                             if(enemySortingLayer > uiIndex)
@@ -894,19 +894,19 @@ namespace FenneFen.Minigames.BlasterTraining
                                 btAudio.PlayFriendlyShot();
                                 //friendlies take shot and have disappear/reappear code
                                 //take away points
-                                if (obj.tag == "Clone")
+                                if (hitTarget.tag == "Clone")
                                 {
                                     GameObject hitAllyText = Instantiate(HitAllyText, Vector3.zero, Quaternion.identity);
-                                    hitAllyText.GetComponent<BTText>().SetHitAllyText(500, mousePos, obj);
+                                    hitAllyText.GetComponent<BTText>().SetHitAllyText(500, mousePos, hitTarget);
                                     // Hitting a clone costs 500 and hitting a jedi costs 1000,
                                     // with no floor, so the score can go negative.
                                     stats.score -= 500;
                                     stats.roundScore -= 500;
                                 }
-                                else if (obj.tag == "Jedi")
+                                else if (hitTarget.tag == "Jedi")
                                 {
                                     GameObject hitAllyText = Instantiate(HitAllyText, Vector3.zero, Quaternion.identity);
-                                    hitAllyText.GetComponent<BTText>().SetHitAllyText(1000, mousePos, obj);
+                                    hitAllyText.GetComponent<BTText>().SetHitAllyText(1000, mousePos, hitTarget);
 
                                     stats.score -= 1000;
                                     stats.roundScore -= 1000;
@@ -962,7 +962,7 @@ namespace FenneFen.Minigames.BlasterTraining
 
                 btAudio.PlayHeadshotAudio();
                 GameObject criticalTargetText = Instantiate(CriticalScoreText, Vector3.zero, Quaternion.identity);
-                criticalTargetText.GetComponent<BTText>().SetCriticalText(criticalStreak, mousePos, obj);
+                criticalTargetText.GetComponent<BTText>().SetCriticalText(criticalStreak, mousePos, hitTarget);
 
 
 

@@ -23,7 +23,7 @@ namespace FenneFen.Minigames.BlasterTraining
         /// This defaults to 0, so a target that no setter has configured runs MoveSlide.
         /// </summary>
         int movementType; //0=slideAcross 1=popCover 2=peekAcross
-        Vector3 vector, scaleStart;
+        Vector3 nextPosition, scaleStart;
         float scaleFactor;
         float posX, posY, startX, startY;
         bool hasBeenActivated = false;
@@ -42,7 +42,7 @@ namespace FenneFen.Minigames.BlasterTraining
         // Start is called before the first frame update
         void Start()
         {
-            vector = transform.localPosition;
+            nextPosition = transform.localPosition;
             scaleStart = gameObject.GetComponent<RectTransform>().localScale;
             startTime = Time.timeAsDouble;
         }
@@ -81,8 +81,8 @@ namespace FenneFen.Minigames.BlasterTraining
             {
                 posX = Constants.RIGHT_X;
             }
-            vector = new Vector3(posX, posY);
-            transform.localPosition = vector;
+            nextPosition = new Vector3(posX, posY);
+            transform.localPosition = nextPosition;
         }
         /// <summary>
         /// The speed argument is not used here; the row table below sets speed. A row or position
@@ -102,10 +102,8 @@ namespace FenneFen.Minigames.BlasterTraining
             this.position = position;
 
             this.stats = stats;
-            double baseMoveTime = 1.5;
-            moveTime = baseMoveTime;
-            double baseReturnTime = 1.5;
-            returnTime = baseReturnTime;
+            moveTime = 1.5;
+            returnTime = 1.5;
 
             // A switch on a float needs an exact match, so only these row values take effect.
             switch (row)
@@ -244,8 +242,8 @@ namespace FenneFen.Minigames.BlasterTraining
                 posX = 125;
                 posY = -345;
             }
-            vector = new Vector3(posX, posY);
-            transform.localPosition = vector;
+            nextPosition = new Vector3(posX, posY);
+            transform.localPosition = nextPosition;
         }
         /// <summary>
         /// Position 0 peeks out to the right, position 1 to the left, and position 3 picks a side
@@ -375,8 +373,8 @@ namespace FenneFen.Minigames.BlasterTraining
                         break;
                 }    
             }
-            vector = new Vector3(posX, posY);
-            transform.localPosition = vector;
+            nextPosition = new Vector3(posX, posY);
+            transform.localPosition = nextPosition;
         }
 
         /// <summary>
@@ -469,8 +467,8 @@ namespace FenneFen.Minigames.BlasterTraining
             // Cleared again so the next cycle recomputes its deadlines from the time it starts
             // moving.
             hasBeenActivated = false;
-            vector = new Vector3(posX, posY);
-            transform.localPosition = vector;
+            nextPosition = new Vector3(posX, posY);
+            transform.localPosition = nextPosition;
         }
 
         public void SetB2Script(BT_B2Script btB2Script) {
@@ -500,20 +498,20 @@ namespace FenneFen.Minigames.BlasterTraining
             if (direction == 0)
             {
                 // Moves at speed units per second, so the speed does not depend on frame rate.
-                vector = new Vector3(transform.localPosition.x + (speed * Time.deltaTime), transform.localPosition.y);
+                nextPosition = new Vector3(transform.localPosition.x + (speed * Time.deltaTime), transform.localPosition.y);
             } 
             else if (direction == 1)
             {
-                vector = new Vector3(transform.localPosition.x - (speed * Time.deltaTime), transform.localPosition.y);
+                nextPosition = new Vector3(transform.localPosition.x - (speed * Time.deltaTime), transform.localPosition.y);
             }
             // Checks the position from before this frame's step. The target can therefore finish
             // one step beyond 500 before it is hidden and sent back to (posX, posY).
             if (transform.localPosition.x > 500 || transform.localPosition.x < -500)
             {
                 gameObject.SetActive(false);
-                vector = new Vector3(posX, posY);
+                nextPosition = new Vector3(posX, posY);
             }
-            gameObject.transform.localPosition = vector;
+            gameObject.transform.localPosition = nextPosition;
         }
 
         private void MovePopup()
@@ -532,19 +530,19 @@ namespace FenneFen.Minigames.BlasterTraining
             // and then resets.
             if (Time.timeAsDouble < moveTime)
             {
-                vector = new Vector3(transform.localPosition.x, transform.localPosition.y + (speed * Time.deltaTime));
+                nextPosition = new Vector3(transform.localPosition.x, transform.localPosition.y + (speed * Time.deltaTime));
             }
             else if (Time.timeAsDouble > waitTime && Time.timeAsDouble < returnTime)
             {
-                vector = new Vector3(transform.localPosition.x, transform.localPosition.y - (speed * Time.deltaTime));
+                nextPosition = new Vector3(transform.localPosition.x, transform.localPosition.y - (speed * Time.deltaTime));
             } else if (Time.timeAsDouble > returnTime)
             {
                 Reset();
             }
             
-            // During the hold, vector still holds the last rise position, so the target stays
-            // still.
-            transform.localPosition = vector;
+            // During the hold, nextPosition still holds the last rise position, so the target
+            // stays still.
+            transform.localPosition = nextPosition;
         }
 
         private void MovePeak()
@@ -565,27 +563,27 @@ namespace FenneFen.Minigames.BlasterTraining
             {
                 if (direction == 0)
                 {
-                    // Keeps vector.y, the height set by the setter, instead of the transform's
-                    // current y.
-                    vector = new Vector3(transform.localPosition.x - (speed * Time.deltaTime), vector.y);
+                    // Keeps nextPosition.y, the height set by the setter, instead of the
+                    // transform's current y.
+                    nextPosition = new Vector3(transform.localPosition.x - (speed * Time.deltaTime), nextPosition.y);
                 }
                 else if (direction == 1)
                 {
-                    vector = new Vector3(transform.localPosition.x + (speed * Time.deltaTime), vector.y);
+                    nextPosition = new Vector3(transform.localPosition.x + (speed * Time.deltaTime), nextPosition.y);
                 }
-                transform.localPosition = vector;
+                transform.localPosition = nextPosition;
             }
             else if (Time.timeAsDouble > waitTime && Time.timeAsDouble < returnTime)
             {
                 if (direction == 0)
                 {
-                    vector = new Vector3(transform.localPosition.x + (speed * Time.deltaTime), transform.localPosition.y);
+                    nextPosition = new Vector3(transform.localPosition.x + (speed * Time.deltaTime), transform.localPosition.y);
                 }
                 else if (direction == 1)
                 {
-                    vector = new Vector3(transform.localPosition.x - (speed * Time.deltaTime), transform.localPosition.y);
+                    nextPosition = new Vector3(transform.localPosition.x - (speed * Time.deltaTime), transform.localPosition.y);
                 }
-                transform.localPosition = vector;
+                transform.localPosition = nextPosition;
             } else if (Time.timeAsDouble > returnTime)
             {
                 Reset();

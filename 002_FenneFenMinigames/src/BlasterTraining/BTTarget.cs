@@ -31,7 +31,7 @@ namespace FenneFen.Minigames.BlasterTraining
         /// Reading this clears the flag, so a death is reported to only the first caller after it
         /// happens.
         /// </summary>
-        public bool JustDied { get { bool a = justDied; justDied = false; return a; } }
+        public bool JustDied { get { bool died = justDied; justDied = false; return died; } }
 
         private void Start()
         {
@@ -41,8 +41,8 @@ namespace FenneFen.Minigames.BlasterTraining
 
         private void OnEnable()
         {
-            var temp = enemy.GetComponent<Image>().color;
-            enemy.GetComponent<Image>().color = new Color(temp.r, temp.g, temp.b, 1);
+            var color = enemy.GetComponent<Image>().color;
+            enemy.GetComponent<Image>().color = new Color(color.r, color.g, color.b, 1);
             hologram.enabled = true;
         }
 

@@ -67,10 +67,10 @@ namespace FenneFen.Minigames.BlasterTraining
             // Steps are per frame, not per second, so the rise and fade speed depend on frame
             // rate; the object is removed after 2 seconds either way.
             transform.position += new Vector3(0, 0.5f);
-            var alpha = gameObject.GetComponent<Text>().color;
-            gameObject.GetComponent<Text>().color = new Color(alpha.r, alpha.g, alpha.b, alpha.a - 0.01f);
-            alpha = gameObject.GetComponent<Outline>().effectColor;
-            gameObject.GetComponent<Outline>().effectColor = new Color(alpha.r, alpha.g, alpha.b, alpha.a - 0.01f);
+            var color = gameObject.GetComponent<Text>().color;
+            gameObject.GetComponent<Text>().color = new Color(color.r, color.g, color.b, color.a - 0.01f);
+            color = gameObject.GetComponent<Outline>().effectColor;
+            gameObject.GetComponent<Outline>().effectColor = new Color(color.r, color.g, color.b, color.a - 0.01f);
             if (startTime + 2f < Time.timeAsDouble) Destroy(gameObject);
         }
 
@@ -80,30 +80,30 @@ namespace FenneFen.Minigames.BlasterTraining
         /// </summary>
         public void AnimateScoreGoalReached()
         {
-            Color temp1 = gameObject.GetComponent<Text>().color;
-            Color temp2 = gameObject.GetComponent<Outline>().effectColor;
-            if (temp1.a < 1 && startTime + 0.20f > Time.timeAsDouble)
+            Color textColor = gameObject.GetComponent<Text>().color;
+            Color outlineColor = gameObject.GetComponent<Outline>().effectColor;
+            if (textColor.a < 1 && startTime + 0.20f > Time.timeAsDouble)
             {
-                temp1 = new Color(temp1.r, temp1.g, temp1.b, temp1.a + 5f * Time.deltaTime);
-                temp2 = new Color(temp2.r, temp2.g, temp2.b, temp2.a + 5f * Time.deltaTime);
+                textColor = new Color(textColor.r, textColor.g, textColor.b, textColor.a + 5f * Time.deltaTime);
+                outlineColor = new Color(outlineColor.r, outlineColor.g, outlineColor.b, outlineColor.a + 5f * Time.deltaTime);
             }
             else if (startTime + 0.20f < Time.timeAsDouble && startTime + 1.5f > Time.timeAsDouble)
             {
                 // Only the text is pinned to full alpha here; the outline keeps whatever alpha it
                 // reached during the fade-in.
-                temp1 = new Color(temp1.r, temp1.g, temp1.b, 1);
+                textColor = new Color(textColor.r, textColor.g, textColor.b, 1);
             }
             else if (startTime + 1.5f <= Time.timeAsDouble)
             {
-                temp1 = new Color(temp1.r, temp1.g, temp1.b, temp1.a - 5f * Time.deltaTime);
-                temp2 = new Color(temp2.r, temp2.g, temp2.b, temp2.a - 5f * Time.deltaTime);
-                if (temp1.a <= 0)
+                textColor = new Color(textColor.r, textColor.g, textColor.b, textColor.a - 5f * Time.deltaTime);
+                outlineColor = new Color(outlineColor.r, outlineColor.g, outlineColor.b, outlineColor.a - 5f * Time.deltaTime);
+                if (textColor.a <= 0)
                 {
                     Destroy(gameObject);
                 }
             }
-            gameObject.GetComponent<Text>().color = temp1;
-            gameObject.GetComponent<Outline>().effectColor = temp2;
+            gameObject.GetComponent<Text>().color = textColor;
+            gameObject.GetComponent<Outline>().effectColor = outlineColor;
         }
 
         /// <summary>
@@ -111,28 +111,28 @@ namespace FenneFen.Minigames.BlasterTraining
         /// </summary>
         private void AnimateBodyshotText()
         {
-            Color temp1 = gameObject.GetComponent<Text>().color;
-            Color temp2 = gameObject.GetComponent<Outline>().effectColor;
-            if (temp1.a < 1 && startTime + 0.20f > Time.timeAsDouble)
+            Color textColor = gameObject.GetComponent<Text>().color;
+            Color outlineColor = gameObject.GetComponent<Outline>().effectColor;
+            if (textColor.a < 1 && startTime + 0.20f > Time.timeAsDouble)
             {
-                temp1 = new Color(temp1.r, temp1.g, temp1.b, temp1.a + 5f * Time.deltaTime);
-                temp2 = new Color(temp2.r, temp2.g, temp2.b, temp2.a + 5f * Time.deltaTime);
+                textColor = new Color(textColor.r, textColor.g, textColor.b, textColor.a + 5f * Time.deltaTime);
+                outlineColor = new Color(outlineColor.r, outlineColor.g, outlineColor.b, outlineColor.a + 5f * Time.deltaTime);
             }
             else if (startTime + 0.20f < Time.timeAsDouble && startTime + 0.5f > Time.timeAsDouble)
             {
-                temp1 = new Color(temp1.r, temp1.g, temp1.b, 1);
+                textColor = new Color(textColor.r, textColor.g, textColor.b, 1);
             }
             else if (startTime + 0.5f <= Time.timeAsDouble)
             {
-                temp1 = new Color(temp1.r, temp1.g, temp1.b, temp1.a - 5f * Time.deltaTime);
-                temp2 = new Color(temp2.r, temp2.g, temp2.b, temp2.a - 5f * Time.deltaTime);
-                if (temp1.a <= 0)
+                textColor = new Color(textColor.r, textColor.g, textColor.b, textColor.a - 5f * Time.deltaTime);
+                outlineColor = new Color(outlineColor.r, outlineColor.g, outlineColor.b, outlineColor.a - 5f * Time.deltaTime);
+                if (textColor.a <= 0)
                 {
                     Destroy(gameObject);
                 }
             }
-            gameObject.GetComponent<Text>().color = temp1;
-            gameObject.GetComponent<Outline>().effectColor = temp2;
+            gameObject.GetComponent<Text>().color = textColor;
+            gameObject.GetComponent<Outline>().effectColor = outlineColor;
         }
 
         /// <summary>
@@ -158,8 +158,8 @@ namespace FenneFen.Minigames.BlasterTraining
                 // A fixed 0.03 per frame, so at 60 fps about 12 frames remove roughly 0.36 alpha
                 // before the object is destroyed.
                 criticalText.color = criticalText.color - new Color(0, 0, 0, 0.03f);
-                var temp = criticalText.GetComponent<Outline>().effectColor;
-                criticalText.GetComponent<Outline>().effectColor = temp - new Color(0, 0, 0, 0.03f);
+                var outlineColor = criticalText.GetComponent<Outline>().effectColor;
+                criticalText.GetComponent<Outline>().effectColor = outlineColor - new Color(0, 0, 0, 0.03f);
             }
             else if (startTime + 0.85f < Time.timeAsDouble)
             {
