@@ -46,7 +46,7 @@ namespace FenneFen.Minigames.StarTyper
 
             // Starts just above the top edge (y 280) so the ship slides into view instead of
             // appearing on screen.
-            pos.y = 280 + this.rTransform.rect.height / 2;
+            pos.y = STGameData.GAME_FIELD_MIN_Y + this.rTransform.rect.height / 2;
             pos.x = 0;
 
             transform.localPosition = pos;
@@ -68,13 +68,13 @@ namespace FenneFen.Minigames.StarTyper
             {
                 pos.y += STGame.Instance.diffData.EnemySpeed * Time.deltaTime;
                 // The extra 20 units make sure the ship is fully off screen before the round ends.
-                if (pos.y > 280 + this.rTransform.rect.height / 2 + 20)
+                if (pos.y > STGameData.GAME_FIELD_MIN_Y + this.rTransform.rect.height / 2 + 20)
                 {
                     setDead();
                     STGame.Instance.onBonusRoundComplete();
                 }
             }
-            else if (pos.y > 280 - this.rTransform.rect.height / 2 - 20)
+            else if (pos.y > STGameData.GAME_FIELD_MIN_Y - this.rTransform.rect.height / 2 - 20)
             {
                 pos.y -= STGame.Instance.diffData.EnemySpeed * Time.deltaTime;
             }
@@ -87,11 +87,11 @@ namespace FenneFen.Minigames.StarTyper
 
                 // Bounces inside the -230..230 field, keeping a 10 unit margin from each wall for
                 // the sprite's half width.
-                if (pos.x > 230 - this.rTransform.rect.width / 2 - 10) {
+                if (pos.x > STGameData.GAME_FIELD_MAX_X - this.rTransform.rect.width / 2 - 10) {
                     xDir = -1;
                     animator.Play("MoveLeft");
                 }
-                if (pos.x < -230 + this.rTransform.rect.width / 2 + 10) {
+                if (pos.x < STGameData.GAME_FIELD_MIN_X + this.rTransform.rect.width / 2 + 10) {
                     xDir = 1;
                     animator.Play("MoveRight");
                 }

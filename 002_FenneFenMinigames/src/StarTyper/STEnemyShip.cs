@@ -44,9 +44,9 @@ namespace FenneFen.Minigames.StarTyper
             float halfWidth = this.rTransform.rect.width / 2;
             // Keeps the whole ship within the -230..230 field: with width 40 the x range is
             // -210..210.
-            pos.x = Random.Range(-230 + halfWidth, 230 - halfWidth);
+            pos.x = Random.Range(STGameData.GAME_FIELD_MIN_X + halfWidth, STGameData.GAME_FIELD_MAX_X - halfWidth);
 
-            pos.y = 280 + rTransform.rect.height / 2;
+            pos.y = STGameData.GAME_FIELD_MIN_Y + rTransform.rect.height / 2;
             transform.localPosition = pos;
         }
         
@@ -63,7 +63,7 @@ namespace FenneFen.Minigames.StarTyper
 
             // Dead once the top has passed below the -275 bottom edge, so the ship is fully gone
             // before a life is lost.
-            if (pos.y < -275 - rTransform.rect.height / 2)  {
+            if (pos.y < STGameData.GAME_FIELD_MAX_Y - rTransform.rect.height / 2)  {
                 this.setDead();
                 STGame.Instance.player.loseLife();
             }
