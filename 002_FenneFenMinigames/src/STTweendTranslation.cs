@@ -11,7 +11,7 @@ namespace FenneFen.Minigames {
 		public System.Action OnComplete {get; set;}
 		public float Duration {get; set;}
 		public Vector3 FinalPos {get; set;}
-		private float ellapsed;
+		private float elapsed;
 		private Vector3 initialPos;
 
 		void Awake () {
@@ -20,8 +20,8 @@ namespace FenneFen.Minigames {
 
 		// Update is called once per frame
 		void Update () {
-			ellapsed += Time.deltaTime;
-			if (ellapsed > Duration)
+			elapsed += Time.deltaTime;
+			if (elapsed > Duration)
 			{
 				transform.localPosition = FinalPos;
 				// OnComplete must be set before the tween ends, as it is invoked without a null
@@ -32,7 +32,7 @@ namespace FenneFen.Minigames {
 			}
 			// A Duration of zero divides by zero, but the earlier branch finishes on the first
 			// frame anyway.
-			transform.localPosition = Vector3.Lerp(initialPos, FinalPos, ellapsed/Duration);
+			transform.localPosition = Vector3.Lerp(initialPos, FinalPos, elapsed/Duration);
 		}
 	}
 }

@@ -62,8 +62,8 @@ namespace FenneFen.Minigames.StarTyper
 
                 // The spawn interval never drops under 200 ms; with 2500 ms and a decrement of 600
                 // ms ships spawn every 1.9 s.
-                float time = Mathf.Max(200f, spawnFreqMS - STGame.Instance.getSpwawnDecrement());
-                if (enemySpawnCounter > time / 1000f) {
+                float spawnIntervalMS = Mathf.Max(200f, spawnFreqMS - STGame.Instance.getSpwawnDecrement());
+                if (enemySpawnCounter > spawnIntervalMS / 1000f) {
                     enemySpawnCounter = 0;
                     spawnEnemy();
                 }                

@@ -209,16 +209,16 @@ namespace FenneFen.Minigames.StarTyper
             {
                 if (!enemy.Alive) continue;
 
-                string newKey = string.Join("", player.savedKeys);
+                string typedKeys = string.Join("", player.savedKeys);
 
                 // check Code
-                if (enemy.isFullMatch(newKey))
+                if (enemy.isFullMatch(typedKeys))
                 {
                     matchfound = true;
                     player.targetEnemey(enemy);
                     break;
                 }
-                else if (enemy.isPartialMatch(newKey))
+                else if (enemy.isPartialMatch(typedKeys))
                 {
                     matchfound = true;
                 }
@@ -234,8 +234,7 @@ namespace FenneFen.Minigames.StarTyper
 
         public void notifyText()
         {
-            string text = $"Multiplier: x{scoreMultiplier}";
-            notif.showNotification(text, 3f);
+            notif.showNotification($"Multiplier: x{scoreMultiplier}", 3f);
         }
         public void onEnemyDestroyed(int keyLength)
         {
@@ -326,14 +325,14 @@ namespace FenneFen.Minigames.StarTyper
 
         void onPlayerExit()
         {
-            bool includeExtraLife = false;
+            bool playerWin = false;
             {
                 // A win once at least one end-stage screen has been shown, unless every life is lost.
-                if (curStage > 0 && player.lives > 0) includeExtraLife = true;
+                if (curStage > 0 && player.lives > 0) playerWin = true;
             }
 
             int creds = StarTyperCredits(diffData.Difficulty.ToString(), score);
-            endScreen.showEndScreen(includeExtraLife, creds, score, diffData.Difficulty);
+            endScreen.showEndScreen(playerWin, creds, score, diffData.Difficulty);
             AccountsManager.SubmitScore(score, Tags.StarTyper, "ST" + diffData.Difficulty.ToString());
             mainUI.SetActive(false);
         }
@@ -351,7 +350,7 @@ namespace FenneFen.Minigames.StarTyper
         public float getSpwawnDecrement()
         {
             // Grows linearly with completed stages and is 0 in the first stage.
-            return diffData.SpawnFreqDecrementPerStaageMS * curStage;
+            return diffData.SpawnFreqDecrementPerStageMS * curStage;
         }
         public float getShipSpeed()
         {
@@ -363,12 +362,12 @@ namespace FenneFen.Minigames.StarTyper
 
         public void spawnExplosion2(Vector3 position, float scale = 1f)
         {
-            GameObject obj = GameObject.Instantiate(explosion2, spawnParent);
-            obj.transform.localPosition = position;
-            var localScale = obj.transform.localScale;
+            GameObject explosion = GameObject.Instantiate(explosion2, spawnParent);
+            explosion.transform.localPosition = position;
+            var localScale = explosion.transform.localScale;
             // Only x and y are scaled. The prefab's z scale is kept.
             localScale.x = localScale.y = scale;
-            obj.transform.localScale = localScale;
+            explosion.transform.localScale = localScale;
         }
 
         #endregion 

@@ -29,7 +29,7 @@ namespace FenneFen.Minigames.StarTyper
         public int ScorePerLetter { get; set; }
         public int ScorePerWord { get; set; }
 
-        public int SpawnFreqDecrementPerStaageMS { get; set; }
+        public int SpawnFreqDecrementPerStageMS { get; set; }
         public int SpawnFrequencyMS { get; set; }
 
         public HashSet<KeyCode> AvailableKeys { get; private set; }
@@ -50,33 +50,33 @@ namespace FenneFen.Minigames.StarTyper
         /// index -1 when the difficulty has no list.
         /// </summary>
         public (string, int) selectRandomBossWord() {
-            string[] WORDS;
+            string[] words;
             switch (Difficulty) {
                 case STGame.EnumSTDifficulty.Easy:
-                    WORDS = EASY_WORDS;
+                    words = EASY_WORDS;
                     break;
 
                 case STGame.EnumSTDifficulty.Medium:                    
-                    WORDS = NORMAL_WORDS;
+                    words = NORMAL_WORDS;
                     break;
 
                 case STGame.EnumSTDifficulty.Hard:
-                    WORDS = HARD_WORDS;
+                    words = HARD_WORDS;
                     break;
 
                 default:
-                    WORDS = new string[0] { };
+                    words = new string[0] { };
                     break;
             }
 
             // should never happen
-            if (WORDS.Length == 0) {
+            if (words.Length == 0) {
                 Debug.Log($"Impossible situation. Failed to select boss word in star typer {Difficulty}");
                 return ("", -1);
             }
 
-            var idx = Random.Range(0, WORDS.Length);            
-            return (WORDS[idx], idx);
+            var idx = Random.Range(0, words.Length);            
+            return (words[idx], idx);
         }
 
         /// <summary>
@@ -85,29 +85,29 @@ namespace FenneFen.Minigames.StarTyper
         /// </summary>
         public string getNextWord(int idx)
         {
-            string[] WORDS;
+            string[] words;
             switch (Difficulty)
             {
                 case STGame.EnumSTDifficulty.Easy:
-                    WORDS = EASY_WORDS;
+                    words = EASY_WORDS;
                     break;
 
                 case STGame.EnumSTDifficulty.Medium:
-                    WORDS = NORMAL_WORDS;
+                    words = NORMAL_WORDS;
                     break;
 
                 case STGame.EnumSTDifficulty.Hard:
-                    WORDS = HARD_WORDS;
+                    words = HARD_WORDS;
                     break;
 
                 default:
-                    WORDS = new string[0] { };
+                    words = new string[0] { };
                     break;
             }
             // An empty list from an unknown difficulty would make this a division by zero, so
             // callers only pass indexes from a successful pick.
-            idx = (idx + 1) % WORDS.Length;
-            return WORDS[idx];
+            idx = (idx + 1) % words.Length;
+            return words[idx];
         }
 
         public static STGameData getEasy()
@@ -123,7 +123,7 @@ namespace FenneFen.Minigames.StarTyper
                 PlayerLives = 7,
                 ScorePerLetter = 20,
                 ScorePerWord = 200,
-                SpawnFreqDecrementPerStaageMS = 50,
+                SpawnFreqDecrementPerStageMS = 50,
                 SpawnFrequencyMS = 2500,
                 AvailableKeys = keys.ToHashSet(),
                 Difficulty = STGame.EnumSTDifficulty.Easy
@@ -142,7 +142,7 @@ namespace FenneFen.Minigames.StarTyper
                 PlayerLives = 5,
                 ScorePerLetter = 25,
                 ScorePerWord = 250,
-                SpawnFreqDecrementPerStaageMS = 100,
+                SpawnFreqDecrementPerStageMS = 100,
                 SpawnFrequencyMS = 2000,
                 AvailableKeys = keys.ToHashSet(),
                 Difficulty = STGame.EnumSTDifficulty.Medium
@@ -162,7 +162,7 @@ namespace FenneFen.Minigames.StarTyper
                 PlayerLives = 3,
                 ScorePerLetter = 30,
                 ScorePerWord = 300,
-                SpawnFreqDecrementPerStaageMS = 100,
+                SpawnFreqDecrementPerStageMS = 100,
                 SpawnFrequencyMS = 1500,
                 AvailableKeys = keys.ToHashSet(),
                 Difficulty = STGame.EnumSTDifficulty.Hard

@@ -24,7 +24,7 @@ namespace FenneFen.Minigames.StarTyper
         public int lives { get; private set; } = 0;
         private int movingDir = 0; //-1 - left 0 - straight 1 - right
 
-        private Queue<STEnemyShip> targettedEnemies = new Queue<STEnemyShip>();
+        private Queue<STEnemyShip> targetedEnemies = new Queue<STEnemyShip>();
         private bool movingToEnemy = false;
         private STEnemyShip lastCollidedEnemy = null;
         public Queue<KeyCode> savedKeys { get; private set; } = new Queue<KeyCode>();
@@ -69,10 +69,10 @@ namespace FenneFen.Minigames.StarTyper
             STGame.Instance.spawnExplosion2(transform.localPosition, 1);
             // The newest icon is assumed to be the last child, at index lives - 1. This needs
             // lives > 0.
-            GameObject obj = livesContainer.GetChild(lives - 1).gameObject;
+            GameObject lifeIcon = livesContainer.GetChild(lives - 1).gameObject;
             lives--;
-            if (obj.TryGetComponent(out Animator anim))
-                anim.Play("LifeFade");
+            if (lifeIcon.TryGetComponent(out Animator lifeAnim))
+                lifeAnim.Play("LifeFade");
 
             if (lives <= 0)
             {
@@ -87,17 +87,17 @@ namespace FenneFen.Minigames.StarTyper
         {
             // Choosing a new target discards any buffered keystrokes.
             savedKeys.Clear();
-            targettedEnemies.Enqueue(enemy);
+            targetedEnemies.Enqueue(enemy);
             moveToEnemy();
         }
 
         private void moveToEnemy()
         {
-            if (movingToEnemy || targettedEnemies.Count == 0)
+            if (movingToEnemy || targetedEnemies.Count == 0)
                 return;
             // The queue head is the current target. A dead head is dropped and the next one is
             // tried.
-            if (targettedEnemies.Peek().Alive)
+            if (targetedEnemies.Peek().Alive)
             {
                 movingToEnemy = true;
                 // A fresh tween is added for each move. shootEnemy runs once it finishes 0.1 s
@@ -105,12 +105,12 @@ namespace FenneFen.Minigames.StarTyper
                 STTweendTranslation tween = gameObject.AddComponent<STTweendTranslation>();
                 tween.Duration = 0.1f;
                 Vector3 newPos = transform.localPosition;
-                newPos.x = targettedEnemies.Peek().getTargetX();
+                newPos.x = targetedEnemies.Peek().getTargetX();
                 tween.FinalPos = newPos;
-                tween.OnComplete = () => shootEnemy(); ;
+                tween.OnComplete = () => shootEnemy();
                 // movingDir records the direction so shootEnemy can play the matching stop
                 // animation.
-                if (transform.localPosition.x < targettedEnemies.Peek().getTargetX())
+                if (transform.localPosition.x < targetedEnemies.Peek().getTargetX())
                 {
                     movingDir = 1;
                     anim.Play("MoveRight");
@@ -121,10 +121,10 @@ namespace FenneFen.Minigames.StarTyper
                     anim.Play("MoveLeft");
                 }
             }
-            else if (targettedEnemies.Count > 0)
+            else if (targetedEnemies.Count > 0)
             {
-                targettedEnemies.Dequeue();
-                if (targettedEnemies.Count > 0)
+                targetedEnemies.Dequeue();
+                if (targetedEnemies.Count > 0)
                 {
                     moveToEnemy();
                 }
@@ -149,24 +149,24 @@ namespace FenneFen.Minigames.StarTyper
             // A move still under way when the game ended neither shoots nor counts a miss.
             if (STGame.Instance.isGameOver)
                 return;
-            if (!targettedEnemies.TryPeek(out STEnemyShip peeked))
+            if (!targetedEnemies.TryPeek(out STEnemyShip peeked))
                 return;
             // A marked enemy already has a laser in flight, so it is never shot twice.
             if (peeked.Alive && !peeked.isMarked())
             {
-                targettedEnemies.Dequeue();
+                targetedEnemies.Dequeue();
 
                 STGame.Instance.laser.PlayRandomAudioClip();
-                GameObject lasers = Instantiate(laserPrefab, transform.parent);
-                lasers.transform.localPosition = transform.localPosition;
-                STTweendTranslation tween = lasers.AddComponent<STTweendTranslation>();
+                GameObject laser = Instantiate(laserPrefab, transform.parent);
+                laser.transform.localPosition = transform.localPosition;
+                STTweendTranslation tween = laser.AddComponent<STTweendTranslation>();
                 tween.Duration = 0.1f;
                 Vector3 newPos = transform.localPosition;
                 newPos.y = peeked.getTargetY();
                 tween.FinalPos = newPos;
-                tween.OnComplete = () => destroyEnemy(lasers, peeked); ;
+                tween.OnComplete = () => destroyEnemy(laser, peeked);
                 peeked.setMarked();
-                if (targettedEnemies.Count > 0)
+                if (targetedEnemies.Count > 0)
                 {
                     moveToEnemy();
                 }
@@ -174,21 +174,21 @@ namespace FenneFen.Minigames.StarTyper
             else if (peeked != lastCollidedEnemy)
             {
                 STGame.Instance.onMissed();
-                targettedEnemies.Dequeue();
+                targetedEnemies.Dequeue();
             }
             // A head that died before the ship arrived leaves the next targets waiting; moveToEnemy
             // drops a dead head and flies on to them.
-            if (!movingToEnemy && targettedEnemies.Count > 0)
+            if (!movingToEnemy && targetedEnemies.Count > 0)
                 moveToEnemy();
         }
 
         /// <summary>
         /// Runs when the laser tween reaches the enemy's target y.
         /// </summary>
-        private void destroyEnemy(GameObject lasers, STEnemyShip ship)
+        private void destroyEnemy(GameObject laser, STEnemyShip ship)
         {
-            STGame.Instance.spawnExplosion2(lasers.transform.localPosition, 0.5f);
-            Destroy(lasers);
+            STGame.Instance.spawnExplosion2(laser.transform.localPosition, 0.5f);
+            Destroy(laser);
             ship.onShot();
         }
 

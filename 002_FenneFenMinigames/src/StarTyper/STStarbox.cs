@@ -34,11 +34,11 @@ namespace FenneFen.Minigames.StarTyper
 
         private void createStar(GameObject prefab)
         {
-            GameObject obj = Instantiate(prefab, transform);
-            stars.Add(obj);
-            STStarboxStar star = obj.GetComponent<STStarboxStar>();
+            GameObject starObject = Instantiate(prefab, transform);
+            stars.Add(starObject);
+            STStarboxStar star = starObject.GetComponent<STStarboxStar>();
             //randomize colors
-            UnityEngine.UI.Image img = obj.GetComponent<UnityEngine.UI.Image>();
+            UnityEngine.UI.Image img = starObject.GetComponent<UnityEngine.UI.Image>();
             Color color = img.color;
             // The int Range excludes its maximum, so each channel is 190..249 / 255 (about
             // 0.75..0.98). This keeps stars near white.
@@ -47,16 +47,16 @@ namespace FenneFen.Minigames.StarTyper
             color.b = Random.Range(190, 250) / 255f;
             img.color = color;
             //set sizes
-            Vector3 scale = obj.transform.localScale;
+            Vector3 scale = starObject.transform.localScale;
             scale.x = scale.y = 0.5f;
-            obj.transform.localScale = scale;
+            starObject.transform.localScale = scale;
             //randomize positions
             Vector3 pos = default(Vector3);
             // y is negative because the box extends downward from its top-left origin. Subtracting
             // the star size keeps it inside.
             pos.x = Random.Range(1, starboxW - star.width);
             pos.y = -Random.Range(0, starboxH - star.height);
-            obj.transform.localPosition = pos;
+            starObject.transform.localPosition = pos;
         }
     }
 

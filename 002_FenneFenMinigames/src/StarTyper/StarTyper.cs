@@ -137,7 +137,7 @@ namespace FenneFen.Minigames.StarTyper
         private int currentchar;
         private Animator BossAnim;
         private Vector3 BossPosition;
-        private Vector3 PlayerPostion;
+        private Vector3 PlayerPosition;
 
         // Start is called before the first frame update
         void Start()
@@ -153,7 +153,7 @@ namespace FenneFen.Minigames.StarTyper
             SpawnedTime = Time.fixedTime;
             PlayerAnim = Player.transform.GetChild(0).GetComponent<Animator>();
             BossAnim = Boss.transform.GetChild(0).GetComponent<Animator>();
-            PlayerPostion = Player.transform.position;
+            PlayerPosition = Player.transform.position;
             BossPosition = Boss.transform.position;
         }
 
@@ -168,13 +168,13 @@ namespace FenneFen.Minigames.StarTyper
             }
 
             //Checks for Key Press
-            string characater = "";
+            string character = "";
 
             foreach (KeyCode key in code)
             {
                 if (Input.GetKeyDown(key))
                 {
-                    characater = key.ToString();
+                    character = key.ToString();
                 }
             }
 
@@ -191,7 +191,7 @@ namespace FenneFen.Minigames.StarTyper
                     GameWonUI.SetActive(true);
                     foreach (Text element in CreditsEarned)
                     {
-                        element.text = ((int)(IntScore / 250)).ToString();
+                        element.text = (IntScore / 250).ToString();
                     }
                     FinalScore.text = IntScore.ToString();
                     GameObject networkobject = GameObject.FindGameObjectWithTag("Network");
@@ -341,9 +341,9 @@ namespace FenneFen.Minigames.StarTyper
                         if (currentchar < chars.Length)
                         {
                             //Get Last Letter and convert it to green
-                            int IdealRange = Boss.transform.GetChild(0).GetChild(0).GetComponent<Text>().text.LastIndexOf(">") + 1;
-                            string LastChar = Boss.transform.GetChild(0).GetChild(0).GetComponent<Text>().text[IdealRange].ToString();
-                            Boss.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = Boss.transform.GetChild(0).GetChild(0).GetComponent<Text>().text.Remove(IdealRange, 1).Insert(IdealRange, "<color=#00CE03FF>" + LastChar + "</color>");
+                            int LetterIndex = Boss.transform.GetChild(0).GetChild(0).GetComponent<Text>().text.LastIndexOf(">") + 1;
+                            string LastChar = Boss.transform.GetChild(0).GetChild(0).GetComponent<Text>().text[LetterIndex].ToString();
+                            Boss.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = Boss.transform.GetChild(0).GetChild(0).GetComponent<Text>().text.Remove(LetterIndex, 1).Insert(LetterIndex, "<color=#00CE03FF>" + LastChar + "</color>");
                             currentchar++;
 
                             int BossExplosionIndex = Random.Range(0, Boss.transform.GetChild(2).childCount);
@@ -471,12 +471,12 @@ namespace FenneFen.Minigames.StarTyper
                             // The boss round accepts only the next letter of the current word. Any
                             // other key costs a life and breaks the streak while no shot is in
                             // flight.
-                            if (currentchar < chars.Length && chars[currentchar].ToString() == characater && EnemyAwaitingDeath == null)
+                            if (currentchar < chars.Length && chars[currentchar].ToString() == character && EnemyAwaitingDeath == null)
                             {
                                 TargetPosition = new Vector3(Boss.transform.position.x, Player.transform.position.y, Player.transform.position.z);
                                 EnemyAwaitingDeath = Boss;
                             }
-                            else if (EnemyAwaitingDeath == null && characater != "" && BossLives > 0)
+                            else if (EnemyAwaitingDeath == null && character != "" && BossLives > 0)
                             {
                                 Lives--;
                                 UpdateHearts(Lives);
@@ -532,12 +532,12 @@ namespace FenneFen.Minigames.StarTyper
                         }
 
                         //Check if key pressed corresponds to this enemy
-                        if (CurrentEnemy.transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text == characater && EnemyAwaitingDeath == null)
+                        if (CurrentEnemy.transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text == character && EnemyAwaitingDeath == null)
                         {
                             TargetPosition = new Vector3(CurrentEnemy.transform.position.x, Player.transform.position.y, Player.transform.position.z);
                             EnemyAwaitingDeath = CurrentEnemy;
                         }
-                        else if (EnemyAwaitingDeath == null && i == Enemy.transform.parent.transform.childCount - 1 && characater != "" && Lives != 0)
+                        else if (EnemyAwaitingDeath == null && i == Enemy.transform.parent.transform.childCount - 1 && character != "" && Lives != 0)
                         {
                             Lives--;
                             IntStreak = 0;
@@ -634,7 +634,7 @@ namespace FenneFen.Minigames.StarTyper
             CurrentLap = 0;
             RoundScore = 0;
             Boss.transform.position = BossPosition;
-            Player.transform.position = PlayerPostion;
+            Player.transform.position = PlayerPosition;
             Boss.transform.GetChild(0).gameObject.SetActive(true);
             Player.transform.GetChild(0).gameObject.SetActive(true);
             ScoreDisplay.resetDigits();
@@ -694,7 +694,7 @@ namespace FenneFen.Minigames.StarTyper
             }
             foreach (Text element in CreditsEarned)
             {
-                element.text = ((int)(IntScore / 250)).ToString();
+                element.text = (IntScore / 250).ToString();
             }
             FinalScore.text = IntScore.ToString();
             GameObject networkobject = GameObject.FindGameObjectWithTag("Network");
