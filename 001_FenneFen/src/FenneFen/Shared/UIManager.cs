@@ -950,8 +950,8 @@ namespace FenneFen.Shared {
                 // re-requested so an accepted friend appears.
                 writer.Write(true);
                 writer.Write(accept);
-                using (Message message1 = Message.Create(Tags.RequestFriend, writer))
-                    Client.SendMessage(message1, SendMode.Reliable);
+                using (Message replyMessage = Message.Create(Tags.RequestFriend, writer))
+                    Client.SendMessage(replyMessage, SendMode.Reliable);
                 ClearCommMessage(message, g);
                 RequestFriendsList();
             }
@@ -1014,10 +1014,10 @@ namespace FenneFen.Shared {
                         online++;
                         // The scene value is parsed as a float and floored here, while the update
                         // branch below parses it as an int.
-                        string s1 = SceneUtility.GetScenePathByBuildIndex(Mathf.FloorToInt(float.Parse(d[6])));
+                        string scenePath = SceneUtility.GetScenePathByBuildIndex(Mathf.FloorToInt(float.Parse(d[6])));
                         // Cuts the path down to the bare scene name. The 6 removes the ".unity"
                         // extension, so "Assets/Scenes/Hub.unity" gives "Hub".
-                        f.transform.GetChild(0).GetChild(5).GetComponent<Text>().text = s1.Substring(0, s1.Length - 6).Substring(s1.LastIndexOf('/') + 1);
+                        f.transform.GetChild(0).GetChild(5).GetComponent<Text>().text = scenePath.Substring(0, scenePath.Length - 6).Substring(scenePath.LastIndexOf('/') + 1);
                     }
                     else
                     {
@@ -1042,8 +1042,8 @@ namespace FenneFen.Shared {
                         f.transform.GetChild(0).GetChild(4).GetChild(2).gameObject.SetActive(false);
                         f.transform.GetChild(0).GetChild(5).gameObject.SetActive(true);
                         online++;
-                        string s1 = SceneUtility.GetScenePathByBuildIndex(int.Parse(d[6]));
-                        f.transform.GetChild(0).GetChild(5).GetComponent<Text>().text = s1.Substring(0, s1.Length - 6).Substring(s1.LastIndexOf('/') + 1);
+                        string scenePath = SceneUtility.GetScenePathByBuildIndex(int.Parse(d[6]));
+                        f.transform.GetChild(0).GetChild(5).GetComponent<Text>().text = scenePath.Substring(0, scenePath.Length - 6).Substring(scenePath.LastIndexOf('/') + 1);
                     }
                     else
                     {
@@ -1103,8 +1103,8 @@ namespace FenneFen.Shared {
                 else {
                     f.transform.GetChild(0).GetChild(4).GetChild(2).gameObject.SetActive(false);
                     f.transform.GetChild(0).GetChild(4).GetChild(0).gameObject.SetActive(true);
-                    string s1 = SceneUtility.GetScenePathByBuildIndex(sceneID);
-                    f.transform.GetChild(0).GetChild(5).GetComponent<Text>().text = s1.Substring(0, s1.Length - 6).Substring(s1.LastIndexOf('/') + 1);
+                    string scenePath = SceneUtility.GetScenePathByBuildIndex(sceneID);
+                    f.transform.GetChild(0).GetChild(5).GetComponent<Text>().text = scenePath.Substring(0, scenePath.Length - 6).Substring(scenePath.LastIndexOf('/') + 1);
                     f.transform.GetChild(0).GetChild(5).gameObject.SetActive(true);
                 }
             }
