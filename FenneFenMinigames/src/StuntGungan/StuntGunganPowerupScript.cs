@@ -8,7 +8,7 @@ namespace FenneFen.Minigames.StuntGungan
     public PowerUpType powerUpType;
 
     /// <summary>
-    /// Neither value is read in the code shown here. Pickups are matched by tag in
+    /// Neither value is read by any script. Pickups are matched by tag in
     /// StuntGunganMasterScript.
     /// </summary>
     public enum PowerUpType
