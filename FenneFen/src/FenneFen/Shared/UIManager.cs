@@ -199,7 +199,7 @@ namespace FenneFen.Shared {
             // Expects a UnityClient on the parent object. Outgoing calls through Client fail if
             // the parent has none, while some sends go through AccountsManager.client instead.
             Client = transform.parent.GetComponent<UnityClient>();
-            AccountsManager.client.MessageReceived += message_recieved;
+            AccountsManager.client.MessageReceived += message_received;
 
             // The inspector arrays are copied into lists and only read in LevelLoaded, so scene
             // names added to the arrays after Start are not seen.
@@ -307,23 +307,23 @@ namespace FenneFen.Shared {
         /// a real category 30 can never be requested or remembered. Example: calling with 2 and
         /// then with no argument sends 2 twice.
         /// </summary>
-        public void RequestFurnitureInventory(int i = 30) {
+        public void RequestFurnitureInventory(int category = 30) {
             using (DarkRiftWriter writer = DarkRiftWriter.Create())
             {
-                if (i == 30)
+                if (category == 30)
                 {
                     writer.Write(lastFurnitureInv);
                 }
                 else {
-                    writer.Write(i);
+                    writer.Write(category);
                 }
                 using (Message message = Message.Create(Tags.FurnitureItemData, writer))
                     Client.SendMessage(message, SendMode.Reliable);
 
                 // Updated after the send, so only explicitly requested categories are remembered;
                 // the default call never changes lastFurnitureInv.
-                if (i != 30)
-                    lastFurnitureInv = i;
+                if (category != 30)
+                    lastFurnitureInv = category;
             }
         }
 
@@ -397,43 +397,43 @@ namespace FenneFen.Shared {
         /// keeps the prefab's default icon.
         /// </summary>
         public void RecievedItem(int ItemID, int setID = 0) {
-            GameObject i = Instantiate(InvButtonPrefab);
+            GameObject icon = Instantiate(InvButtonPrefab);
             // The button and its event trigger are disabled so the popup copy cannot act like a
             // real inventory button.
-            i.GetComponent<Button>().enabled = false;
-            i.GetComponent<UnityEngine.EventSystems.EventTrigger>().enabled = false;
-            i.transform.parent = ItemRecievedIcon.transform;
-            i.AddComponent<DelayedDisable>();
-            i.GetComponent<DelayedDisable>().DeleteObject = true;
+            icon.GetComponent<Button>().enabled = false;
+            icon.GetComponent<UnityEngine.EventSystems.EventTrigger>().enabled = false;
+            icon.transform.parent = ItemRecievedIcon.transform;
+            icon.AddComponent<DelayedDisable>();
+            icon.GetComponent<DelayedDisable>().DeleteObject = true;
             // DelayedDisable with DeleteObject removes the icon after 2.5 seconds.
-            i.GetComponent<DelayedDisable>().TimeToDisable = 2.5f;
+            icon.GetComponent<DelayedDisable>().TimeToDisable = 2.5f;
             if (ItemID == 0)
             {
-                i.transform.GetChild(0).GetComponent<RawImage>().texture = AssetManager.ShopItems[setID].SetIcon;
+                icon.transform.GetChild(0).GetComponent<RawImage>().texture = AssetManager.ShopItems[setID].SetIcon;
             } else if (AssetManager.ArmorItems.ContainsKey(ItemID)) {
-                i.transform.GetChild(0).GetComponent<RawImage>().texture = AssetManager.ArmorItems[ItemID].ItemIcon;
+                icon.transform.GetChild(0).GetComponent<RawImage>().texture = AssetManager.ArmorItems[ItemID].ItemIcon;
             }
             else if (AssetManager.WeaponItems.ContainsKey(ItemID))
             {
-                i.transform.GetChild(0).GetComponent<RawImage>().texture = AssetManager.WeaponItems[ItemID].ItemIcon;
+                icon.transform.GetChild(0).GetComponent<RawImage>().texture = AssetManager.WeaponItems[ItemID].ItemIcon;
             }
             else if (AssetManager.CompanionItems.ContainsKey(ItemID))
             {
-                i.transform.GetChild(0).GetComponent<RawImage>().texture = AssetManager.CompanionItems[ItemID].ItemIcon;
+                icon.transform.GetChild(0).GetComponent<RawImage>().texture = AssetManager.CompanionItems[ItemID].ItemIcon;
             }
             else if (AssetManager.ActionAndMountItems.ContainsKey(ItemID))
             {
-                i.transform.GetChild(0).GetComponent<RawImage>().texture = AssetManager.ActionAndMountItems[ItemID].ItemIcon;
+                icon.transform.GetChild(0).GetComponent<RawImage>().texture = AssetManager.ActionAndMountItems[ItemID].ItemIcon;
             }
             else if (AssetManager.MiscItems.ContainsKey(ItemID))
             {
-                i.transform.GetChild(0).GetComponent<RawImage>().texture = AssetManager.MiscItems[ItemID].ItemIcon;
+                icon.transform.GetChild(0).GetComponent<RawImage>().texture = AssetManager.MiscItems[ItemID].ItemIcon;
             }
             else if (AssetManager.Furniture.ContainsKey(ItemID))
             {
-                i.transform.GetChild(0).GetComponent<RawImage>().texture = AssetManager.Furniture[ItemID].ItemIcon;
+                icon.transform.GetChild(0).GetComponent<RawImage>().texture = AssetManager.Furniture[ItemID].ItemIcon;
             }
-            i.transform.localScale = new Vector3(1, 1, 1);
+            icon.transform.localScale = new Vector3(1, 1, 1);
 
             ItemRecievedPopUp.SetActive(true);
         }
@@ -739,7 +739,7 @@ namespace FenneFen.Shared {
         /// Single dispatcher for server messages. The tags are tested in separate ifs, so each
         /// message runs only the branch for its tag.
         /// </summary>
-        private void message_recieved(object sender, DarkRift.Client.MessageReceivedEventArgs e) {
+        private void message_received(object sender, DarkRift.Client.MessageReceivedEventArgs e) {
             // Only the first three shop replies after LoadCommunicator fill featured slots;
             // further replies are ignored.
             if (e.Tag == Tags.LoadShop && FeaturedItemsPosition < 3 && CommFeaturedItem != null)
@@ -761,10 +761,10 @@ namespace FenneFen.Shared {
             {
                 using (DarkRiftReader r = e.GetMessage().GetReader())
                 {
-                    int c = r.ReadInt32();
-                    string s = r.ReadString();
+                    int amount = r.ReadInt32();
+                    string senderName = r.ReadString();
                     CommunicatorMessage m = new CommunicatorMessage();
-                    m.title = $"{c} CREDITS FROM {s}!";
+                    m.title = $"{amount} CREDITS FROM {senderName}!";
                     m.type = CommunicatorMessage.Type.Credits;
                     communicatorMessages.Add(m);
                 }
@@ -777,7 +777,7 @@ namespace FenneFen.Shared {
                     // reply makes Add throw and stops the rebuild.
                     Codes.Clear();
                     int id = r.ReadInt32();
-                    string[] c = r.ReadStrings();
+                    string[] codes = r.ReadStrings();
 
                     foreach (Transform child in CodesList.transform)
                     {
@@ -787,18 +787,18 @@ namespace FenneFen.Shared {
                     // below is the first new entry.
                     CodesList.transform.DetachChildren();
 
-                    foreach (string s in c)
+                    foreach (string code in codes)
                     {
-                        string[] items = s.Split(';');
+                        string[] items = code.Split(';');
                         Codes.Add(items[0], items);
                         // Field 3 equal to "1" marks an unlimited code. Those are kept in Codes
                         // but get no list entry.
                         if (items[3] != "1")
                         {
-                            GameObject o = Instantiate(CodeListItem, Vector3.zero, Quaternion.identity);
-                            o.transform.SetParent(CodesList.transform);
-                            o.GetComponent<Text>().text = items[0];
-                            o.GetComponent<Button>().onClick.AddListener(() => { ShowCodeInfo(items[0]); });
+                            GameObject listItem = Instantiate(CodeListItem, Vector3.zero, Quaternion.identity);
+                            listItem.transform.SetParent(CodesList.transform);
+                            listItem.GetComponent<Text>().text = items[0];
+                            listItem.GetComponent<Button>().onClick.AddListener(() => { ShowCodeInfo(items[0]); });
                         }
                     }
 
@@ -865,8 +865,8 @@ namespace FenneFen.Shared {
         // The avatar camera's own target while GenerateFriendsList renders a friend; null otherwise.
         private RenderTexture friendRenderAvatar = null;
 
-        public void ShowCodeInfo(string s) {
-            string[] items = Codes[s];
+        public void ShowCodeInfo(string code) {
+            string[] items = Codes[code];
             // Code entry fields are 0 code, 1 uses left, 2 items, 3 unlimited flag and 4
             // description.
             string uses = "";
@@ -884,7 +884,7 @@ namespace FenneFen.Shared {
             // Listeners are cleared first so the delete button only ever deletes the code
             // currently shown.
             DeleteCodeButton.onClick.RemoveAllListeners();
-            DeleteCodeButton.onClick.AddListener(() => {DeleteCode(s); });
+            DeleteCodeButton.onClick.AddListener(() => {DeleteCode(code); });
         }
 
         public void RequestFriend(Text t) {
@@ -905,10 +905,10 @@ namespace FenneFen.Shared {
             {
                 Destroy(child.gameObject);
             }
-            using (DarkRiftWriter r = DarkRiftWriter.Create()) {
-                r.Write(0);
-                using (Message m = Message.Create(Tags.ListLots, r))
-                    Client.SendMessage(m, SendMode.Reliable);
+            using (DarkRiftWriter writer = DarkRiftWriter.Create()) {
+                writer.Write(0);
+                using (Message message = Message.Create(Tags.ListLots, writer))
+                    Client.SendMessage(message, SendMode.Reliable);
             }
         }
 
@@ -972,22 +972,22 @@ namespace FenneFen.Shared {
             List<int> cachedFriendsNotInServerList = new List<int>(Friends.Keys);
 
             foreach (string s in friends) {
-                string[] d = s.Split(';');
-                int id = int.Parse(d[0]);
+                string[] fields = s.Split(';');
+                int id = int.Parse(fields[0]);
                 // Remove key from cached list if it's in the server list
                 cachedFriendsNotInServerList.Remove(id);
                 if (!Friends.ContainsKey(id))
                 {
                     // Empty gear slots arrive as "null" and become 0, as in LoadCommunicator.
-                    string[] gList = d[2].Replace("null", "0").Split(',');
-                    string[] cList = d[3].Split(',');
+                    string[] gList = fields[2].Replace("null", "0").Split(',');
+                    string[] cList = fields[3].Split(',');
                     SetPreviewCharacter(characterManager, cList[0], cList[1], cList[2], int.Parse(cList[4]), int.Parse(gList[0]), int.Parse(gList[1]), int.Parse(gList[2]), int.Parse(gList[3]));
                     // Each new friend gets its own temporary 600x840 texture. The camera's own
                     // target is restored after the one-frame render so the player's avatar picture
                     // keeps working.
-                    RenderTexture T = RenderTexture.GetTemporary(600, 840);
+                    RenderTexture avatarTexture = RenderTexture.GetTemporary(600, 840);
                     friendRenderAvatar = AvatarCam.targetTexture;
-                    AvatarCam.targetTexture = T;
+                    AvatarCam.targetTexture = avatarTexture;
                     AvatarCam.gameObject.SetActive(true);
                     // One friend's avatar is rendered per 0.05 s wait, so a list of 20 new friends
                     // takes about a second.
@@ -997,16 +997,16 @@ namespace FenneFen.Shared {
                     friendRenderAvatar = null;
 
                     GameObject f = Instantiate(FriendListItem, Vector3.zero, Quaternion.identity);
-                    f.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = d[1];
-                    f.transform.GetChild(0).GetChild(1).GetComponent<Text>().text = "CT-" + d[0];
-                    f.transform.GetChild(0).GetChild(3).GetChild(0).GetComponent<RawImage>().texture = T;
+                    f.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = fields[1];
+                    f.transform.GetChild(0).GetChild(1).GetComponent<Text>().text = "CT-" + fields[0];
+                    f.transform.GetChild(0).GetChild(3).GetChild(0).GetComponent<RawImage>().texture = avatarTexture;
                     f.transform.SetParent(FriendsListContent);
                     f.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                     // The raw server entry is stored in a hidden text so PopulateProfile can parse
                     // it later.
                     f.transform.GetChild(0).GetChild(3).GetChild(1).GetComponent<Text>().text = s;
                     f.transform.GetChild(0).GetComponent<Button>().onClick.AddListener(() => { PopulateFriendSelect(f); });
-                    if (d[5].ToLower() == "true")
+                    if (fields[5].ToLower() == "true")
                     {
                         f.transform.GetChild(0).GetChild(4).GetChild(0).gameObject.SetActive(true);
                         f.transform.GetChild(0).GetChild(4).GetChild(2).gameObject.SetActive(false);
@@ -1014,7 +1014,7 @@ namespace FenneFen.Shared {
                         online++;
                         // The scene value is parsed as a float and floored here, while the update
                         // branch below parses it as an int.
-                        string scenePath = SceneUtility.GetScenePathByBuildIndex(Mathf.FloorToInt(float.Parse(d[6])));
+                        string scenePath = SceneUtility.GetScenePathByBuildIndex(Mathf.FloorToInt(float.Parse(fields[6])));
                         // Cuts the path down to the bare scene name. The 6 removes the ".unity"
                         // extension, so "Assets/Scenes/Hub.unity" gives "Hub".
                         f.transform.GetChild(0).GetChild(5).GetComponent<Text>().text = scenePath.Substring(0, scenePath.Length - 6).Substring(scenePath.LastIndexOf('/') + 1);
@@ -1030,19 +1030,19 @@ namespace FenneFen.Shared {
                     }
                     // Keys go through ushort, so ids above 65535 throw here, unlike the int key
                     // used for the cached-list check.
-                    Friends.Add(ushort.Parse(d[0]), f);
+                    Friends.Add(ushort.Parse(fields[0]), f);
                 }
                 else
                 {
-                    GameObject f = Friends[ushort.Parse(d[0])];
-                    if (d[5].ToLower() == "true")
+                    GameObject f = Friends[ushort.Parse(fields[0])];
+                    if (fields[5].ToLower() == "true")
                     {
                         f.SetActive(true);
                         f.transform.GetChild(0).GetChild(4).GetChild(0).gameObject.SetActive(true);
                         f.transform.GetChild(0).GetChild(4).GetChild(2).gameObject.SetActive(false);
                         f.transform.GetChild(0).GetChild(5).gameObject.SetActive(true);
                         online++;
-                        string scenePath = SceneUtility.GetScenePathByBuildIndex(int.Parse(d[6]));
+                        string scenePath = SceneUtility.GetScenePathByBuildIndex(int.Parse(fields[6]));
                         f.transform.GetChild(0).GetChild(5).GetComponent<Text>().text = scenePath.Substring(0, scenePath.Length - 6).Substring(scenePath.LastIndexOf('/') + 1);
                     }
                     else
@@ -1111,20 +1111,20 @@ namespace FenneFen.Shared {
         }
 
         public void TeleportToFriend(int id) {
-            using (DarkRiftWriter r = DarkRiftWriter.Create()) {
-                r.Write(id);
-                using (Message m = Message.Create(Tags.Teleport, r))
-                    Client.SendMessage(m, SendMode.Reliable);
+            using (DarkRiftWriter writer = DarkRiftWriter.Create()) {
+                writer.Write(id);
+                using (Message message = Message.Create(Tags.Teleport, writer))
+                    Client.SendMessage(message, SendMode.Reliable);
             }
         }
 
         public void RemoveFriend(int id)
         {
-            using (DarkRiftWriter r = DarkRiftWriter.Create())
+            using (DarkRiftWriter writer = DarkRiftWriter.Create())
             {
-                r.Write(id);
-                using (Message m = Message.Create(Tags.RemoveFriend, r))
-                    Client.SendMessage(m, SendMode.Reliable);
+                writer.Write(id);
+                using (Message message = Message.Create(Tags.RemoveFriend, writer))
+                    Client.SendMessage(message, SendMode.Reliable);
             }
             // Local removal happens at once without waiting for the server. An id not in Friends
             // makes the indexer throw after the request has already been sent.
@@ -1143,7 +1143,6 @@ namespace FenneFen.Shared {
             string[] cList = info[3].Split(',');
             SetPreviewCharacter(characterManager, cList[0], cList[1], cList[2], int.Parse(cList[4]), int.Parse(gList[0]), int.Parse(gList[1]), int.Parse(gList[2]), int.Parse(gList[3]));
             ProfileParent.GetComponent<FenneFen.UI.Profile.ProfileUI>().RedefineProfile(false, o.transform.GetChild(0).GetChild(0).GetComponent<Text>().text, ushort.Parse(o.transform.GetChild(0).GetChild(1).GetComponent<Text>().text.Remove(0, 3)), info[5].ToLower() == "true");
-            GameObject p = ProfileParent.transform.GetChild(1).gameObject.transform.GetChild(1).gameObject.transform.GetChild(2).gameObject.transform.GetChild(0).gameObject;
             ProfileParent.SetActive(true); 
         }
 
@@ -1172,11 +1171,11 @@ namespace FenneFen.Shared {
         }
 
         public void RequestFriendsList() {
-            using (DarkRiftWriter r = DarkRiftWriter.Create())
+            using (DarkRiftWriter writer = DarkRiftWriter.Create())
             {
-                r.Write("plz gimme friends");
-                using (Message m = Message.Create(Tags.ListFriend, r))
-                    Client.SendMessage(m, SendMode.Reliable);
+                writer.Write("plz gimme friends");
+                using (Message message = Message.Create(Tags.ListFriend, writer))
+                    Client.SendMessage(message, SendMode.Reliable);
             }
         }
 
@@ -1184,16 +1183,16 @@ namespace FenneFen.Shared {
         /// Unlike the other SendCredits, this writes amount before recipient, uses a ushort id
         /// parsed after a three-character prefix, and sends through AccountsManager.client.
         /// </summary>
-        public void SendCredits(InputField i) {
-            int Amount = int.Parse(i.text);
-            using (DarkRiftWriter r = DarkRiftWriter.Create())
+        public void SendCredits(InputField amountField) {
+            int Amount = int.Parse(amountField.text);
+            using (DarkRiftWriter writer = DarkRiftWriter.Create())
             {
-                r.Write(Amount);
-                ushort Recepient = ushort.Parse(PlayerSelectID.text.Substring(3, PlayerSelectID.text.Length - 3));
-                r.Write(Recepient);
-                using (Message m = Message.Create(Tags.SendCredits, r))
-                    AccountsManager.client.SendMessage(m, SendMode.Reliable);
-                Debug.Log($"Sending {i.text} credits to {Recepient}");
+                writer.Write(Amount);
+                ushort Recipient = ushort.Parse(PlayerSelectID.text.Substring(3, PlayerSelectID.text.Length - 3));
+                writer.Write(Recipient);
+                using (Message message = Message.Create(Tags.SendCredits, writer))
+                    AccountsManager.client.SendMessage(message, SendMode.Reliable);
+                Debug.Log($"Sending {amountField.text} credits to {Recipient}");
             }
         }
 
@@ -1208,57 +1207,57 @@ namespace FenneFen.Shared {
         }
 
         public void RedeemCode() {
-            using (DarkRiftWriter r = DarkRiftWriter.Create())
+            using (DarkRiftWriter writer = DarkRiftWriter.Create())
             {
                 // Codes are sent upper-cased on redeem and create, so codes match without regard
                 // to case.
                 string code = CodeInput.text.ToUpper();
-                r.Write(code);
-                using (Message m = Message.Create(Tags.RedeemCode, r))
-                    Client.SendMessage(m, SendMode.Reliable);
+                writer.Write(code);
+                using (Message message = Message.Create(Tags.RedeemCode, writer))
+                    Client.SendMessage(message, SendMode.Reliable);
             }
         }
 
         public void CreateCode()
         {
-            using (DarkRiftWriter r = DarkRiftWriter.Create())
+            using (DarkRiftWriter writer = DarkRiftWriter.Create())
             {
                 string code = NewCode.text.ToUpper();
-                r.Write(code);
-                r.Write(NewCodeItems.text);
+                writer.Write(code);
+                writer.Write(NewCodeItems.text);
                 // Uses is sent as raw text, unparsed.
-                r.Write(NewCodeUses.text);
-                r.Write(NewCodeDesc.text);
-                using (Message m = Message.Create(Tags.CreateCode, r))
-                    Client.SendMessage(m, SendMode.Reliable);
+                writer.Write(NewCodeUses.text);
+                writer.Write(NewCodeDesc.text);
+                using (Message message = Message.Create(Tags.CreateCode, writer))
+                    Client.SendMessage(message, SendMode.Reliable);
             }
         }
 
         public void ListCodes() {
-            using (DarkRiftWriter r = DarkRiftWriter.Create())
+            using (DarkRiftWriter writer = DarkRiftWriter.Create())
             {
-                r.Write(AccountsManager.AccountID);
-                using (Message m = Message.Create(Tags.RequestCode, r))
-                    Client.SendMessage(m, SendMode.Reliable);
+                writer.Write(AccountsManager.AccountID);
+                using (Message message = Message.Create(Tags.RequestCode, writer))
+                    Client.SendMessage(message, SendMode.Reliable);
             }
         }
 
-        public void DeleteCode(string s) {
-            using (DarkRiftWriter r = DarkRiftWriter.Create())
+        public void DeleteCode(string code) {
+            using (DarkRiftWriter writer = DarkRiftWriter.Create())
             {
-                r.Write(s);
-                using (Message m = Message.Create(Tags.DeleteCode, r))
-                    Client.SendMessage(m, SendMode.Reliable);
+                writer.Write(code);
+                using (Message message = Message.Create(Tags.DeleteCode, writer))
+                    Client.SendMessage(message, SendMode.Reliable);
             }
         }
 
         public void LoadLeaderboard(string Game) {
-            using (DarkRiftWriter r = DarkRiftWriter.Create())
+            using (DarkRiftWriter writer = DarkRiftWriter.Create())
             {
-                r.Write(AccountsManager.AccountID);
-                r.Write(Game);
-                using (Message m = Message.Create(Tags.Leaderboard, r))
-                    Client.SendMessage(m, SendMode.Reliable);
+                writer.Write(AccountsManager.AccountID);
+                writer.Write(Game);
+                using (Message message = Message.Create(Tags.Leaderboard, writer))
+                    Client.SendMessage(message, SendMode.Reliable);
             }
         }
 
