@@ -8,13 +8,13 @@ namespace FenneFen.UI
         public GameObject target;
 
         Vector3 startPosition;
-        float rationAngleToPixel = 0.0f;
+        float ratioAngleToPixel = 0.0f;
 
         private void Start()
         {
             startPosition = transform.localPosition;
             // Pixels per degree. A 720 px strip gives 2 px per degree.
-            rationAngleToPixel = numberOfPixelsNorthToNorth / 360.0f;
+            ratioAngleToPixel = numberOfPixelsNorthToNorth / 360.0f;
         }
 
         private void Update()
@@ -36,7 +36,7 @@ namespace FenneFen.UI
             float sign = Vector3.Dot(Vector3.Cross(Vector3.forward, target.transform.forward), Vector3.up);
             float angle = Vector3.Angle(target.transform.forward, Vector3.forward);
 
-            transform.localPosition = startPosition + new Vector3(angle * Mathf.Sign(sign) * rationAngleToPixel, 0, 0);
+            transform.localPosition = startPosition + new Vector3(angle * Mathf.Sign(sign) * ratioAngleToPixel, 0, 0);
         }
     }
 }

@@ -34,7 +34,7 @@ namespace FenneFen.UI {
             rect.position = newPosition;
             // The move is applied before checking, because the corners are read from the moved
             // rect. A move that would cross the edge is dropped, not clamped.
-            if(!IsRectTransformInsideSreen(rect))
+            if(!IsRectTransformInsideScreen(rect))
             {
                 rect.position = oldPosition;
             }
@@ -45,7 +45,7 @@ namespace FenneFen.UI {
             Debug.Log("End Drag");
             Scrollable.SetActive(true);
         }
-        private bool IsRectTransformInsideSreen(RectTransform rectTransform)
+        private bool IsRectTransformInsideScreen(RectTransform rectTransform)
         {
             bool isInside = false;
             Vector3[] corners = new Vector3[4];

@@ -71,9 +71,9 @@ namespace FenneFen.Utilities
                 .transform.GetChild(8).gameObject.GetComponent<Camera>();
             // A temporary texture handed to the RawImage and never released, so each call keeps
             // one 600x840 render texture alive.
-            RenderTexture T = RenderTexture.GetTemporary(600, 840);
-            RenderTexture avatar = avatarCam.targetTexture;
-            avatarCam.targetTexture = T;
+            RenderTexture picture = RenderTexture.GetTemporary(600, 840);
+            RenderTexture previousTarget = avatarCam.targetTexture;
+            avatarCam.targetTexture = picture;
             avatarCam.gameObject.SetActive(true);
             // Gives the camera a brief window to render before it is switched off again.
             yield return new WaitForSeconds(0.05f);
@@ -81,10 +81,10 @@ namespace FenneFen.Utilities
 
             // Restores the camera's previous target so other views using this camera are
             // unaffected.
-            avatarCam.targetTexture = avatar;
+            avatarCam.targetTexture = previousTarget;
 
             // Save render texture as new profile picture
-            r.texture = T;
+            r.texture = picture;
         }
     }
 }
