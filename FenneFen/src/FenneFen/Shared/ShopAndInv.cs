@@ -66,7 +66,7 @@ namespace FenneFen.Shared
                 if (MouseOverName != null)  MouseOverName.text = SetName;
                 if (MouseOverImage != null) MouseOverImage.texture = transform.GetChild(0).GetComponent<RawImage>().texture;
                 if (MouseOverPrice != null) {
-                    MouseOverPrice.text = price.ToString();
+                    MouseOverPrice.text = price;
                     // Price is a string, so only the exact text "0" reads as free; "0.0" or " 0"
                     // would show as a number.
                     if (price == "0")
