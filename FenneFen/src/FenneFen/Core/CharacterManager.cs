@@ -124,25 +124,25 @@ namespace FenneFen.Core
                 var itemToEquip = ArmorItems[item];
                 // For an enum, GetHashCode returns its underlying value. So each gear root's child
                 // order must match the armorType order.
-                SkinnedMeshRenderer MaleAmorBone = MaleGear.GetChild(itemToEquip.ArmorType.GetHashCode()).GetComponent<SkinnedMeshRenderer>();
-                SkinnedMeshRenderer FemaleAmorBone = FemaleGear.GetChild(itemToEquip.ArmorType.GetHashCode()).GetComponent<SkinnedMeshRenderer>();
+                SkinnedMeshRenderer maleArmorRenderer = MaleGear.GetChild(itemToEquip.ArmorType.GetHashCode()).GetComponent<SkinnedMeshRenderer>();
+                SkinnedMeshRenderer femaleArmorRenderer = FemaleGear.GetChild(itemToEquip.ArmorType.GetHashCode()).GetComponent<SkinnedMeshRenderer>();
 
 
-                MaleAmorBone.enabled = true;
-                FemaleAmorBone.enabled = true;
+                maleArmorRenderer.enabled = true;
+                femaleArmorRenderer.enabled = true;
                 // The male rig always uses ArmorMaterial. The female rig falls back to it when no
                 // female material is set.
-                MaleAmorBone.sharedMesh = itemToEquip.MaleArmorPiece;
-                MaleAmorBone.material = itemToEquip.ArmorMaterial;
-                FemaleAmorBone.sharedMesh = itemToEquip.FemaleArmorPiece;
+                maleArmorRenderer.sharedMesh = itemToEquip.MaleArmorPiece;
+                maleArmorRenderer.material = itemToEquip.ArmorMaterial;
+                femaleArmorRenderer.sharedMesh = itemToEquip.FemaleArmorPiece;
 
                 if (itemToEquip.FemaleArmorMaterial != null)
                 {
-                    FemaleAmorBone.material = itemToEquip.FemaleArmorMaterial;
+                    femaleArmorRenderer.material = itemToEquip.FemaleArmorMaterial;
                 }
                 else
                 {
-                    FemaleAmorBone.material = itemToEquip.ArmorMaterial;
+                    femaleArmorRenderer.material = itemToEquip.ArmorMaterial;
                 }
 
                 // The helmet decides which of hair, facial hair, head and upper neck stay visible
@@ -352,11 +352,11 @@ namespace FenneFen.Core
                 // Only the local player's avatar fills the active-pet tile.
                 if (transform.name.Contains("Local"))
                 {
-                    GameObject ActivTile = UIManager.Instance.PetActiveUI;
+                    GameObject activeTile = UIManager.Instance.PetActiveUI;
                     
-                    ActivTile.transform.GetChild(3).GetComponent<Text>().text = itemToEquip.CompanionFile.name;
-                    ActivTile.transform.GetChild(4).GetComponent<RawImage>().texture = itemToEquip.ItemIcon;
-                    ActivTile.SetActive(true);
+                    activeTile.transform.GetChild(3).GetComponent<Text>().text = itemToEquip.CompanionFile.name;
+                    activeTile.transform.GetChild(4).GetComponent<RawImage>().texture = itemToEquip.ItemIcon;
+                    activeTile.SetActive(true);
                 }
                 
                 if (transform.name.Contains("Preview"))
@@ -388,10 +388,10 @@ namespace FenneFen.Core
                     // Scale and rotation are saved and restored around the reparent, the same way
                     // as companions.
                     Vector3 mountScale = mount.transform.localScale;
-                    Quaternion tempRot = mount.transform.localRotation;
+                    Quaternion mountRotation = mount.transform.localRotation;
                     mount.transform.parent = MountsAndActions.transform;
                     mount.transform.localScale = mountScale;
-                    mount.transform.localRotation = tempRot;
+                    mount.transform.localRotation = mountRotation;
                     mount.transform.localPosition = Vector3.zero;
 
                     if (mount.GetComponent<TempItemManager>())
@@ -445,11 +445,11 @@ namespace FenneFen.Core
             if (ArmorItems.ContainsKey(item))
             {
                 ArmorDictionary itemToUnEquip = ArmorItems[item];
-                SkinnedMeshRenderer MaleAmorBone = MaleGear.GetChild(itemToUnEquip.ArmorType.GetHashCode()).GetComponent<SkinnedMeshRenderer>();
-                SkinnedMeshRenderer FemaleAmorBone = FemaleGear.GetChild(itemToUnEquip.ArmorType.GetHashCode()).GetComponent<SkinnedMeshRenderer>();
+                SkinnedMeshRenderer maleArmorRenderer = MaleGear.GetChild(itemToUnEquip.ArmorType.GetHashCode()).GetComponent<SkinnedMeshRenderer>();
+                SkinnedMeshRenderer femaleArmorRenderer = FemaleGear.GetChild(itemToUnEquip.ArmorType.GetHashCode()).GetComponent<SkinnedMeshRenderer>();
 
-                FemaleAmorBone.enabled = false;
-                MaleAmorBone.enabled = false;
+                femaleArmorRenderer.enabled = false;
+                maleArmorRenderer.enabled = false;
 
                 // When local is false, the UI is never touched. This is what stops the
                 // start-screen call below from repeating.
