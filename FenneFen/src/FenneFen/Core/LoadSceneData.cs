@@ -70,14 +70,14 @@ namespace FenneFen.Core
         {
             if (!SceneManager.GetActiveScene().name.ToLower().Contains("loading") && GameObject.Find("SceneData"))
             {
-                LoadSceneData d = GameObject.Find("SceneData").GetComponent<LoadSceneData>();
-                d.instance = instance;
-                vector = d.vector;
-                Rotation = d.Rotation;
-                RenderDistance = d.RenderDistance;
-                isHousingLot = d.isHousingLot;
+                LoadSceneData sceneData = GameObject.Find("SceneData").GetComponent<LoadSceneData>();
+                sceneData.instance = instance;
+                vector = sceneData.vector;
+                Rotation = sceneData.Rotation;
+                RenderDistance = sceneData.RenderDistance;
+                isHousingLot = sceneData.isHousingLot;
 
-                transform.localScale = d.transform.localScale;
+                transform.localScale = sceneData.transform.localScale;
                 // Child 1 is reset to unit scale and then set to 2.857143 divided by the parent's
                 // world scale, so its world size stays 2.857143 whatever scale the scene uses.
                 transform.GetChild(1).localScale = Vector3.one;
