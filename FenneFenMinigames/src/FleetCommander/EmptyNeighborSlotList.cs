@@ -10,12 +10,12 @@ namespace FenneFen.Minigames.FleetCommander
     /// </summary>
     public class EmptyNeighborSlotList
     {
-        int[] countReqDesendingList;
+        int[] countReqDescendingList;
         Dictionary<int, List<FCGridSlot>> mainList;
 
         public EmptyNeighborSlotList(int[] countReqList)
         {
-            countReqDesendingList = countReqList;
+            countReqDescendingList = countReqList;
             mainList = new Dictionary<int, List<FCGridSlot>>();
             for (int i = 0; i < countReqList.Length; i++)
             {
@@ -23,19 +23,19 @@ namespace FenneFen.Minigames.FleetCommander
             }
         }
 
-        public int getTeirCount()
+        public int getTierCount()
         {
-            return countReqDesendingList.Length;
+            return countReqDescendingList.Length;
         }
 
-        public FCGridSlot getRandomSlotWithHighestEmptyNeighborCount(int leastTeir = -10000)
+        public FCGridSlot getRandomSlotWithHighestEmptyNeighborCount(int leastTier = -10000)
         {
             // -10000 is a sentinel meaning search every tier, best first.
-            if (leastTeir == -10000)//Highest value possible basically
+            if (leastTier == -10000)//Highest value possible basically
             {
-                leastTeir = countReqDesendingList.Length - 1;
+                leastTier = countReqDescendingList.Length - 1;
             }
-            for (int i = 0; i <= leastTeir; i++)
+            for (int i = 0; i <= leastTier; i++)
             {
                 if (mainList[i].Count > 0)
                 {
@@ -46,12 +46,12 @@ namespace FenneFen.Minigames.FleetCommander
             return null;
         }
 
-        public FCGridSlot getRandomSlotFromTeir(int teirIndex)
+        public FCGridSlot getRandomSlotFromTier(int tierIndex)
         {
-            if (mainList[teirIndex].Count > 0)
+            if (mainList[tierIndex].Count > 0)
             {
-                int index = Random.Range(0, mainList[teirIndex].Count);
-                return mainList[teirIndex][index];
+                int index = Random.Range(0, mainList[tierIndex].Count);
+                return mainList[tierIndex][index];
             }
             return null;
         }
@@ -80,11 +80,11 @@ namespace FenneFen.Minigames.FleetCommander
         public void scanGridAt(FCGridSlot slot, int radius)
         {
             int count = getEmptyNeighborSlotCount(slot, radius);
-            for (int i = 0; i < countReqDesendingList.Length; i++)
+            for (int i = 0; i < countReqDescendingList.Length; i++)
             {
                 // A slot is added to every tier it qualifies for, so with 9,8,7 a count of 8 puts
                 // it in tiers 1 and 2.
-                if (count >= countReqDesendingList[i])
+                if (count >= countReqDescendingList[i])
                 {
                     if (mainList[i] == null)
                     {

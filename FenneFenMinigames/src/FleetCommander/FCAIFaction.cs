@@ -36,7 +36,7 @@ namespace FenneFen.Minigames.FleetCommander
         /// Indices of slots that hit a ship not yet sunk; the first entry is the anchor the
         /// follow-up shots chase outward from.
         /// </summary>
-        private List<int> hitSlotIndicies = new List<int>();
+        private List<int> hitSlotIndices = new List<int>();
 
 
         private EnumFCAIState state; //Started as wait, changed to scanning
@@ -198,8 +198,8 @@ namespace FenneFen.Minigames.FleetCommander
         {
             if (slot.placedShipSlot != null)
             {
-                hitSlotIndicies.Add(slot.getIndexOfSlot());
-                if (hitSlotIndicies.Count == 1)
+                hitSlotIndices.Add(slot.getIndexOfSlot());
+                if (hitSlotIndices.Count == 1)
                 {
                     // The chase direction is picked at random only on the first hit of a new ship
                     // and is kept for later hits.
@@ -211,22 +211,22 @@ namespace FenneFen.Minigames.FleetCommander
 
         }
 
-        //if we destroy a ship, remove it's data from the hitSlotIndicies list and aim again from the next hit
+        //if we destroy a ship, remove it's data from the hitSlotIndices list and aim again from the next hit
         public void onOpponentShipDestroyed(FCShip ship)
         {
             for (int i = 0; i < ship.shipSlots.Length; i++)
             {
                 FCGridSlot hitSlot = ship.shipSlots[i].gridSlot;
-                hitSlotIndicies.Remove(hitSlot.getIndexOfSlot());
+                hitSlotIndices.Remove(hitSlot.getIndexOfSlot());
             }
             pickNextMove();
         }
 
         public void pickNextMove()
         {
-            if (hitSlotIndicies.Count > 0)
+            if (hitSlotIndices.Count > 0)
             {
-                (int, int) startingRowCol = FCGridSlot.convertIndexToRowCol(hitSlotIndicies[0]);
+                (int, int) startingRowCol = FCGridSlot.convertIndexToRowCol(hitSlotIndices[0]);
                 int startingRow = startingRowCol.Item1;
                 int startingCol = startingRowCol.Item2;
 
@@ -236,11 +236,11 @@ namespace FenneFen.Minigames.FleetCommander
                     // of hits keeps going the same way.
                     int offsetIndex = (i + slotIndexOffsetContinue) % slotIndexOffsetDir.Length;
 
-                    int rippleSlotIndex = hitSlotIndicies[0];
+                    int rippleSlotIndex = hitSlotIndices[0];
                     do
                     {
                         rippleSlotIndex += slotIndexOffsetDir[offsetIndex];
-                        if (!hitSlotIndicies.Contains(rippleSlotIndex))
+                        if (!hitSlotIndices.Contains(rippleSlotIndex))
                         {
                             (int, int) checkSlotRowCol = FCGridSlot.convertIndexToRowCol(rippleSlotIndex);
                             nextRowToPick = checkSlotRowCol.Item1;
@@ -276,7 +276,7 @@ namespace FenneFen.Minigames.FleetCommander
 
                     }
                     // Steps on only over recorded hits; the cell itself is tested, not the last one picked.
-                    while (hitSlotIndicies.Contains(rippleSlotIndex));
+                    while (hitSlotIndices.Contains(rippleSlotIndex));
                 }
                 // No unhit cell lines up with the hits: pickMove takes a plain shot instead.
                 nextRowToPick = -1;
@@ -286,7 +286,7 @@ namespace FenneFen.Minigames.FleetCommander
         private void pickMove()
         {
             // While a ship is only partly hit, the AI chases it and never uses a powerup.
-            if (hitSlotIndicies.Count > 0)
+            if (hitSlotIndices.Count > 0)
             {
                 if (pickNextMoveDelay > 0)
                 {
@@ -406,13 +406,13 @@ namespace FenneFen.Minigames.FleetCommander
 
             //Just go down the list as per normal
             float chanceToLookForBest = UnityEngine.Random.value;
-            int teirCount = neighborSlotListLarge.getTeirCount();
+            int tierCount = neighborSlotListLarge.getTierCount();
             // Only the best tier that is not empty is judged: it passes or fails the roll there,
             // and lower tiers are never tried.
-            for (int i = 0; i < teirCount; i++)
+            for (int i = 0; i < tierCount; i++)
             {
 
-                FCGridSlot slot = neighborSlotListLarge.getRandomSlotFromTeir(i);
+                FCGridSlot slot = neighborSlotListLarge.getRandomSlotFromTier(i);
                 if (slot != null)
                 {
                     if (chanceToLookForBest > 0.4f + i * .1f)
@@ -570,7 +570,7 @@ namespace FenneFen.Minigames.FleetCommander
             neighborSlotListMedium = new EmptyNeighborSlotList(new int[] { 9, 8, 7, 6, 3 });
 
             // When there are hits to chase the scan is skipped and picking starts at once.
-            if (hitSlotIndicies.Count > 0)
+            if (hitSlotIndices.Count > 0)
             {
                 state = EnumFCAIState.Picking;
             }

@@ -142,7 +142,7 @@ namespace FenneFen.Minigames.FleetCommander
             return usesLeft > 0 && owner.hasShipForPowerup(type);
         }
 
-        public void usePowerup(FCFaction attacker, FCGridSlot targettedSlot)
+        public void usePowerup(FCFaction attacker, FCGridSlot targetedSlot)
         {
             if (!canUsePowerup())
             {
@@ -165,13 +165,13 @@ namespace FenneFen.Minigames.FleetCommander
             switch (type)
             {
                 case EnumFCPowerup.Missile:
-                    missile.fireMissile(attacker, targettedSlot.grid.ownerFaction, targettedSlot);
+                    missile.fireMissile(attacker, targetedSlot.grid.ownerFaction, targetedSlot);
                     break;
                 case EnumFCPowerup.Bomber:
-                    bomber.usePowerup(attacker, targettedSlot.grid.ownerFaction, targettedSlot);
+                    bomber.usePowerup(attacker, targetedSlot.grid.ownerFaction, targetedSlot);
                     break;
                 case EnumFCPowerup.Fighter:
-                    fighter.usePowerup(attacker, targettedSlot.grid.ownerFaction, targettedSlot);
+                    fighter.usePowerup(attacker, targetedSlot.grid.ownerFaction, targetedSlot);
                     break;
             }
 
