@@ -57,18 +57,18 @@ namespace FenneFen.Minigames.FleetCommander
 
             // screen is 800 x 600
             // start the asteroid at the bottom, up to 350px left or right of the center
-            var x = Random.Range(-350f, 350f);
+            var startX = Random.Range(-350f, 350f);
             // The end point is 450 units toward the other side, e.g. a start at x = -100 ends at x
             // = 350, and a start at 200 ends at -250.
-            var x2 = x < 0 ? x + 450f : x - 450f;
+            var endX = startX < 0 ? startX + 450f : startX - 450f;
 
             // and end it at the top, shifted 450px towards the opposite side
-            var y = -250f;
-            var y2 = 250f;
+            var startY = -250f;
+            var endY = 250f;
 
             // vector points at final destination, so vel= dist / time(s)
-            currentAsteroid.localPosition = new Vector3(x, y, 0f);
-            var distance = new Vector3(x2, y2, 0f) - currentAsteroid.localPosition;
+            currentAsteroid.localPosition = new Vector3(startX, startY, 0f);
+            var distance = new Vector3(endX, endY, 0f) - currentAsteroid.localPosition;
             // Velocity is the full displacement spread over 16 seconds, e.g. (450, 500) becomes
             // (28.125, 31.25) per second.
             asteroidVel = distance / 16; // 16 seconds

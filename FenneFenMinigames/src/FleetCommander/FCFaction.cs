@@ -188,7 +188,7 @@ namespace FenneFen.Minigames.FleetCommander
 		public float getShipSlotsLeftPercent()
 		{
 			// Example: 20 of 25 slots left gives 80.
-			return ((float)shipSlotsAlive / (float)maxShipSlotsAlive) * 100.0f;
+			return ((float)shipSlotsAlive / maxShipSlotsAlive) * 100.0f;
 		}
 
 		public void randomPlaceShips()
@@ -210,8 +210,7 @@ namespace FenneFen.Minigames.FleetCommander
 					int y = UnityEngine.Random.Range(0, FCGrid.GRID_DIM);
 					root = grid.grid[x, y];
 
-					int dir = UnityEngine.Random.Range(0, 4);
-					ship.direction = (EnumFCShipDirection) dir;
+					ship.direction = (EnumFCShipDirection) UnityEngine.Random.Range(0, 4);
 				} while (!ship.validPlacement(root));
 				ship.setRootSlot(root);
 				// Each direction step turns the ship 90 degrees clockwise about z.

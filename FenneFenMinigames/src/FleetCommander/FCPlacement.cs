@@ -60,11 +60,11 @@ namespace FenneFen.Minigames.FleetCommander
             {
                 float x = transform.position.x;
                 float y = transform.position.y;
-                PointerEventData pos = new PointerEventData(eSystem);
-                pos.position = Input.mousePosition;
+                PointerEventData pointer = new PointerEventData(eSystem);
+                pointer.position = Input.mousePosition;
 
                 List<RaycastResult> hits = new List<RaycastResult>();
-                caster.Raycast(pos, hits);
+                caster.Raycast(pointer, hits);
                 foreach (RaycastResult r in hits)
                 {
                     FCGridSlot slot;

@@ -54,9 +54,9 @@ namespace FenneFen.Minigames.FleetCommander
             {
                 lastFlyingShipTime = Time.time;
                 int shipIndex = UnityEngine.Random.Range(0, flyingShips.Length);
-                var item = flyingShips[shipIndex];
-                if (item.GetCurrentAnimatorStateInfo(0).IsName("Idle"))
-                    item.Play("Ship", 0, 0f);                
+                var flyingShip = flyingShips[shipIndex];
+                if (flyingShip.GetCurrentAnimatorStateInfo(0).IsName("Idle"))
+                    flyingShip.Play("Ship", 0, 0f);                
             }
         }
 
