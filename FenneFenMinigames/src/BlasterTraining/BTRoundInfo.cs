@@ -66,11 +66,11 @@ namespace FenneFen.Minigames.BlasterTraining {
         /// difficulty entries or the index throws. stats must be assigned through SetGameObjects
         /// first, or stats.difficulty throws.
         /// </summary>
-        public int GetSpeed(int speed) {
+        public int GetSpeed(int speedStep) {
             // difficulty is read on every call, not cached. All targets in one round use the value
             // current while that round's array is built.
             int difficulty = stats.difficulty;
-            return Constants.SPEEDS[speed + difficulty];
+            return Constants.SPEEDS[speedStep + difficulty];
         }
 
         /// <summary>
