@@ -60,7 +60,7 @@ namespace FenneFen.Minigames.RocketRescue
         SpriteRenderer spriteRenderer;
 
         [System.NonSerialized]
-        int animationPos = 7;
+        int animationPos = START_FRAME_POS;
 
         [System.NonSerialized]
         float timeBetweenFrames = .05f;
@@ -87,7 +87,7 @@ namespace FenneFen.Minigames.RocketRescue
             spriteRenderer = GetComponent<SpriteRenderer>();
 
             //set frame to 0 tilt
-            animationPos = 7;
+            animationPos = START_FRAME_POS;
             StartCoroutine(TurnAnimation());
             UpdateCollider();
             spriteRenderer.sprite = animationFrames[animationPos];

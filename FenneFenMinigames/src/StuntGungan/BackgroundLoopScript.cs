@@ -133,13 +133,13 @@ namespace FenneFen.Minigames.StuntGungan
                 RepositionChildObjects(obj);
 
                 //This creation of parallax is done by slightly changing the position of the background parent object. However, to make the background look even more real, we can do it on each individual background using a kind of "relative velocity" equation.
-                float parrallaxResult = 1 - Mathf.Clamp01(Mathf.Abs(transform.position.z / obj.transform.position.z));
+                float parallaxResult = 1 - Mathf.Clamp01(Mathf.Abs(transform.position.z / obj.transform.position.z));
 
                 //Determines the difference of the current camera position and the last
                 float differenceInStartPosition = transform.position.x - LastScreenPosition.x;
 
                 //Alters the position of the object according to the parallax results and the difference in camer position.
-                obj.transform.Translate(Vector3.right * differenceInStartPosition * parrallaxResult);
+                obj.transform.Translate(Vector3.right * differenceInStartPosition * parallaxResult);
             }
 
             // Stored after all layers so each uses the same frame delta.
