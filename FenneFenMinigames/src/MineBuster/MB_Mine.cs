@@ -38,7 +38,7 @@ namespace FenneFen.Minigames.MineBuster
         public GameObject MouseExplosion;
 
         // the mouse explosion's RigidBody2D
-        private Rigidbody2D rm;
+        private Rigidbody2D mouseExplosionRb;
 
         // various scoring item information
         private int[] greenScore = new int[3] { 50, 100, 150 };
@@ -65,7 +65,7 @@ namespace FenneFen.Minigames.MineBuster
             // Mines on layer 7 never collide with each other, only with walls.
             Physics2D.IgnoreLayerCollision(7, 7);
             rb = GetComponent<Rigidbody2D>();
-            rm = MouseExplosion.GetComponent<Rigidbody2D>();
+            mouseExplosionRb = MouseExplosion.GetComponent<Rigidbody2D>();
             Physics2D.IgnoreLayerCollision(7, 7);
             manager = GetComponentInParent<MB_MineBuster>();
             // Scale and score both index arrays by difficulty, so difficulty must be 0 to 2 here.
@@ -211,10 +211,10 @@ namespace FenneFen.Minigames.MineBuster
         IEnumerator FadeAlpha()
         {
             float minAlpha = 0.2f;
-            float amountOfChange = explosionSprite.color.a;
+            float startAlpha = explosionSprite.color.a;
             // Brings alpha down to 0.2 over 30 steps, e.g. from 0.4 it drops by about 0.0067 per
             // step.
-            float delta = (amountOfChange - minAlpha) / 30;
+            float delta = (startAlpha - minAlpha) / 30;
             for (int i = 0; i < 30; i++)
             {
                 explosionSprite.color -= new Color(0, 0, 0, delta);

@@ -22,7 +22,7 @@ namespace FenneFen.Minigames.MineBuster
         private const int GREEN_POS = 0;
         private const int BLUE_POS = 1;
         private const int RED_POS = 2;
-        private const int ASTROID_POS = 3;
+        private const int ASTEROID_POS = 3;
         private const int VULTURE_POS = 4;
         private const int EASY_GOAL = 5;
         private const int MEDIUM_GOAL = 6;
@@ -65,12 +65,12 @@ namespace FenneFen.Minigames.MineBuster
             // one appears.
             GameObject[] minesArray = new GameObject[info[round, GREEN_POS] +
                 info[round, BLUE_POS] + info[round, RED_POS] + 
-                info[round, ASTROID_POS] + info[round, VULTURE_POS] + shouldExtraLifeSpawn];
+                info[round, ASTEROID_POS] + info[round, VULTURE_POS] + shouldExtraLifeSpawn];
             arrayPosition = 0;
             InstantiateObjects(minesArray, greenMine, info[round, GREEN_POS]);
             InstantiateObjects(minesArray, blueMine, info[round, BLUE_POS]);
             InstantiateObjects(minesArray, redMine, info[round, RED_POS]);
-            InstantiateObjects(minesArray, astroid, info[round, ASTROID_POS]);
+            InstantiateObjects(minesArray, astroid, info[round, ASTEROID_POS]);
             InstantiateObjects(minesArray, liveCollectable, shouldExtraLifeSpawn);
             // The vultures take the last slots; each writes its own slot as it spawns.
             StartCoroutine(InstantiateVultures(minesArray, info[round, VULTURE_POS]));
@@ -99,16 +99,16 @@ namespace FenneFen.Minigames.MineBuster
             return info[round, RED_POS] + info[round, BLUE_POS] + info[round, GREEN_POS];
         }
 
-        public void InstantiateObjects(GameObject[] array, GameObject instantiated, int count)
+        public void InstantiateObjects(GameObject[] array, GameObject prefab, int count)
         {
-            int initialCount = arrayPosition;
+            int startPos = arrayPosition;
             if (count != 0)
             {
                 // Writes from the shared cursor onward, so the call order decides which slots each
                 // type fills.
-                for (int i = arrayPosition; i < initialCount + count; i++)
+                for (int i = arrayPosition; i < startPos + count; i++)
                 {
-                    array[i] = Instantiate(instantiated, Vector3.zero, Quaternion.identity);
+                    array[i] = Instantiate(prefab, Vector3.zero, Quaternion.identity);
                     array[i].transform.parent = transform;
                     // rand.Next(-3, 3) excludes 3, so x falls in [-3, 3) and y in [-1.5, 1.5).
                     array[i].transform.localPosition = new Vector3
