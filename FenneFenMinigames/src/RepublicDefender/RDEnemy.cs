@@ -115,8 +115,7 @@ namespace FenneFen.Minigames.RepublicDefender
             {
                 if (speed == 0)
                 {
-                    DateTime Now = System.DateTime.Now;
-                    TimeSpan diff = Now.Subtract(LastStunned);
+                    TimeSpan diff = System.DateTime.Now.Subtract(LastStunned);
                     // Stun time shrinks with the game speed-up. Example: a 3 second stun at
                     // speedUpValue 2 ends after 1.5 seconds.
                     if (diff.TotalSeconds >= StunDuration / (float)manager.speedUpValue)
@@ -137,7 +136,7 @@ namespace FenneFen.Minigames.RepublicDefender
                 }
 
                 // If MaxHealth is zero this yields NaN or infinity.
-                HPBar.fillAmount = (float)Health / (float)MaxHealth;
+                HPBar.fillAmount = (float)Health / MaxHealth;
 
                 // Grevious is excluded here, so zero health never runs this death branch for him.
                 if (Health <= 0 && !IsGrevious)
@@ -284,8 +283,7 @@ namespace FenneFen.Minigames.RepublicDefender
 
         public void Stun(int duration = 3)
         {
-            DateTime Now = System.DateTime.Now;
-            TimeSpan diff = Now.Subtract(LastStunned);
+            TimeSpan diff = System.DateTime.Now.Subtract(LastStunned);
 
             // A new stun is ignored until the current one has run out, so stuns do not stack or
             // extend.

@@ -291,28 +291,28 @@ namespace FenneFen.Minigames.RepublicDefender
                     // start.
                     if (DateTime.Now.Subtract(LastSpawn).TotalSeconds >= (waves[Wave].enemies[EnemySpawnQue].SpawnDelayInSeconds / speedUpValue))
                     {
-                        GameObject rdE = Instantiate(waves[Wave].enemies[EnemySpawnQue].EnemyPrefab, Spawns[waves[Wave].enemies[EnemySpawnQue].spawnPoint].cube.transform.position, Quaternion.identity);
+                        GameObject enemy = Instantiate(waves[Wave].enemies[EnemySpawnQue].EnemyPrefab, Spawns[waves[Wave].enemies[EnemySpawnQue].spawnPoint].cube.transform.position, Quaternion.identity);
                         if (waves[Wave].enemies[EnemySpawnQue].AirUnit)
                         {
                             // Enemies get the path from their spawn point's first waypoint onward;
                             // air takes precedence over boss if both flags are set.
-                            rdE.GetComponent<RDEnemy>().Waypoints = splitarray(aWaypoints.ToArray(), Spawns[waves[Wave].enemies[EnemySpawnQue].spawnPoint].firstWaypoint);
+                            enemy.GetComponent<RDEnemy>().Waypoints = splitarray(aWaypoints.ToArray(), Spawns[waves[Wave].enemies[EnemySpawnQue].spawnPoint].firstWaypoint);
                         }
                         else if (waves[Wave].enemies[EnemySpawnQue].IsBoss)
                         {
-                            rdE.GetComponent<RDEnemy>().Waypoints = splitarray(bWaypoints.ToArray(), Spawns[waves[Wave].enemies[EnemySpawnQue].spawnPoint].firstWaypoint);
+                            enemy.GetComponent<RDEnemy>().Waypoints = splitarray(bWaypoints.ToArray(), Spawns[waves[Wave].enemies[EnemySpawnQue].spawnPoint].firstWaypoint);
                         }
                         else
                         {
-                            rdE.GetComponent<RDEnemy>().Waypoints = splitarray(gWaypoints.ToArray(), Spawns[waves[Wave].enemies[EnemySpawnQue].spawnPoint].firstWaypoint);
+                            enemy.GetComponent<RDEnemy>().Waypoints = splitarray(gWaypoints.ToArray(), Spawns[waves[Wave].enemies[EnemySpawnQue].spawnPoint].firstWaypoint);
                         }
-                        rdE.GetComponent<RDEnemy>().firstWaypoint = Spawns[waves[Wave].enemies[EnemySpawnQue].spawnPoint].firstWaypoint;
-                        rdE.transform.parent = EnemyParent.transform;
-                        rdE.GetComponent<RDEnemy>().manager = this;
-                        rdE.GetComponent<RDEnemy>().PowerUps = waves[Wave].enemies[EnemySpawnQue].PowerUps;
-                        rdE.GetComponent<RDEnemy>().SpawnChance = waves[Wave].enemies[EnemySpawnQue].PowerUpSpawnPercentage;
-                        rdE.GetComponent<RDEnemy>().TriggerDialogOnDeath = waves[Wave].enemies[EnemySpawnQue].TriggerDialogOnDeath;
-                        rdE.GetComponent<RDEnemy>().WaypointDialogTriggers = waves[Wave].enemies[EnemySpawnQue].WaypointDialogTriggers;
+                        enemy.GetComponent<RDEnemy>().firstWaypoint = Spawns[waves[Wave].enemies[EnemySpawnQue].spawnPoint].firstWaypoint;
+                        enemy.transform.parent = EnemyParent.transform;
+                        enemy.GetComponent<RDEnemy>().manager = this;
+                        enemy.GetComponent<RDEnemy>().PowerUps = waves[Wave].enemies[EnemySpawnQue].PowerUps;
+                        enemy.GetComponent<RDEnemy>().SpawnChance = waves[Wave].enemies[EnemySpawnQue].PowerUpSpawnPercentage;
+                        enemy.GetComponent<RDEnemy>().TriggerDialogOnDeath = waves[Wave].enemies[EnemySpawnQue].TriggerDialogOnDeath;
+                        enemy.GetComponent<RDEnemy>().WaypointDialogTriggers = waves[Wave].enemies[EnemySpawnQue].WaypointDialogTriggers;
                         EnemySpawnQue++;
                         LastSpawn = DateTime.Now;
                     }
