@@ -55,7 +55,7 @@ namespace FenneFen.Minigames.DailyTrivia
         public int round = 1;
         private int score = 0;
         private static readonly int BONUS_PER_REMAINING_SECOND = 1;
-        private static readonly int NUMBER_OF_QESTIONS = 5;
+        private static readonly int NUMBER_OF_QUESTIONS = 5;
         private int possibleScore = 100;
 
         [Header("Audio Sources")]
@@ -80,7 +80,7 @@ namespace FenneFen.Minigames.DailyTrivia
             // While the bonus countdown runs, the normal timer is paused.
             if (isTicking)
             {
-                tickAniamtion();
+                tickAnimation();
                 return;
             }
 
@@ -111,7 +111,7 @@ namespace FenneFen.Minigames.DailyTrivia
             tickingCounter = 0;
         }
 
-        private void tickAniamtion()
+        private void tickAnimation()
         {
             // Ends once the time runs out; a remainder such as 0.4 is counted as a full second, so
             // 12.4 s left gives 13 bonus points.
@@ -142,7 +142,7 @@ namespace FenneFen.Minigames.DailyTrivia
 
             // The game ends only after a correct answer on the fifth round, since ticking starts
             // only from Correct.
-            if (round >= NUMBER_OF_QESTIONS)
+            if (round >= NUMBER_OF_QUESTIONS)
             {                
                 endScreenCredits.text = totalScoreText.text;
                 endScreenUI.SetActive(true);
@@ -238,7 +238,7 @@ namespace FenneFen.Minigames.DailyTrivia
             // Each round starts with 30 seconds and 100 possible points.
             timeLeft = 30f;
             possibleScore = 100;
-            roundText.text = round.ToString() + "/" + NUMBER_OF_QESTIONS.ToString();
+            roundText.text = round.ToString() + "/" + NUMBER_OF_QUESTIONS.ToString();
             previewScoreText.text = possibleScore.ToString();
             timerText.text = Mathf.CeilToInt(timeLeft).ToString();
 
@@ -254,7 +254,7 @@ namespace FenneFen.Minigames.DailyTrivia
             questions = new List<Question>(theQuestions.questions);
         }
 
-        private void loadQuestionsFromSever()
+        private void loadQuestionsFromServer()
         {
         }
     }

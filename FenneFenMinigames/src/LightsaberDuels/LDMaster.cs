@@ -479,26 +479,26 @@ namespace FenneFen.Minigames.LightsaberDuels
         private void SetUpComboRound()
         {
             Destroy(ComboUI.GetChild(0).gameObject);
-            int i;
+            int prefabIndex;
 
             if (Sequence[Progress] == Keys[0])
             {
-                i = 0;
+                prefabIndex = 0;
             }
             else if (Sequence[Progress] == Keys[1])
             {
-                i = 1;
+                prefabIndex = 1;
             }
             else if (Sequence[Progress] == Keys[2])
             {
-                i = 2;
+                prefabIndex = 2;
             }
             else
             {
-                i = 3;
+                prefabIndex = 3;
             }
 
-            GameObject g = Instantiate(ComboUIElements[i], Vector3.zero, Quaternion.identity);
+            GameObject g = Instantiate(ComboUIElements[prefabIndex], Vector3.zero, Quaternion.identity);
             g.transform.SetParent(ComboUI);
             g.transform.localScale = Vector3.one;
         }
@@ -922,26 +922,26 @@ namespace FenneFen.Minigames.LightsaberDuels
             IsComboRound = true;
             ComboUI.gameObject.SetActive(true);
 
-            int i;
+            int prefabIndex;
 
             if (Sequence[Progress] == Keys[0])
             {
-                i = 0;
+                prefabIndex = 0;
             }
             else if (Sequence[Progress] == Keys[1])
             {
-                i = 1;
+                prefabIndex = 1;
             }
             else if (Sequence[Progress] == Keys[2])
             {
-                i = 2;
+                prefabIndex = 2;
             }
             else
             {
-                i = 3;
+                prefabIndex = 3;
             }
 
-            GameObject g = Instantiate(ComboUIElements[i], Vector3.zero, Quaternion.identity);
+            GameObject g = Instantiate(ComboUIElements[prefabIndex], Vector3.zero, Quaternion.identity);
             g.transform.SetParent(ComboUI);
             g.transform.localScale = Vector3.one;
         }
@@ -973,7 +973,7 @@ namespace FenneFen.Minigames.LightsaberDuels
 
         private void CalculateAccuracy()
         {
-            accuracyValue = ((float)TotalSuccesfulKeyPress / (float)TotalInputs) * 100;
+            accuracyValue = ((float)TotalSuccesfulKeyPress / TotalInputs) * 100;
             accuracyValue = Mathf.RoundToInt(accuracyValue * 100f) / 100f;
         }
 
