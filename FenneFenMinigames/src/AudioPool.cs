@@ -23,7 +23,7 @@ namespace FenneFen.Minigames {
 		{
       debounceTimeInS = debounceTimeInMS / 1000f;
 
-      AudioSource tempSource = GetComponent<AudioSource>();
+      AudioSource templateSource = GetComponent<AudioSource>();
       sources = new AudioSource[NumberOfSources];
 
       // Each AudioSource is an child object of this Component with all the necessary
@@ -31,18 +31,18 @@ namespace FenneFen.Minigames {
       for (int idx = 0; idx < NumberOfSources; idx++ ) {
         // Each child source is created under this object and copies the settings of the template
         // source.
-        AudioSource tmp = new GameObject(string.Format("Source{0}", idx)) {
+        AudioSource source = new GameObject(string.Format("Source{0}", idx)) {
           transform = {
             parent = this.transform
           }
         }.AddComponent<AudioSource>();
-        sources[idx] = tmp;
-        tmp.volume = tempSource.volume;
-        tmp.pitch = tempSource.pitch;
-        tmp.loop = tempSource.loop;
-        tmp.playOnAwake = tempSource.playOnAwake;
-        tmp.outputAudioMixerGroup = tempSource.outputAudioMixerGroup;
-        tmp.clip = tempSource.clip;
+        sources[idx] = source;
+        source.volume = templateSource.volume;
+        source.pitch = templateSource.pitch;
+        source.loop = templateSource.loop;
+        source.playOnAwake = templateSource.playOnAwake;
+        source.outputAudioMixerGroup = templateSource.outputAudioMixerGroup;
+        source.clip = templateSource.clip;
       }
 		}
 

@@ -37,9 +37,9 @@ namespace FenneFen.Minigames {
 
     private void SetFieldNames()
     {
-      for (int name = 0; name < fieldNames.Length; name++)
+      for (int field = 0; field < fieldNames.Length; field++)
       {
-        fieldNamesReferences[name].GetComponent<Text>().text = fieldNames[name];
+        fieldNamesReferences[field].GetComponent<Text>().text = fieldNames[field];
       }
     }
 
