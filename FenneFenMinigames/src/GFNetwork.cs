@@ -33,7 +33,7 @@ namespace FenneFen.Minigames
             GFPlatformInfo newPlatform = new GFPlatformInfo();
             GFPlatformInfo emptyInfo = new GFPlatformInfo();
             newPlatform.upgradeLevel = 2;
-            newPlatform.upgradePath = 1;
+            newPlatform.upgradePath = GFConstants.INFANTRY;
             for (int i = 0; i < newInfo.Length; i++)
             {
                 newInfo[i] = emptyInfo;
