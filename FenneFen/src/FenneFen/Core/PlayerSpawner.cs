@@ -74,7 +74,7 @@ namespace FenneFen.Core
                 Application.Quit();
             }
 
-            client.MessageReceived += this.Message_Recieved;
+            client.MessageReceived += this.Message_Received;
             sceneData = GetComponent<LoadSceneData>();
             SceneManager.sceneLoaded += LevelWasLoaded;
         }
@@ -92,7 +92,7 @@ namespace FenneFen.Core
         /// </summary>
         /// <param name="sender">The source of the event.</param>
         /// <param name="e">The <see cref="MessageReceivedEventArgs" /> instance containing the event data.</param>
-        private void Message_Recieved(object sender, MessageReceivedEventArgs e)
+        private void Message_Received(object sender, MessageReceivedEventArgs e)
         {
             using (Message message = e.GetMessage())
             {

@@ -60,7 +60,7 @@ namespace FenneFen.Core
         void Awake()
         {
             // Event Handler for messages received from the server.
-            AccountsManager.client.MessageReceived += message_recieved;
+            AccountsManager.client.MessageReceived += message_received;
         }
 
         void OnEnable()
@@ -289,7 +289,7 @@ namespace FenneFen.Core
         }
 
         // Handles received messages from the server.
-        private void message_recieved(object sender, MessageReceivedEventArgs e)
+        private void message_received(object sender, MessageReceivedEventArgs e)
         {
             // This message contains the shop items according to category
             if (e.Tag == Tags.LoadShop)
